@@ -1,1 +1,18 @@
-class P{static void Main(){}}
+using System;
+
+/// <summary>`dotnet run --project example -- SCENE`: builds the scene, then runs commands read from stdin.</summary>
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		if (args.Length < 1) { Console.Error.WriteLine("usage: dotnet run --project example -- SCENE < commands"); return 1; }
+		Host.Load(args[0]);
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string output = Host.Run(line);
+			if (output.Length > 0) Console.Write(output.EndsWith("\n") ? output : output + "\n");
+		}
+		return 0;
+	}
+}

@@ -948,6 +948,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
         CheckCanPublish();
         if (SubmitButton.gameObject.GetActive() && SubmitButton.interactable)
         {
+            WorkshopController.Instance.PublishMod(this);
         }
     }
 }

@@ -369,7 +369,7 @@ public class WinLoseController : GameController
                 GameSettings.Instance.LoadScene("menu");
             else if (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER)
                 GameSettings.Instance.LoadScene("multijoining");
-            else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
+            else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
                 GameSettings.Instance.LoadScene("singlemodeinfo");
             else
                 GameSettings.Instance.LoadScene("menu");

@@ -1,0 +1,46 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>Small helpers for scene builders: objects as a scene file would hold them.</summary>
+public static class Build
+{
+	/// <summary>A GameObject with a RectTransform, under parent when given.</summary>
+	public static GameObject Obj(string name, Transform parent = null)
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		if (parent != null) go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
+
+	/// <summary>An object with an Image and a Button (or a Button-derived T).</summary>
+	public static T Button<T>(string name, Transform parent) where T : Button
+	{
+		GameObject go = Obj(name, parent);
+		Add<Image>(go);
+		return Add<T>(go);
+	}
+
+	public static Button Button(string name, Transform parent) { return Button<Button>(name, parent); }
+
+	public static Text Text(string name, Transform parent, string text)
+	{
+		Text t = Add<Text>(Obj(name, parent));
+		t.text = text;
+		return t;
+	}
+
+	public static Image Image(string name, Transform parent) { return Add<Image>(Obj(name, parent)); }
+
+	/// <summary>A blank placeholder sprite with that name.</summary>
+	public static Sprite Sprite(string name)
+	{
+		Sprite s = UnityEngine.Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+		s.name = name;
+		return s;
+	}
+
+	/// <summary>A silent clip (0.1 s) with that name.</summary>
+	public static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>Plays the part of the engine's player: builds scenes, steps frames and feeds input.</summary>
+public static class Host
+{
+	static bool registered, persistentBuilt;
+
+	static void Register()
+	{
+		if (registered) return;
+		registered = true;
+		foreach (Type t in typeof(Host).Assembly.GetTypes())
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				SceneBuilderAttribute a = m.GetCustomAttribute<SceneBuilderAttribute>();
+				if (a == null) continue;
+				MethodInfo builder = m;
+				foreach (string name in a.Names) StandInEngine.RegisterScene(name, () => builder.Invoke(null, null));
+			}
+	}
+
+	/// <summary>Destroys everything (persistent objects too), clears pads, tweens and the network outbox.</summary>
+	public static void Reset()
+	{
+		Register();
+		StandInEngine.ResetWorld();
+		Rewired.StandInPads.Reset();
+		LeanTween.reset();
+		PhotonNetwork.Outbox.Clear();
+		PhotonNetwork.isMasterClient = true;
+		persistentBuilt = false;
+	}
+
+	/// <summary>Builds the persistent objects once, then loads the scene now.</summary>
+	public static void Load(string scene)
+	{
+		Register();
+		if (!persistentBuilt) { Persistent.Build(); persistentBuilt = true; }
+		StandInEngine.LoadSceneNow(scene);
+	}
+
+	public static void Frames(int n) { for (int i = 0; i < n; i++) StandInEngine.Step(1f / 60f); }
+
+	public static GameObject Find(string path) { return StandInEngine.Find(path); }
+
+	/// <summary>Runs one command line; returns its output ("" for most commands).</summary>
+	public static string Run(string commandLine)
+	{
+		string[] w = commandLine.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return "";
+		try
+		{
+			switch (w[0])
+			{
+				case "frames": Frames(int.Parse(w[1])); return "";
+				case "key": StandInEngine.PressKey(Key(w[1])); return "";
+				case "hold": StandInEngine.HoldKey(Key(w[1])); return "";
+				case "release": StandInEngine.ReleaseKey(Key(w[1])); return "";
+				case "pad": Rewired.StandInPads.Press(int.Parse(w[1]), w[2]); return "";
+				case "axis": Rewired.StandInPads.SetAxis(int.Parse(w[1]), w[2], Num(w[3])); return "";
+				case "joysticks": Rewired.StandInPads.SetJoysticks(int.Parse(w[1]), int.Parse(w[2])); return "";
+				case "mouse": StandInEngine.SetMouse(Num(w[1]), Num(w[2])); return "";
+				case "screen": StandInEngine.SetScreen(int.Parse(w[1]), int.Parse(w[2])); return "";
+				case "load": Load(w[1]); return "";
+				case "dump": return Dump();
+				case "click": StandInEngine.Click(Need(w[1])); return "";
+				case "type":
+					Need<InputField>(w[1]).text = string.Join(" ", w.Skip(2));
+					return "";
+				case "choose": Need<Dropdown>(w[1]).value = int.Parse(w[2]); return "";
+				case "net":
+					GameObject net = GameSettings.Instance.GetNetController();
+					if (net == null) return "no net controller";
+					net.GetComponent<PhotonView>().Receive(w[1], w.Skip(2).Select(Arg).ToArray());
+					return "";
+				default: return "unknown command: " + w[0];
+			}
+		}
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+		{
+			return "error: " + commandLine + ": " + e.Message;
+		}
+	}
+
+	static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+	static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	static GameObject Need(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null) throw new ArgumentException("no object at " + path);
+		return go;
+	}
+
+	static T Need<T>(string path) where T : Component
+	{
+		T c = Need(path).GetComponent<T>();
+		if (c == null) throw new ArgumentException("no " + typeof(T).Name + " at " + path);
+		return c;
+	}
+
+	static object Arg(string s)
+	{
+		bool b; int i; float f;
+		if (bool.TryParse(s, out b)) return b;
+		if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) return i;
+		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) return f;
+		return s;
+	}
+
+	public static string PathOf(GameObject go)
+	{
+		string path = go.name;
+		for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		return path;
+	}
+
+	/// <summary>Active objects by path with their texts, sprites, values, non-interactable state; then the selected object.</summary>
+	public static string Dump()
+	{
+		StringBuilder sb = new StringBuilder();
+		foreach (GameObject go in StandInEngine.AllObjects.ToList())
+		{
+			if (go == null || !go.activeInHierarchy) continue;
+			sb.Append(PathOf(go));
+			Text text = go.GetComponent<Text>();
+			if (text != null) sb.Append(" text=\"").Append(text.text).Append('"');
+			Image image = go.GetComponent<Image>();
+			if (image != null && image.sprite != null) sb.Append(" sprite=").Append(image.sprite.name);
+			SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
+			if (sr != null && sr.sprite != null) sb.Append(" sprite=").Append(sr.sprite.name);
+			InputField input = go.GetComponent<InputField>();
+			if (input != null) sb.Append(" input=\"").Append(input.text).Append('"');
+			Dropdown dropdown = go.GetComponent<Dropdown>();
+			if (dropdown != null) sb.Append(" value=").Append(dropdown.value);
+			Selectable sel = go.GetComponent<Selectable>();
+			if (sel != null && !sel.interactable) sb.Append(" [not interactable]");
+			sb.Append('\n');
+		}
+		GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+		sb.Append("selected: ").Append(selected != null ? PathOf(selected) : "none").Append('\n');
+		return sb.ToString();
+	}
+}

@@ -1,0 +1,62 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The loading screen kept across scene loads: shown while a scene fades out, hidden again once
+/// the next scene has faded in.
+/// </summary>
+public class LoadingScreen : MonoBehaviour
+{
+	public static LoadingScreen Instance;
+	public static bool IsVisible;
+
+	public Canvas MyCanvas;
+	public GameObject Content;
+	public Button CloseButton;
+	public float TimeToFadeIn = 0.5f;
+	public float TimeToFadeOut = 0.5f;
+
+	/// <summary>
+	/// Show the loading screen on the next fade-out.
+	/// </summary>
+	public bool ShowLoadingScreen;
+
+	void Awake()
+	{
+		Instance = this;
+		IsVisible = false;
+		Content.SetActive(false);
+	}
+
+	public void Show()
+	{
+		ShowLoadingScreen = false;
+		IsVisible = true;
+		Content.SetActive(true);
+	}
+
+	/// <summary>
+	/// Hides on the close button when there is one, else after TimeToFadeOut.
+	/// </summary>
+	public void PrepareToHide()
+	{
+		if (CloseButton)
+		{
+			CloseButton.onClick.RemoveListener(Hide);
+			CloseButton.onClick.AddListener(Hide);
+		}
+		else
+			LeanTween.delayedCall(TimeToFadeOut, Hide);
+	}
+
+	void Hide()
+	{
+		IsVisible = false;
+		Content.SetActive(false);
+	}
+
+	public void UpdateCanvasScale()
+	{
+		MyCanvas.scaleFactor = CameraController.Instance.Multiplier;
+	}
+}

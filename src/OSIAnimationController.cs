@@ -1,0 +1,4 @@
+public interface OSIAnimationController
+{
+	void OnAnimationFinished(string animationName);
+}

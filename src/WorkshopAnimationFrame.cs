@@ -1,0 +1,18 @@
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The editor's view of the mod's character, animated from the mod's skin.
+/// </summary>
+public class WorkshopAnimationFrame : MonoBehaviour
+{
+    public GentelmanAnimator GentelmanAnimator;
+
+    public void Setup(WorkshopController.WorkshopMod mod)
+    {
+        var baseRow = GentelmenListManager.GetGentelmanDesc(mod._CharacterData._BaseGentelmanID);
+        string skin = Path.Combine(mod._InternalData.ModDirectoryPath, WorkshopController.SkinFileName);
+        GentelmanAnimator.Setup(new GentelmanSpritesheet(skin, baseRow._SpritesheetOffsetX, baseRow._SpritesheetOffsetY));
+        GentelmanAnimator.Refresh();
+    }
+}

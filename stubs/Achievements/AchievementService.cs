@@ -1,0 +1,25 @@
+// Stand-in for the platform's achievement and leaderboard service (Steam stats): it only records
+// the achievements granted and the ranking requests made, so the host and tests can read them.
+using System.Collections.Generic;
+
+namespace Achievements
+{
+	public static class AchievementService
+	{
+		public static List<string> Unlocked = new List<string>();
+		public static int RankingRequests;
+
+		public static void Unlock(string name)
+		{
+			if (!Unlocked.Contains(name))
+			{
+				Unlocked.Add(name);
+			}
+		}
+
+		public static void RequestGlobalRankingPlace()
+		{
+			RankingRequests++;
+		}
+	}
+}

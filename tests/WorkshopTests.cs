@@ -1,0 +1,220 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The workshop: mods, the editor and its submit panel (issue 12).</summary>
+public class WorkshopTests
+{
+	const string P = "Canvas/SubmitPanel/";
+	string Data, ModDir;
+
+	/// <summary>A fresh world with the mod "rosie" (made on the butler) to edit.</summary>
+	void MakeMod(Action<WorkshopController.WorkshopMod> edit = null, Func<int, int, byte> skinAlpha = null)
+	{
+		Data = World.Fresh();
+		ModDir = Path.Combine(Data, "mods", "rosie");
+		Directory.CreateDirectory(ModDir);
+		var mod = new WorkshopController.WorkshopMod();
+		mod._NameID = "rosie";
+		mod._Title = "Rosie";
+		mod._Description = "A maid.";
+		mod._LastUpdateChanges = "First";
+		mod._CharacterData._Name = "Rosie";
+		mod._CharacterData._Bio = "Keeps the house.";
+		mod._CharacterData._BaseGentelmanID = "butler";
+		mod._CharacterData._Atoms.Add(new WorkshopController.WorkshopMod.AtomData { ID = "rosie_duster", Text = "a feather duster", Type = "OBJECT" });
+		mod._CharacterData._Atoms.Add(new WorkshopController.WorkshopMod.AtomData { ID = "rosie_end", Text = "and dust to dust", Type = "FINISHER", FinisherValue = 3 });
+		if (edit != null) edit(mod);
+		File.WriteAllText(Path.Combine(ModDir, "mod.json"), JsonUtility.ToJson(mod));
+		File.WriteAllBytes(Path.Combine(ModDir, "skin.png"), Png(256, 256, skinAlpha ?? ((x, y) => 255)));
+		Environment.SetEnvironmentVariable("GAME_EDIT_MOD", "rosie");
+	}
+
+	static SteamWorkshopSubmitPanel Open()
+	{
+		Host.Load("workshopeditor");
+		Host.Frames(1);
+		Host.Run("click Canvas/Editor/PublishButton");
+		Host.Frames(1);
+		return SteamWorkshopSubmitPanel.Instance;
+	}
+
+	static bool Shown(string path) { return Host.Find(path).activeSelf; }
+	static bool Enabled(string name) { return Host.Find(P + name).GetComponent<Button>().interactable; }
+	static string ModFile(string dir) { return File.ReadAllText(Path.Combine(dir, "mod.json")); }
+
+	[Fact]
+	public void J2_ModAtomsAreBuiltFromTheModFileRestrictedToItsCharacter()
+	{
+		MakeMod();
+		Host.Load("workshopeditor");
+		WorkshopController.Instance.ReloadModsIfNeeded(WorkshopController.EModSource.MAX_COUNT);
+		var atoms = WorkshopController.Instance.ModAtoms;
+		Assert.Equal(new[] { "a feather duster", "and dust to dust" }, atoms.Select(a => a.Text));
+		Assert.True(atoms[0].IsObject());
+		Assert.True(atoms[1].IsFinisher());
+		Assert.Equal("and dust to dust", atoms[1].FinisherAlternative);
+		Assert.All(atoms, a => Assert.Equal("rosie", a.GentelmanRestricted));
+		Assert.Equal("Rosie", GentelmenListManager.GetGentelmanDesc("rosie")._Name);
+	}
+
+	[Fact]
+	public void J8_SubmitWithEmptyTitleFlashesTheTitleFieldAndAsksNothing()
+	{
+		MakeMod(m => { m._Title = ""; m._CharacterData._Name = ""; });
+		Open();
+		Host.Run("click " + P + "SubmitButton");
+		Host.Frames(1);
+		Image frame = CanvasController.Instance.ElementFrameNotify;
+		Assert.True(frame.gameObject.activeSelf);
+		Assert.Equal(Host.Find(P + "TitleInputField").GetComponent<RectTransform>().sizeDelta, frame.rectTransform.sizeDelta);
+		Assert.True(frame.color.a > 0.9f);
+		Host.Frames(30);
+		Assert.Equal(0f, frame.color.a);
+		Assert.False(Shown("Canvas/PublishConfirmBox"));
+	}
+
+	[Fact]
+	public void J22a_OpeningThePanelFillsItFromTheMod()
+	{
+		MakeMod(m =>
+		{
+			m._Title = ""; m._Description = ""; m._LastUpdateChanges = "Fixed the hat";
+			m._PublishedFileID = 77; m._Visibility = WorkshopController.WorkshopMod.EVisibility.FriendsOnly;
+			m._InternalData.PreviewImagePath = Path.Combine(ModDir, "preview.png");
+		});
+		File.WriteAllBytes(Path.Combine(ModDir, "preview.png"), Png(64, 48, (x, y) => 255));
+		var panel = Open();
+		Assert.Equal("rosie (Publish ID: 77)", panel.ContentIDText.text);
+		Assert.Equal("Character", panel.ItemTypeText.text);
+		Assert.Equal("Butler", panel.ItemTagsText.text);
+		Assert.Equal(1, panel.ItemVisibilityDropDown.value);
+		Assert.Equal("Rosie", panel.ItemTitleInputField.text);
+		Assert.Equal("Keeps the house.", panel.ItemDescriptionEditBox.MyInputField.text);
+		Assert.Equal("Fixed the hat", panel.ItemUpdateChangesEditBox.MyInputField.text);
+		Assert.Equal("Submit Update", Host.Find(P + "SubmitButton/Text").GetComponent<Text>().text);
+		Assert.Equal(64, panel.PreviewImage.sprite.texture.width);
+		Assert.False(Shown("Canvas/PreviewImageConfirmBox"));
+	}
+
+	[Fact]
+	public void J22b_TypingMarksDirtySaveWritesTheModAndSubmitNeedsAllTexts()
+	{
+		MakeMod();
+		Open();
+		Assert.True(Shown(P + "CloseButton"));
+		Assert.False(Shown(P + "CancelButton"));
+		Assert.False(Enabled("SaveButton"));
+		Assert.False(Enabled("SubmitButton"));
+
+		Host.Run("type " + P + "TitleInputField Rosie the Maid");
+		Assert.True(Shown(P + "CancelButton"));
+		Assert.False(Shown(P + "CloseButton"));
+		Assert.True(Enabled("SaveButton"));
+		Assert.True(Enabled("SubmitButton"));
+
+		Host.Run("click " + P + "SaveButton");
+		Assert.Contains("Rosie the Maid", ModFile(ModDir));
+		Assert.True(Shown(P + "CloseButton"));
+		Assert.False(Enabled("SaveButton"));
+		Assert.True(Enabled("SubmitButton"));
+
+		Host.Run("type " + P + "DescriptionEditBox/InputField");
+		Assert.False(Enabled("SubmitButton"));
+	}
+
+	[Fact]
+	public void J22c_BigPreviewLoadsWithAWarningDefaultIsGeneratedRemoveRestores()
+	{
+		MakeMod(m => m._InternalData.PreviewImagePath = Path.Combine(ModDir, "big.png"), (x, y) => (byte)(x < 64 ? 255 : 0));
+		File.WriteAllBytes(Path.Combine(ModDir, "big.png"), Png(801, 2, (x, y) => 255));
+		var panel = Open();
+		Assert.True(Shown("Canvas/PreviewImageConfirmBox"));
+		Assert.Equal(801, panel.PreviewImage.sprite.texture.width);
+
+		Host.Run("click " + P + "DefaultPreviewImageButton");
+		Texture2D preview = panel.PreviewImage.sprite.texture;
+		Assert.Equal((128 - 50) * 4, preview.width);
+		Color background = preview.GetPixel(preview.width - 20, preview.height / 2);
+		Assert.Equal(1f, background.a);
+		Assert.True(background.r > background.g && background.g > background.b && background.b > 0);
+		Assert.Equal("", panel.ModData._InternalData.PreviewImagePath);
+
+		Host.Run("click " + P + "RemovePreviewImageButton");
+		Assert.Same(panel.DefaultPreviewSprite, panel.PreviewImage.sprite);
+	}
+
+	[Fact]
+	public void J22c_MissingPreviewWarnsAndAnEmptySkinGivesThePlainDefault()
+	{
+		MakeMod(m => m._InternalData.PreviewImagePath = Path.Combine(ModDir, "gone.png"), (x, y) => 0);
+		var panel = Open();
+		Assert.True(Shown("Canvas/PreviewImageConfirmBox"));
+		Assert.Same(panel.DefaultPreviewSprite, panel.PreviewImage.sprite);
+		Host.Run("click " + P + "DefaultPreviewImageButton");
+		Assert.Same(panel.DefaultPreviewSprite, panel.PreviewImage.sprite);
+	}
+
+	[Fact]
+	public void J22d_SubmitCreatesTheItemAfterTheAgreementThenResubmitsAtOnce()
+	{
+		MakeMod();
+		var panel = Open();
+		Host.Run("type " + P + "UpdateChangesEditBox/InputField First release");
+		Host.Run("click " + P + "SubmitButton");
+		Assert.True(Shown("Canvas/PublishConfirmBox"));
+		Host.Run("click Canvas/PublishConfirmBox/AcceptButton");
+		Assert.False(Shown("Canvas/PublishConfirmBox"));
+		Assert.True(Shown("Canvas/AgreementConfirmBox"));
+		string item = Path.Combine(Data, "workshop_store", "1000");
+		Assert.False(File.Exists(Path.Combine(item, "item.json")));
+
+		Host.Run("click Canvas/AgreementConfirmBox/DeclineButton");
+		Assert.Equal("rosie (Publish ID: 1000)", panel.ContentIDText.text);
+		Assert.Contains("First release", File.ReadAllText(Path.Combine(item, "item.json")));
+		Assert.Contains("\"_PublishedFileID\":1000", ModFile(Path.Combine(item, "content")));
+		Assert.False(Enabled("SubmitButton"));
+
+		Host.Run("type " + P + "UpdateChangesEditBox/InputField Second");
+		Host.Run("click " + P + "SubmitButton");
+		Host.Run("click Canvas/PublishConfirmBox/AcceptButton");
+		Assert.False(Shown("Canvas/AgreementConfirmBox"));
+		Assert.Contains("Second", File.ReadAllText(Path.Combine(item, "item.json")));
+		Assert.False(Directory.Exists(Path.Combine(Data, "workshop_store", "1001")));
+	}
+
+	/// <summary>An RGBA PNG of the colour (200, 80, 40) with alpha(x, y), y from the top.</summary>
+	static byte[] Png(int w, int h, Func<int, int, byte> alpha)
+	{
+		var raw = new MemoryStream();
+		using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
+			for (int y = 0; y < h; y++)
+			{
+				z.WriteByte(0);
+				for (int x = 0; x < w; x++) z.Write(new byte[] { 200, 80, 40, alpha(x, y) });
+			}
+		var png = new MemoryStream();
+		png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+		Chunk(png, "IHDR", Be(w).Concat(Be(h)).Concat(new byte[] { 8, 6, 0, 0, 0 }).ToArray());
+		Chunk(png, "IDAT", raw.ToArray());
+		Chunk(png, "IEND", new byte[0]);
+		return png.ToArray();
+	}
+
+	static void Chunk(Stream s, string type, byte[] data)
+	{
+		byte[] td = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+		uint c = 0xFFFFFFFF;
+		foreach (byte b in td) { c ^= b; for (int k = 0; k < 8; k++) c = (c >> 1) ^ (0xEDB88320u & (uint)-(int)(c & 1)); }
+		s.Write(Be(data.Length));
+		s.Write(td);
+		s.Write(Be((int)~c));
+	}
+
+	static byte[] Be(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
+}
