@@ -112,6 +112,8 @@ public class GameBaseController : GameController
 	void FadeOutTo(string sceneName)
 	{
 		SceneToLoad = sceneName;
+		// the next screen fades in, which hides the loading screen the fade-out shows
+		GameSettings.Instance.StartWithFadeIn = true;
 		this.CameraController.FadeOut(0f);
 	}
 

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
 /// Plays a fighter's clips cut from its spritesheet: "idle" looping, "select" once when the
-/// fighter is chosen. The art is missing, so the sheet is a blank texture of the sheet's name.
+/// fighter is chosen. The sheet is read from its file when there is one (a workshop skin);
+/// built-in art is missing, so theirs is a blank texture of the sheet's name.
 /// </summary>
 public class GentelmanAnimator : MonoBehaviour
 {
@@ -25,6 +27,8 @@ public class GentelmanAnimator : MonoBehaviour
 	{
 		string[] clips = { "idle", "select" };
 		Texture2D sheet = new Texture2D(spritesheet.OffsetX + FrameSize * 2, spritesheet.OffsetY + FrameSize * clips.Length, TextureFormat.RGBA32, false);
+		if (File.Exists(spritesheet.Sheet))
+			sheet.LoadImage(File.ReadAllBytes(spritesheet.Sheet));
 		sheet.name = spritesheet.Sheet;
 		// A workshop character's sheet is its skin file.
 		if (System.IO.File.Exists(spritesheet.Sheet))

@@ -53,6 +53,9 @@ public class LoadingScreen : MonoBehaviour
 	{
 		IsVisible = false;
 		Content.SetActive(false);
+		// The close button outlives the scenes: drop this scene's listeners (the camera's too).
+		if (CloseButton)
+			CloseButton.onClick = new Button.ButtonClickedEvent();
 	}
 
 	public void UpdateCanvasScale()

@@ -69,14 +69,8 @@ public class SelectionWheeler : MonoBehaviour
 
 	public void ShowGentelmen(bool mirror)
 	{
-		List<string> ids = new List<string>();
-		foreach (string id in Google2u.GentelmenList.Instance.rowNames)
-		{
-			if (GentelmenListManager.IsBuiltInGentelman(id) != OnlyMods)
-				ids.Add(id);
-		}
 		Mirror = mirror;
-		Show(ids, false);
+		Show(new List<string>(OnlyMods ? GentelmenListManager.WorkshopGentelmen.Keys : Google2u.GentelmenList.Instance.rowNames), false);
 	}
 
 	public void ShowScenes()

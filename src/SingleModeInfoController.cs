@@ -120,11 +120,12 @@ public class SingleModeInfoController : GameController
 		ButtonCenter.OnClickAction = delegate { ResetConfirmBox.gameObject.SetActive(true); };
 		ButtonCenter.OnHitFinishedAction = delegate { };
 		// Confirming a reset starts the fall-down through OnHitFinished, and OnFallDownFinished
-		// then sees Reset and reloads the menu.
+		// then sees Reset and reloads the menu. OnReset runs first: it clears the IgnoreHit left by
+		// Play on the main portrait, which otherwise skipped the fall-down and the reset.
 		ResetConfirmBox.AcceptButton.onClick.AddListener(delegate 
 		{
-			OnHitFinished(false);
 			SingleModeInfoController.Instance.OnReset();
+			OnHitFinished(false);
 			ResetConfirmBox.gameObject.SetActive(false);
 		});
 		ResetConfirmBox.DeclineButton.onClick.AddListener(delegate 

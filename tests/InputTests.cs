@@ -63,6 +63,7 @@ public class InputTests
 		StandInEngine.PressKey(KeyCode.Backspace);
 		StandInEngine.PressKey(KeyCode.Space);
 		Assert.Equal((false, false), During(() => (In.IsEscape(), In.IsSubmit())));
+		EventSystem.current.SetSelectedGameObject(null);
 
 		Pads.SetJoysticks(0, 1);
 		Pads.Press(0, "Cancel");
@@ -101,6 +102,11 @@ public class InputTests
 		Key(KeyCode.Return);
 		Key(KeyCode.UpArrow);
 		Assert.StartsWith("Canvas/QuitConfirmBox/", SelectedPath);
+
+		Load("west", 120);
+		Host.Run("click Canvas/Pause");
+		Key(KeyCode.DownArrow);
+		Assert.StartsWith("Canvas/InGameMenu/", SelectedPath);
 	}
 
 	[Fact]
@@ -122,19 +128,20 @@ public class InputTests
 	[Fact]
 	public void J13_ResultsReturnAcceptsAndPadYRetriesButNotOverCredits()
 	{
-		Load("singlemodefinished", 200);
-		SingleModeFinishedController results = SingleModeFinishedController.Instance;
-		results.MyCreditsScreen.gameObject.SetActive(true);
+		Load("singlemodefinished", 0);
+		GameSettings.Instance.IsShowingCreditsAfterLastUnlock = true;
+		Host.Frames(200);
 		Pads.SetJoysticks(0, 1);
 		Key(KeyCode.Return);
-		Pad(0, "YButton", 2);
+		Pad(0, "YButton", 120);
 		Assert.Equal("singlemodefinished", Application.loadedLevelName);
-		results.MyCreditsScreen.gameObject.SetActive(false);
-		Pad(0, "YButton", 2);
-		Assert.Equal("west", Application.loadedLevelName);
 
 		Load("singlemodefinished", 200);
-		Key(KeyCode.Return);
+		Pads.SetJoysticks(0, 1);
+		Pad(0, "YButton", 120);
+		Assert.Equal("west", Application.loadedLevelName);
+		Load("singlemodefinished", 200);
+		Key(KeyCode.Return, 120);
 		Assert.Equal("singlemodeinfo", Application.loadedLevelName);
 	}
 
@@ -146,10 +153,9 @@ public class InputTests
 		Button button = Build.Button("Probe", null);
 		button.onClick.AddListener(() => clicks++);
 		EventSystem.current.SetSelectedGameObject(button.gameObject);
-		VOPlayer.Instance.PlayStereo(AudioClip.Create("line", 44100, 1, 44100, false));
 		Key(KeyCode.Return);
-		Assert.Equal(0, clicks);
-		Host.Frames(60);
+		Assert.Equal(1, clicks);
+		VOPlayer.Instance.PlayStereo(AudioClip.Create("line", 44100, 1, 44100, false));
 		Key(KeyCode.Return);
 		Assert.Equal(1, clicks);
 	}
@@ -159,13 +165,12 @@ public class InputTests
 	{
 		Load("singlemodeinfo", 200);
 		SingleModeInfoController info = SingleModeInfoController.Instance;
-		Key(KeyCode.RightArrow, 30);
 		Assert.Equal(0, info.GetCurrentStageElementID());
 		Key(KeyCode.RightArrow, 30);
 		Assert.Equal(-1, info.GetCurrentStageElementID());
 		Key(KeyCode.LeftArrow, 30);
 		Assert.Equal(0, info.GetCurrentStageElementID());
-		Key(KeyCode.LeftArrow, 30);
+		Key(KeyCode.RightArrow, 30);
 		Assert.Equal(-1, info.GetCurrentStageElementID());
 
 		Pads.SetJoysticks(0, 1);

@@ -87,10 +87,10 @@ public class WinLoseTests
 		Assert.Equal("You Win!", TextAt(Header + "Label"));
 		Assert.Equal("ParrotWin", SpriteAt("Canvas/WinLoseImage"));
 		// Not the master: slot one is the opponent's fighter, and my win counts on slot two.
-		Assert.Equal("captain", Settings.GetGentelmanOneId(false));
+		Assert.Equal("Captain", SpriteAt("Canvas/LeftPortrait/Image"));
+		Assert.Equal("Butler", SpriteAt("Canvas/RightPortrait/Image"));
 		Assert.Equal("0", TextAt("Canvas/LeftPortrait/MultiStat/Wins"));
 		Assert.Equal("1", TextAt("Canvas/RightPortrait/MultiStat/Wins"));
-		Assert.NotNull(Host.Find("Canvas/RightPortrait/Image").GetComponent<Image>().sprite);
 		Assert.Equal(new[] { "OnOpponentState" }, Sent());
 	}
 
@@ -205,7 +205,10 @@ public class WinLoseTests
 		Host.Frames(120);
 		Assert.Equal("winlose", Application.loadedLevelName);
 		Assert.Equal("Disconnected", TextAt(Header + "Label"));
+		Host.Run("click LoadingScreen/Content/CloseButton");
+		Host.Frames(90);
 		Assert.False(Interactable("Rematch"));
+		Assert.True(Host.Find(Buttons + "LeaveState").activeSelf);
 	}
 
 	[Fact]

@@ -6,7 +6,7 @@ using StbImageSharp;
 namespace UnityEngine
 {
 	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Point, Bilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 	public enum SpriteMeshType { FullRect, Tight }
 
@@ -26,11 +26,9 @@ namespace UnityEngine
 	public sealed class Texture2D : Texture
 	{
 		internal Color[] pixels;
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) { Resize(width, height); }
 		void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
 
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			var res = new Color[blockWidth * blockHeight];
@@ -40,7 +38,6 @@ namespace UnityEngine
 		}
 		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
 		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
 		public void Apply() { }
 
 		// PNG/JPG bytes; rows are stored bottom-up as in Unity.
@@ -71,11 +68,10 @@ namespace UnityEngine
 		public Texture2D texture { get; private set; }
 		public Rect textureRect { get { return rect; } }
 		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
 		}
 	}
 
@@ -115,7 +111,11 @@ namespace UnityEngine
 		{
 			get { return playing && clip != null && (loop || Time.time - startedAt < clip.length); }
 		}
-		public void Play() { playing = true; startedAt = Time.time; }
+		public void Play()
+		{
+			if (!isActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; }
+			playing = true; startedAt = Time.time;
+		}
 		public void Stop() { playing = false; }
 		internal override void EngineDisabled() { playing = false; }
 	}
@@ -136,7 +136,6 @@ namespace UnityEngine
 	{
 		public float alpha = 1f;
 		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 
 	public class Renderer : Component

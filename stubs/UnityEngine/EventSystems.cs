@@ -10,9 +10,7 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
-		internal EventSystem currentInputModule;
-		public GameObject selectedObject { get { return currentInputModule ? currentInputModule.currentSelectedGameObject : null; } }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData
@@ -38,7 +36,7 @@ namespace UnityEngine.EventSystems
 		static readonly List<EventSystem> systems = new List<EventSystem>();
 		[System.NonSerialized] GameObject selected;
 
-		public static EventSystem current { get { return currentField; } set { currentField = value; } }
+		public static EventSystem current { get { return currentField; } }
 		public GameObject currentSelectedGameObject { get { return selected ? selected : null; } }
 		public bool sendNavigationEvents { get; set; } = true;
 

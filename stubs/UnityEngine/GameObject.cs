@@ -70,11 +70,6 @@ namespace UnityEngine
 			foreach (Component c in go.components) if (c is T t && !c.destroyed) l.Add(t);
 			foreach (Transform ch in go.tr.children) Collect(ch.gameObject, includeInactive, l);
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = tr; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null && t.gameObject.activeInHierarchy) return c; }
-			return default(T);
-		}
 	}
 
 	public class Component : Object
@@ -92,7 +87,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 
 		internal virtual bool EnabledFlag { get { return true; } }
 		internal virtual void EngineAdded() { }

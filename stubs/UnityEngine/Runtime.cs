@@ -1,7 +1,9 @@
 // Stands in for UnityEngine's static services: Time, Application, Screen, Input, Debug, JsonUtility, and SceneManagement/SocialPlatforms.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
 {
@@ -56,9 +58,8 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		F1 = 282, RightShift = 303, LeftShift = 304
+		F1 = 282, LeftShift = 304
 	}
 
 	public static class Debug
@@ -69,10 +70,24 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 	}
 
+	// Like Unity's: public fields only (no properties, no [NonSerialized] fields).
 	public static class JsonUtility
 	{
-		static readonly JsonSerializerOptions plain = new JsonSerializerOptions { IncludeFields = true };
-		static readonly JsonSerializerOptions pretty = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+		static JsonSerializerOptions Options(bool indented)
+		{
+			var resolver = new DefaultJsonTypeInfoResolver();
+			resolver.Modifiers.Add(info =>
+			{
+				if (info.Kind != JsonTypeInfoKind.Object) return;
+				for (int i = info.Properties.Count - 1; i >= 0; i--)
+				{
+					var f = info.Properties[i].AttributeProvider as FieldInfo;
+					if (f == null || f.IsDefined(typeof(NonSerializedAttribute), false)) info.Properties.RemoveAt(i);
+				}
+			});
+			return new JsonSerializerOptions { IncludeFields = true, WriteIndented = indented, TypeInfoResolver = resolver };
+		}
+		static readonly JsonSerializerOptions plain = Options(false), pretty = Options(true);
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, plain); }
 		public static string ToJson(object obj) { return ToJson(obj, false); }
 		public static string ToJson(object obj, bool prettyPrint) { return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain); }

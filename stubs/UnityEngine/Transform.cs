@@ -1,11 +1,10 @@
 // Stands in for UnityEngine.Transform and RectTransform (hierarchy, local/world position, find by name).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[NonSerialized] internal Transform parentField;
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -15,9 +14,6 @@ namespace UnityEngine
 
 		public Transform parent { get { return parentField; } set { SetParent(value, true); } }
 		public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 position
 		{
@@ -42,15 +38,12 @@ namespace UnityEngine
 			StandInEngine.SyncTree(gameObject);
 		}
 
-		public int GetSiblingIndex() { return parentField == null ? 0 : parentField.children.IndexOf(this); }
-		public void SetSiblingIndex(int index)
+		public void SetAsFirstSibling()
 		{
 			if (parentField == null) return;
 			parentField.children.Remove(this);
-			parentField.children.Insert(Math.Max(0, Math.Min(index, parentField.children.Count)), this);
+			parentField.children.Insert(0, this);
 		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		public Transform Find(string n)
 		{
@@ -65,7 +58,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string n) { return Find(n); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
 	}
 
 	public sealed class RectTransform : Transform

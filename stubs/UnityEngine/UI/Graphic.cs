@@ -53,10 +53,8 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
 		public float fillAmount = 1f;
-		public Type type;
 		public void SetNativeSize()
 		{
 			if (sprite && rectTransform) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
@@ -68,7 +66,6 @@ namespace UnityEngine.UI
 		[SerializeField] string m_Text = "";
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 		public float lineSpacing = 1f;
-		public int fontSize = 14;
 	}
 
 	public static class LayoutRebuilder

@@ -14,25 +14,20 @@ namespace UnityEngine.UI
 		public Selectable selectOnDown { get; set; }
 		public Selectable selectOnLeft { get; set; }
 		public Selectable selectOnRight { get; set; }
-		public static Navigation defaultNavigation { get { return new Navigation { mode = Mode.Automatic }; } }
 	}
 
 	public struct ColorBlock
 	{
 		public Color normalColor { get; set; }
-		public Color highlightedColor { get; set; }
-		public Color pressedColor { get; set; }
-		public Color disabledColor { get; set; }
-		public static ColorBlock defaultColorBlock { get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, disabledColor = Color.white }; } }
 	}
 
 	public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
 	{
 		public static List<Selectable> allSelectables { get; } = new List<Selectable>();
 
-		[SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
+		[SerializeField] Navigation m_Navigation = new Navigation { mode = Navigation.Mode.Automatic };
 		[SerializeField] bool m_Interactable = true;
-		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+		[SerializeField] ColorBlock m_Colors = new ColorBlock { normalColor = Color.white };
 		[SerializeField] Graphic m_TargetGraphic;
 
 		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
@@ -72,25 +67,43 @@ namespace UnityEngine.UI
 		{
 			if (m_Navigation.mode == Navigation.Mode.Explicit) return explicitTarget;
 			if ((m_Navigation.mode & axis) == 0) return null;
-			return FindSelectable(dir);
+			return FindSelectable(transform.rotation * dir);
 		}
 
-		// Unity's rule: among active interactable selectables ahead in that direction, the best dot/sqrDistance.
-		public Selectable FindSelectable(Vector3 dir)
+		// Unity's rule: from the edge of this rect, among active interactable selectables whose rect
+		// centre lies ahead in that direction, the best dot / squared distance.
+		Selectable FindSelectable(Vector3 dir)
 		{
-			Vector3 from = transform.position;
+			Vector3 local = Quaternion.Inverse(transform.rotation) * dir;
+			float m = Mathf.Max(Mathf.Abs(local.x), Mathf.Abs(local.y));
+			if (m > 0) local = local * (1f / m);
+			Vector3 from = WorldPoint(this, new Vector3(local.x * 0.5f, local.y * 0.5f, 0));
 			float best = float.NegativeInfinity;
 			Selectable bestPick = null;
 			foreach (Selectable s in allSelectables)
 			{
 				if (s == this || !s || !s.IsInteractable() || s.navigation.mode == Navigation.Mode.None) continue;
-				Vector3 v = s.transform.position - from;
+				Vector3 v = WorldPoint(s, Vector3.zero) - from;
 				float dot = dir.x * v.x + dir.y * v.y + dir.z * v.z;
 				if (dot <= 0) continue;
 				float score = dot / v.sqrMagnitude;
 				if (score > best) { best = score; bestPick = s; }
 			}
 			return bestPick;
+		}
+
+		// A point of the selectable's rect (centre + size * offset) in world space.
+		static Vector3 WorldPoint(Selectable s, Vector3 offset)
+		{
+			Transform t = s.transform;
+			var rt = t as RectTransform;
+			Vector3 p = Vector3.zero;
+			if (rt != null)
+			{
+				Rect r = rt.rect;
+				p = new Vector3(r.x + r.width * (0.5f + offset.x), r.y + r.height * (0.5f + offset.y), 0);
+			}
+			return t.position + t.rotation * Vector3.Scale(t.lossyScale, p);
 		}
 
 		// As the editor does when the component is added: the Graphic on the same object becomes the target.
@@ -169,7 +182,6 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			public OptionData() { }
-			public OptionData(string text) { this.text = text; }
 			public string text { get; set; }
 			public Sprite image { get; set; }
 		}
@@ -177,7 +189,6 @@ namespace UnityEngine.UI
 		[SerializeField] List<OptionData> m_Options = new List<OptionData>();
 		[SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 		[SerializeField] int m_Value;
-		public List<OptionData> options { get { return m_Options; } set { m_Options = value; } }
 		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public int value
 		{
@@ -192,7 +203,6 @@ namespace UnityEngine.UI
 		}
 		public void ClearOptions() { m_Options.Clear(); m_Value = 0; }
 		public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); }
-		public void AddOptions(List<string> options) { foreach (string s in options) m_Options.Add(new OptionData(s)); }
 	}
 
 	public class ScrollRect : UIBehaviour
