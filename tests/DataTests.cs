@@ -33,7 +33,7 @@ public class DataTests
 		Assert.Equal("Is that all?", A("cb_weak_2").FinisherAlternative);
 		Assert.Equal("", A("obj_cow").FinisherAlternative);
 
-		Assert.Equal("You fight like", A("vp_fight").ComboDesc);
+		Assert.Equal("You argue like", A("vp_fight").ComboDesc);
 		Assert.Equal("Cattle", A("obj_cow").ComboDesc);
 		Assert.Equal(Atom.AtomType.BECAUSE_CONNECTOR, A("con_because").GetAtomType());
 

@@ -27,7 +27,7 @@ public static class StageScene
 		sceneController.InGameMusic = music.AddComponent<AudioSource>();
 		sceneController.InGameMusic.clip = Build.Clip("music_" + stage);
 		sceneController.InGameMusic.loop = true;
-		sceneController.InGameMusic.Play();	// play on awake
+		sceneController.InGameMusic.playOnAwake = true;
 
 		// The dealing is not in the first commit: cloud atoms are those the sheet gives to the cloud,
 		// the other sentence atoms go to the two hands in turn.

@@ -7,7 +7,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The mod editor: the editor with its confirm boxes and the character's animation frame, the
 /// canvas with its notify frame, and the (closed) submit panel. The mod folder to edit is
-/// GAME_EDIT_MOD: a path, or a folder name under the mods folder.
+/// GAME_EDIT_MOD (a path, or a folder name under the mods folder), else the folder named after
+/// the fighter chosen on the workshop selection screen.
 /// </summary>
 public static class WorkshopEditorScene
 {
@@ -21,7 +22,7 @@ public static class WorkshopEditorScene
 
 		GameObject editorGo = Build.Obj("Editor", t);
 		WorkshopEditorController editor = Build.Add<WorkshopEditorController>(editorGo);
-		string mod = Environment.GetEnvironmentVariable("GAME_EDIT_MOD") ?? string.Empty;
+		string mod = Environment.GetEnvironmentVariable("GAME_EDIT_MOD") ?? GameSettings.Instance.GetGentelmanOneId(false);
 		editor.ModDirectory = mod.Length == 0 || Path.IsPathRooted(mod) ? mod : Path.Combine(WorkshopController.Instance.GetModsDirectory(), mod);
 		editor.PublishConfirmBox = Box("PublishConfirmBox", t);
 		editor.PreviewImageConfirmBox = Box("PreviewImageConfirmBox", t);

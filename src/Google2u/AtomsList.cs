@@ -18,13 +18,13 @@ namespace Google2u
 
 		AtomsList()
 		{
-			Add("obj_farmer", new AtomsListRow { _Type = "OBJECT", _Text = "a dairy farmer", _TextPlural = "dairy farmers", _SubstanceGroup = "people", _FlavourGroup = "rural", _GiveToCloud = true, _Tags = new List<string> { "person" } });
+			Add("obj_farmer", new AtomsListRow { _Type = "OBJECT", _Text = "a turnip farmer", _TextPlural = "turnip farmers", _SubstanceGroup = "people", _FlavourGroup = "rural", _GiveToCloud = true, _Tags = new List<string> { "person" } });
 			Add("obj_cow", new AtomsListRow { _Type = "OBJECT", _Text = "a cow", _TextPlural = "cows", _SubstanceGroup = "animals", _FlavourGroup = "rural", _Count = 2, _ComboDesc = "Cattle" });
 			Add("obj_trousers", new AtomsListRow { _Type = "OBJECT", _TextPlural = "trousers", _SubstanceGroup = "clothes", _FlavourGroup = "home" });
 			Add("obj_sailor", new AtomsListRow { _Type = "OBJECT", _Text = "a sailor", _TextPlural = "sailors", _OwnedPredicateID = "pred_swim", _SubstanceGroup = "people", _FlavourGroup = "sea", _Tags = new List<string> { "person" } });
 			Add("obj_tumbleweed", new AtomsListRow { _Type = "OBJECT", _Text = "a tumbleweed", _TextPlural = "tumbleweeds", _SubstanceGroup = "plants", _FlavourGroup = "desert", _SceneRestricted = "West" });
 			Add("pred_swim", new AtomsListRow { _Type = "PREDICATE", _Text = "who can't swim" });
-			Add("vp_fight", new AtomsListRow { _Type = "VERBPHRASE", _Text = "You fight like" });
+			Add("vp_fight", new AtomsListRow { _Type = "VERBPHRASE", _Text = "You argue like" });
 			Add("vp_smell", new AtomsListRow { _Type = "VERBPHRASE", _Text = "You smell like", _ComboDesc = "Smelly" });
 			Add("vp_dance", new AtomsListRow { _Type = "VERBPHRASE", _Text = "You dance like", _GiveToCloud = true });
 			Add("con_and", new AtomsListRow { _Type = "AND_CONNECTOR", _Text = "and", _GiveToCloud = true });

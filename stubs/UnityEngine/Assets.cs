@@ -105,6 +105,7 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
+		public bool playOnAwake;
 		[NonSerialized] bool playing;
 		[NonSerialized] float startedAt;
 		public bool isPlaying
@@ -117,6 +118,7 @@ namespace UnityEngine
 			playing = true; startedAt = Time.time;
 		}
 		public void Stop() { playing = false; }
+		internal override void EngineEnabled() { if (playOnAwake) Play(); }
 		internal override void EngineDisabled() { playing = false; }
 	}
 
