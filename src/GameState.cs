@@ -46,12 +46,27 @@ public class GameState : MonoBehaviour
 			public List<StageData> CampaignStageData = new List<StageData>();
 			public int UnlockedComebackStage;
 			public int UnlockedComebackStrength;
+
+			/// <summary>
+			/// Marks the campaign stages up to stageIndex as reached: each gets its StageData with
+			/// the opponent of its SingleMode row.
+			/// </summary>
+			public void ReachStage(int stageIndex)
+			{
+				for (int i = CampaignStageData.Count; i <= stageIndex; i++)
+				{
+					StageData stage = new StageData();
+					stage.OpponentGentelmanID = Google2u.SingleMode.Instance.Rows[i]._OpponentID;
+					CampaignStageData.Add(stage);
+				}
+			}
 		}
 
 		public Dictionary<string, GentelmanData> Gentelmans = new Dictionary<string, GentelmanData>();
 
 		/// <summary>
-		/// The fighter's progress, created when missing, with one StageData for each campaign stage.
+		/// The fighter's progress, created when missing. CampaignStageData holds the stages the
+		/// fighter has reached; the first stage is always reached.
 		/// </summary>
 		public GentelmanData GetOrGreateGentelman(string id)
 		{
@@ -61,12 +76,7 @@ public class GameState : MonoBehaviour
 				data = new GentelmanData();
 				Gentelmans.Add(id, data);
 			}
-			for (int i = data.CampaignStageData.Count; i < Google2u.SingleMode.Instance.Rows.Count; i++)
-			{
-				StageData stage = new StageData();
-				stage.OpponentGentelmanID = Google2u.SingleMode.Instance.Rows[i]._OpponentID;
-				data.CampaignStageData.Add(stage);
-			}
+			data.ReachStage(0);
 			return data;
 		}
 	}
@@ -164,10 +174,12 @@ public class GameState : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Prepares campaign stage stageIndex: its scene, its opponent and its condition texts.
+	/// Prepares campaign stage stageIndex: its scene, its opponent and its condition texts, and
+	/// marks it reached by the first fighter.
 	/// </summary>
 	public void SetupScene(int stageIndex)
 	{
+		Data.GetOrGreateGentelman(GameSettings.Instance.GetGentelmanOneId()).ReachStage(stageIndex);
 		Google2u.SingleModeRow row = Google2u.SingleMode.Instance.Rows[stageIndex];
 		GameSettings.Instance.SceneId = row._SceneID;
 		GameSettings.Instance.CurrentCampaignStageIndex = stageIndex;

@@ -61,6 +61,13 @@ public class CampaignTests
 		Assert.Equal(new[] { "ParrotGold", "ParrotDisabled", "ParrotGold" },
 			Find("Stages/Stage1").GetComponentsInChildren<Image>().Where(i => i.name == "Parrot").Select(i => i.sprite.name));
 		Assert.Equal(0f, fresh.rectTransform.anchoredPosition.y);
+		// When the last slot has dropped in, the newly reached stage 2 lights its frame, then opens.
+		StageElement stage2 = Find("Stages/Stage2").GetComponent<StageElement>();
+		Assert.False(Interactable("Stages/Stage2"));
+		Host.Frames(15);
+		Assert.Same(stage2.ActiveFrameSprite, stage2.FrameImage.sprite);
+		Assert.False(Interactable("Stages/Stage2"));
+		Host.Frames(45);
 		Assert.True(Interactable("Stages/Stage2"));
 		Assert.False(Interactable("Stages/Stage3"));
 		Assert.Equal("2x", Text("Stages/MainStage/Content/Parrot/Count"));
@@ -105,17 +112,23 @@ public class CampaignTests
 		Host.Frames(60);
 		Click("Stages/MainStage", 60);
 		Assert.Equal(-1, SingleModeInfoController.Instance.GetCurrentStageElementID());
-		// Sample data: the butler's only own comeback is held, so the all-unlocked line shows.
-		Assert.Equal(new[] { "Golden parrots: 2/9", "All 1 comebacks unlocked" }, InfoRows());
+		// Sample data: he holds 3 comebacks, as many as his own (2 weak, 1 strong): the all-unlocked line shows.
+		Assert.Equal(new[] { "Golden parrots: 2/9", "All 3 comebacks unlocked" }, InfoRows());
 		Assert.True(Find("Stages/MainStage/Content/NewIcon").activeSelf);
 
 		Click("InfoPanels/GentelmanInfo/Rows/Tabs/Weak", 5);
-		Assert.Equal(new[] { "How original.", "???" }, InfoRows());
+		Assert.Equal(new[] { "Sir is too kind.", "???" }, InfoRows());
 		Assert.Equal(new[] { "ComebackOld", "ComebackHidden" }, RowIcons());
 		Click("InfoPanels/GentelmanInfo/Rows/Tabs/Strong", 5);
 		Assert.Equal(new[] { "I shall fetch you a better insult, sir.", "???" }, InfoRows());
 		Assert.Equal(new[] { "ComebackNew", "ComebackHidden" }, RowIcons());
 		Assert.Empty(GameState.Instance.Data.Gentelmans["butler"].FreshUnlockedComebacks["0"].List);
+
+		// A new butler holds one of his two weak comebacks: he is told the parrots the next needs.
+		Open(null);
+		Host.Frames(60);
+		Click("Stages/MainStage", 60);
+		Assert.Equal(new[] { "Golden parrots: 0/9", "Comebacks unlocked: 1/2", "Collect 1 more parrots, and the last comeback is yours" }, InfoRows());
 	}
 
 	[Fact]

@@ -75,7 +75,7 @@ public class DataTests
 		GameState.GameData.GentelmanData loaded = GameState.Instance.Data.Gentelmans["butler"];
 		Assert.True(loaded.CampaignStageData[0].FinishedConditions.Contains(2));
 		Assert.True(loaded.FreshUnlockedComebacks["0"].Contains(1));
-		Assert.Equal("duchess", loaded.CampaignStageData[1].OpponentGentelmanID);
+		Assert.Equal("captain", loaded.CampaignStageData[0].OpponentGentelmanID);
 		Assert.Equal(1, GameState.Instance.GetCurrentStage("butler"));
 	}
 
@@ -119,7 +119,7 @@ public class DataTests
 
 		AtomManager.Instance.ResetPlayerComebacks(0);
 		var held = AtomManager.Instance.CurrentPlayerComebacks[0];
-		Assert.Equal("cb_weak_1", Assert.Single(held[Atom.ComebackStrengthType.WEAK].List).ID);
+		Assert.Equal("cb_butler_weak_1", Assert.Single(held[Atom.ComebackStrengthType.WEAK].List).ID);
 		Assert.Equal("cb_mediocre_1", Assert.Single(held[Atom.ComebackStrengthType.MEDIOCRE].List).ID);
 		Assert.Equal("cb_butler_strong", Assert.Single(held[Atom.ComebackStrengthType.STRONG].List).ID);
 	}

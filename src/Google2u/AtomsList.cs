@@ -6,7 +6,7 @@ namespace Google2u
 	/// <summary>
 	/// Every atom a sentence is built from. Sample data written for this project: atoms of every
 	/// type, a plural-only object, finishers with and without an alternative text, and comebacks
-	/// of each strength, two of them restricted to one fighter.
+	/// of each strength, some restricted to one fighter (three to the butler).
 	/// </summary>
 	public sealed class AtomsList
 	{
@@ -36,6 +36,8 @@ namespace Google2u
 			Add("fin_indeed", new AtomsListRow { _Type = "FINISHER", _Text = "indeed.", _FinisherValue = 1.5f });
 			Add("fail_erm", new AtomsListRow { _Type = "FAIL", _Text = "Erm..." });
 			Add("cb_duchess_weak", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "How terribly common.", _FinisherValue = 1.5f, _GentlemanRestricted = "duchess" });
+			Add("cb_butler_weak_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "Sir is too kind.", _FinisherValue = 1.5f, _GentlemanRestricted = "butler" });
+			Add("cb_butler_weak_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "I shall make a note of it.", _FinisherValue = 1.5f, _GentlemanRestricted = "butler" });
 			Add("cb_weak_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "How original.", _FinisherValue = 1f });
 			Add("cb_weak_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "Is that all?", _FinisherValue = 1f });
 			Add("cb_mediocre_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "MEDIOCRE_COMEBACK", _Text = "I've heard better from a parrot.", _FinisherValue = 2f });
