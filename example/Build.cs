@@ -12,6 +12,17 @@ public static class Build
 		return go;
 	}
 
+	/// <summary>The scene's camera with its CameraController and post-process material.</summary>
+	public static CameraController Camera()
+	{
+		GameObject go = new GameObject("Main Camera");
+		go.AddComponent<UnityEngine.Camera>();
+		CameraController camera = go.AddComponent<CameraController>();
+		camera.FadeTime = 1f;
+		camera.PostprocessMaterial = new Material();
+		return camera;
+	}
+
 	public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
 
 	/// <summary>An object with an Image and a Button (or a Button-derived T).</summary>

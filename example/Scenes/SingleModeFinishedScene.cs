@@ -11,11 +11,7 @@ public static class SingleModeFinishedScene
 	[SceneBuilder("singlemodefinished")]
 	public static void Create()
 	{
-		GameObject cameraGo = new GameObject("Main Camera");
-		cameraGo.AddComponent<Camera>();
-		CameraController camera = cameraGo.AddComponent<CameraController>();
-		camera.FadeTime = 1f;
-		camera.PostprocessMaterial = new Material();
+		Build.Camera();
 
 		GameObject canvasGo = Build.Obj("Canvas");
 		Build.Add<Canvas>(canvasGo);

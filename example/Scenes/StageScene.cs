@@ -14,11 +14,7 @@ public static class StageScene
 	{
 		string stage = Application.loadedLevelName;
 
-		GameObject cameraGo = new GameObject("Main Camera");
-		cameraGo.AddComponent<Camera>();
-		CameraController camera = cameraGo.AddComponent<CameraController>();
-		camera.FadeTime = 1f;
-		camera.PostprocessMaterial = new Material();
+		Build.Camera();
 
 		CanvasController canvas = BuildCanvas();
 

@@ -10,11 +10,7 @@ public static class WinLoseScene
 	[SceneBuilder("winlose")]
 	public static void Create()
 	{
-		GameObject cameraGo = new GameObject("Main Camera");
-		cameraGo.AddComponent<Camera>();
-		CameraController camera = cameraGo.AddComponent<CameraController>();
-		camera.FadeTime = 1f;
-		camera.PostprocessMaterial = new Material();
+		Build.Camera();
 
 		GameObject canvasGo = Build.Obj("Canvas");
 		Build.Add<Canvas>(canvasGo);
