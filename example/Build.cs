@@ -23,6 +23,14 @@ public static class Build
 		return camera;
 	}
 
+	/// <summary>The screen's canvas with its CanvasController.</summary>
+	public static CanvasController Canvas()
+	{
+		GameObject go = Obj("Canvas");
+		Add<UnityEngine.Canvas>(go);
+		return Add<CanvasController>(go);
+	}
+
 	public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
 
 	/// <summary>An object with an Image and a Button (or a Button-derived T).</summary>

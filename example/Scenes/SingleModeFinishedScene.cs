@@ -13,10 +13,7 @@ public static class SingleModeFinishedScene
 	{
 		Build.Camera();
 
-		GameObject canvasGo = Build.Obj("Canvas");
-		Build.Add<Canvas>(canvasGo);
-		Build.Add<CanvasController>(canvasGo);
-		Transform canvas = canvasGo.transform;
+		Transform canvas = Build.Canvas().transform;
 
 		GameObject controllerGo = new GameObject("SingleModeFinishedController");
 		SingleModeFinishedController c = controllerGo.AddComponent<SingleModeFinishedController>();

@@ -12,10 +12,7 @@ public static class SingleModeInfoScene
 	{
 		Build.Camera();
 
-		GameObject canvasGo = Build.Obj("Canvas");
-		Build.Add<Canvas>(canvasGo);
-		Build.Add<CanvasController>(canvasGo);
-		Transform canvas = canvasGo.transform;
+		Transform canvas = Build.Canvas().transform;
 
 		GameObject controllerGo = new GameObject("SingleModeInfoController");
 		SingleModeInfoController c = controllerGo.AddComponent<SingleModeInfoController>();

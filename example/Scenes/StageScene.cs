@@ -63,10 +63,8 @@ public static class StageScene
 
 	static CanvasController BuildCanvas()
 	{
-		GameObject go = Build.Obj("Canvas");
-		Build.Add<Canvas>(go);
-		CanvasController canvas = Build.Add<CanvasController>(go);
-		Transform t = go.transform;
+		CanvasController canvas = Build.Canvas();
+		Transform t = canvas.transform;
 
 		GameObject menu = Build.Obj("InGameMenu", t);
 		canvas.Menu = (RectTransform)menu.transform;

@@ -12,10 +12,7 @@ public static class WinLoseScene
 	{
 		Build.Camera();
 
-		GameObject canvasGo = Build.Obj("Canvas");
-		Build.Add<Canvas>(canvasGo);
-		Build.Add<CanvasController>(canvasGo);
-		Transform canvas = canvasGo.transform;
+		Transform canvas = Build.Canvas().transform;
 
 		RectTransform labels = (RectTransform)Build.Obj("Labels", canvas).transform;
 		MenuLayout layout = Build.Add<MenuLayout>(Build.Obj("Header", labels));

@@ -15,10 +15,8 @@ public static class WorkshopEditorScene
 	[SceneBuilder("workshopeditor")]
 	public static void Create()
 	{
-		GameObject canvasGo = Build.Obj("Canvas");
-		Build.Add<Canvas>(canvasGo);
-		CanvasController canvas = Build.Add<CanvasController>(canvasGo);
-		Transform t = canvasGo.transform;
+		CanvasController canvas = Build.Canvas();
+		Transform t = canvas.transform;
 
 		GameObject editorGo = Build.Obj("Editor", t);
 		WorkshopEditorController editor = Build.Add<WorkshopEditorController>(editorGo);
