@@ -24,7 +24,6 @@ public class WorkshopController : MonoBehaviour
 
     public enum EModSource
     {
-        LOCAL,
         MAX_COUNT
     }
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace Google2u
@@ -52,12 +51,6 @@ namespace Google2u
 		{
 			rowNamesList.Add(id);
 			Rows.Add(row);
-		}
-
-		public AtomsListRow GetRow(string rowName)
-		{
-			int index = Array.IndexOf(rowNames, rowName);
-			return index < 0 ? null : Rows[index];
 		}
 	}
 }

@@ -10,7 +10,6 @@ namespace Google2u
 	{
 		public static readonly ComebacksUnlock Instance = new ComebacksUnlock();
 
-		public string[] rowNames = { "Level1", "Level2" };
 		public List<ComebacksUnlockRow> Rows = new List<ComebacksUnlockRow>
 		{
 			new ComebacksUnlockRow(0, 1, 2),

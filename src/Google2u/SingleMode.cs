@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace Google2u
@@ -18,11 +17,5 @@ namespace Google2u
 			new SingleModeRow("Nursing", "duchess", "Win the duel", "Use a comeback", "Win in under three minutes"),
 			new SingleModeRow("Zombie", "professor", "Win the duel", "Score a cliffhanger", "Win with a strong comeback"),
 		};
-
-		public SingleModeRow GetRow(string rowName)
-		{
-			int index = Array.IndexOf(rowNames, rowName);
-			return index < 0 ? null : Rows[index];
-		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the platform's achievement and leaderboard service (Steam stats): it only records
-// the achievements granted and the ranking requests made, so the host and tests can read them.
+// the achievements granted, so the host and tests can read them.
 using System.Collections.Generic;
 
 namespace Achievements
@@ -7,7 +7,6 @@ namespace Achievements
 	public static class AchievementService
 	{
 		public static List<string> Unlocked = new List<string>();
-		public static int RankingRequests;
 
 		public static void Unlock(string name)
 		{
@@ -19,7 +18,6 @@ namespace Achievements
 
 		public static void RequestGlobalRankingPlace()
 		{
-			RankingRequests++;
 		}
 	}
 }

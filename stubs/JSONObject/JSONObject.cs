@@ -16,7 +16,6 @@ public class JSONObject
 
 	public string str { get { return e.ValueKind == JsonValueKind.String ? e.GetString() : null; } }
 	public bool b { get { return e.ValueKind == JsonValueKind.True; } }
-	public float n { get { return e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : 0f; } }
 
 	public long i
 	{

@@ -1,7 +1,7 @@
 // Stand-in for Photon networking (PUN classic): no network; RPCs go into an outbox the host and tests read.
 using System.Collections.Generic;
 
-public enum PhotonTargets { All, Others, MasterClient }
+public enum PhotonTargets { Others }
 
 public static class PhotonNetwork
 {
@@ -11,7 +11,6 @@ public static class PhotonNetwork
 	public class SentRpc
 	{
 		public string Method;
-		public PhotonTargets Target;
 		public object[] Args;
 	}
 }

@@ -7,7 +7,7 @@ public class PhotonView : MonoBehaviour
 {
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
-		PhotonNetwork.Outbox.Add(new PhotonNetwork.SentRpc { Method = methodName, Target = target, Args = parameters });
+		PhotonNetwork.Outbox.Add(new PhotonNetwork.SentRpc { Method = methodName, Args = parameters });
 	}
 
 	/// <summary>Stand-in only: invokes the [PunRPC] method of that name on the components of this object.</summary>

@@ -20,8 +20,6 @@ namespace Rewired
 		public static void SetJoysticks(int player, int count) { Get(player).controllers.joystickCount = count; }
 		/// <summary>GetButtonDown and GetButton are true during the next frame.</summary>
 		public static void Press(int player, string action) { Get(player).Pressed.Add(action); }
-		public static void Hold(int player, string action) { Get(player).Held.Add(action); }
-		public static void Release(int player, string action) { Get(player).Held.Remove(action); }
 
 		/// <summary>The axis keeps this value until changed.</summary>
 		public static void SetAxis(int player, string axis, float v)

@@ -1,13 +1,12 @@
 // Stands in for UnityEngine's assets and render/audio components: Texture2D, Sprite, Material, AudioClip/AudioSource, Camera, Canvas, CanvasGroup, SpriteRenderer, Graphics.
 using System;
-using System.Collections.Generic;
 using StbImageSharp;
 
 namespace UnityEngine
 {
 	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum FilterMode { Bilinear }
+	public enum TextureWrapMode { Clamp }
 	public enum SpriteMeshType { FullRect, Tight }
 
 	public class Texture : Object
@@ -67,19 +66,16 @@ namespace UnityEngine
 		public Rect rect { get; private set; }
 		public Texture2D texture { get; private set; }
 		public Rect textureRect { get { return rect; } }
-		public Vector2 pivot { get; private set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+			return new Sprite { texture = texture, rect = rect };
 		}
 	}
 
 	public class Material : Object
 	{
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
+		public void SetFloat(string name, float value) { }
 	}
 
 	public static class Graphics
@@ -90,12 +86,11 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length { get { return frequency == 0 ? 0 : (float)samples / frequency; } }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
@@ -117,7 +112,6 @@ namespace UnityEngine
 			if (!isActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; }
 			playing = true; startedAt = Time.time;
 		}
-		public void Stop() { playing = false; }
 		internal override void EngineEnabled() { if (playOnAwake) Play(); }
 		internal override void EngineDisabled() { playing = false; }
 	}
@@ -142,7 +136,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 	}
 
 	public class SpriteRenderer : Renderer

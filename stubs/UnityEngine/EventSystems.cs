@@ -15,7 +15,7 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
+		public enum InputButton { Left }
 		public InputButton button;
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}

@@ -111,7 +111,6 @@ namespace UnityEngine
 		public static void ReleaseKey(KeyCode k) { keysHeld.Remove(k); }
 		public static void SetMouse(float x, float y) { Input.mousePositionField = new Vector3(x, y, 0); Input.mousePresentField = true; }
 		public static void PressMouse(int button) { mouse[button] = true; }
-		public static void SetScroll(float x, float y) { scroll = new Vector2(x, y); }
 		public static void SetTouchCount(int n) { Input.touchCountField = n; }
 		public static void SetScreen(int w, int h) { Screen.width = w; Screen.height = h; }
 

@@ -140,7 +140,7 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+		public enum Direction { LeftToRight }
 		public class SliderEvent : UnityEvent<float> { }
 		public SliderEvent onValueChanged = new SliderEvent();
 		public float minValue = 0f, maxValue = 1f;
@@ -159,7 +159,6 @@ namespace UnityEngine.UI
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[SerializeField] string m_Text = "";
 		[SerializeField] Text m_TextComponent;
-		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		[Obsolete] public OnChangeEvent onValueChange { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
 		public bool isFocused { get { return EventSystem.current && EventSystem.current.currentSelectedGameObject == gameObject; } }
