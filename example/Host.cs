@@ -27,15 +27,14 @@ public static class Host
 			}
 	}
 
-	/// <summary>Destroys everything (persistent objects too), clears pads, tweens and the network outbox.</summary>
+	/// <summary>Destroys everything (persistent objects too), clears pads, tweens, the network's room and outbox.</summary>
 	public static void Reset()
 	{
 		Register();
 		StandInEngine.ResetWorld();
 		Rewired.StandInPads.Reset();
 		LeanTween.reset();
-		PhotonNetwork.Outbox.Clear();
-		PhotonNetwork.isMasterClient = true;
+		PhotonNetwork.StandInReset();
 		persistentBuilt = false;
 	}
 
@@ -81,6 +80,7 @@ public static class Host
 					if (net == null) return "no net controller";
 					net.GetComponent<PhotonView>().Receive(w[1], w.Skip(2).Select(Arg).ToArray());
 					return "";
+				case "peer": PhotonNetwork.StandInPeer(w[1]); return "";
 				default: return "unknown command: " + w[0];
 			}
 		}
@@ -123,7 +123,7 @@ public static class Host
 		return path;
 	}
 
-	/// <summary>Active objects by path with their texts, sprites, values, non-interactable state; then the selected object.</summary>
+	/// <summary>Active objects by path with their texts, sprites, values, non-interactable state; then the selected object and the calls sent.</summary>
 	public static string Dump()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -147,6 +147,11 @@ public static class Host
 		}
 		GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
 		sb.Append("selected: ").Append(selected != null ? PathOf(selected) : "none").Append('\n');
+
+		// the network calls sent since the last dump
+		foreach (PhotonNetwork.SentRpc rpc in PhotonNetwork.Outbox)
+			sb.Append("sent: ").Append(rpc.Method).Append(' ').Append(string.Join(" ", rpc.Args)).Append('\n');
+		PhotonNetwork.Outbox.Clear();
 		return sb.ToString();
 	}
 }

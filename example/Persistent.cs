@@ -20,6 +20,7 @@ public static class Persistent
 		settings.AddComponent<AtomManager>();
 		settings.AddComponent<WorkshopController>();
 		settings.AddComponent<OSAnimationManager>();
+		settings.AddComponent<OSNetController>();
 		settings.SetActive(true);
 
 		GameObject events = Root("EventSystem");

@@ -202,5 +202,6 @@ public class GameSettings : MonoBehaviour
 		WinLosePlayerLeft = false;
 		WinLosePlayerLeftInGame = false;
 		NetWins = new int[2];
+		MyNetGentelmanId = OpponentNetGentelmanId = null;
 	}
 }

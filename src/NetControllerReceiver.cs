@@ -45,6 +45,19 @@ public class NetControllerReceiver : MonoBehaviour
 		WinLoseController.Instance.OnRemoteSetRandomScene(sceneId);
 	}
 
+	/// <summary>
+	/// The opponent's fighter, and the stage when the master chose it; the selection screen goes on.
+	/// </summary>
+	[PunRPC]
+	public void OnOpponentChoice(string gentelmanId, string sceneId)
+	{
+		GameSettings.Instance.OpponentNetGentelmanId = gentelmanId;
+		if (GameSettings.Instance.NetGentelmanIndex == 1)
+			GameSettings.Instance.SceneId = sceneId;
+		if (NewSelectionController.Instance)
+			NewSelectionController.Instance.OnOnlineChoice();
+	}
+
 	[PunRPC]
 	public void OnOpponentState(string matchVer)
 	{

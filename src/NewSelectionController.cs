@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The selection screen: the first player's fighter, then in a local versus game the second
-/// player's fighter and the stage; each can show its info panel.
+/// player's fighter and the stage (online: this player's fighter, and the stage on the master);
+/// each can show its info panel.
 /// </summary>
 public class NewSelectionController : MonoBehaviour
 {
@@ -131,10 +132,14 @@ public class NewSelectionController : MonoBehaviour
 			State = WithInfo(false);
 		}
 		wheeler.SelectionApproved = true;
+		bool online = GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER;
 		if (State == SelectionState.SCENE)
 		{
 			GameSettings.Instance.SceneId = id;
-			GameState.Instance.LoadScene();
+			if (online)
+				SendOnlineChoice();
+			else
+				GameState.Instance.LoadScene();
 			return;
 		}
 		wheeler.GetSelected().GentelmanAnimator.OnSelectAndApprove();
@@ -146,11 +151,15 @@ public class NewSelectionController : MonoBehaviour
 		LeanTween.delayedCall(gameObject, ApproveTime, delegate
 		{
 			wheeler.SelectionApproved = false;
-			if (first && GameSettings.Instance.GameType != GameSettings.EGameType.LOCAL_MULTIPLAYER)
+			if (online && GameSettings.Instance.NetGentelmanIndex == 1)
+			{
+				SendOnlineChoice();
+			}
+			else if (first && GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
 			{
 				GameSettings.Instance.LoadScene("singlemodeinfo");
 			}
-			else if (first)
+			else if (first && !online)
 			{
 				State = SelectionState.GENTELMAN_2;
 				wheeler.ShowGentelmen(true);
@@ -161,6 +170,31 @@ public class NewSelectionController : MonoBehaviour
 				wheeler.ShowScenes();
 			}
 		});
+	}
+
+	/// <summary>
+	/// Online: sends this player's fighter and stage in one call (the guest's stage is not used).
+	/// </summary>
+	void SendOnlineChoice()
+	{
+		GameSettings settings = GameSettings.Instance;
+		settings.MyNetGentelmanId = settings.GetGentelmanOneId(false);
+		settings.GetNetController().GetComponent<PhotonView>().RPC("OnOpponentChoice", PhotonTargets.Others, settings.MyNetGentelmanId, settings.SceneId);
+		OnOnlineChoice();
+	}
+
+	/// <summary>
+	/// Online: once both choices are known, the stage loads with the master's fighter in slot one.
+	/// </summary>
+	public void OnOnlineChoice()
+	{
+		GameSettings settings = GameSettings.Instance;
+		string my = settings.MyNetGentelmanId, opponent = settings.OpponentNetGentelmanId;
+		if (my == null || opponent == null)
+			return;
+		settings.SetGentelmanOneId(settings.NetGentelmanIndex == 0 ? my : opponent);
+		settings.SetGentelmanTwoId(settings.NetGentelmanIndex == 0 ? opponent : my);
+		GameState.Instance.LoadScene();
 	}
 
 	/// <summary>

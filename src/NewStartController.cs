@@ -33,6 +33,14 @@ public class NewStartController : MonoBehaviour
 			OnFadedOut();
 	}
 
+	/// <summary>
+	/// Online entry: the joining screen.
+	/// </summary>
+	public void OnOnline()
+	{
+		LoadScene("multijoining");
+	}
+
 	public void OnFadedOut()
 	{
 		GameSettings.Instance.LoadScene(SceneToLoad);

@@ -1,17 +1,23 @@
+using UnityEngine;
+
 /// <summary>
-/// The online session's state as the game tracks it; the network layer reports into it.
+/// The online session's state as the game tracks it, on a kept object: it connects, joins the room
+/// (or makes it when there is none) and follows the network's callbacks.
 /// </summary>
-public class OSNetController
+public class OSNetController : MonoBehaviour
 {
 	static OSNetController Instance;
 
 	public bool Connected;
 	public int PlayersInRoom;
 
+	void Awake()
+	{
+		Instance = this;
+	}
+
 	public static OSNetController Get()
 	{
-		if (Instance == null)
-			Instance = new OSNetController();
 		return Instance;
 	}
 
@@ -20,8 +26,50 @@ public class OSNetController
 		return Get().Connected && Get().PlayersInRoom == 2;
 	}
 
+	public void Connect()
+	{
+		PhotonNetwork.ConnectUsingSettings("1");
+	}
+
+	void OnConnectedToMaster()
+	{
+		Connected = true;
+		PhotonNetwork.JoinRandomRoom();
+	}
+
+	void OnPhotonRandomJoinFailed()
+	{
+		PhotonNetwork.CreateRoom(null);
+	}
+
+	void OnJoinedRoom()
+	{
+		PlayersInRoom = PhotonNetwork.room.PlayerCount;
+	}
+
+	void OnPhotonPlayerConnected()
+	{
+		PlayersInRoom++;
+	}
+
+	/// <summary>
+	/// The other player left the room: the screen shown (or the fight) hears it.
+	/// </summary>
+	void OnPhotonPlayerDisconnected()
+	{
+		PlayersInRoom--;
+		if (GameController.GCInstance)
+			GameController.GCInstance.OnOpponentAbandoned(GameBaseController.Instance != null);
+	}
+
+	void OnConnectionFail()
+	{
+		OnConnectionLost();
+	}
+
 	public void Disconnect()
 	{
+		PhotonNetwork.Disconnect();
 		Connected = false;
 		PlayersInRoom = 0;
 	}

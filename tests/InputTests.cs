@@ -85,7 +85,7 @@ public class InputTests
 		StandInEngine.HoldKey(KeyCode.DownArrow);
 		Assert.Equal(1, Moves(25));
 		Assert.Equal("Canvas/Buttons/Story", SelectedPath);
-		Assert.Equal(3, Moves(35));
+		Assert.Equal(4, Moves(45));
 		StandInEngine.ReleaseKey(KeyCode.DownArrow);
 		Host.Frames(1);
 		Assert.Equal("Canvas/Buttons/Quit", SelectedPath);

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using WL = WinLoseController;
 
-/// <summary>The results screen (jobs J21a-J21e), driven from the "winlose" scene.</summary>
+/// <summary>The results screen (jobs J21a-J21e): online sessions started from the menu, the other machine played by `peer` and `net`.</summary>
 public class WinLoseTests
 {
 	const string Buttons = "Canvas/Buttons/";
@@ -16,42 +15,50 @@ public class WinLoseTests
 	static string TextAt(string path) { return Host.Find(path).GetComponent<Text>().text; }
 	static string SpriteAt(string path) { return Host.Find(path).GetComponent<Image>().sprite.name; }
 	static bool Interactable(string button) { return Host.Find(Buttons + button).GetComponent<Button>().interactable; }
-	static List<string> Sent() { return PhotonNetwork.Outbox.Select(rpc => rpc.Method).ToList(); }
+	static string Dump() { return Host.Run("dump"); }
+	static string Level { get { return Application.loadedLevelName; } }
 
 	static void Fresh()
 	{
 		World.Fresh();
-		Host.Load("multijoining");
+		Host.Load("menu");
 		Settings.SceneId = "Nursing";
 		Settings.StartWithFadeIn = true;
 	}
 
-	/// <summary>What an online fight leaves: both fighters, the result, a room of two, the net controller.</summary>
-	static void Online(bool master, WL.WinLoseFinalWinner winner)
+	/// <summary>menu, Online, the opponent in the room (there first when this machine is the guest); butler
+	/// (and Nursing on the master) chosen, the opponent's captain (and West) received: the stage loads.</summary>
+	static void Online(bool master)
 	{
-		Fresh();
-		PhotonNetwork.isMasterClient = master;
-		OSNetController.Get().Connected = true;
-		OSNetController.Get().PlayersInRoom = 2;
-		Settings.GameType = GameSettings.EGameType.MULTIPLAYER;
-		Settings.MyNetGentelmanId = "butler";
-		Settings.OpponentNetGentelmanId = "captain";
-		Settings.FinalWinner = winner;
-		Settings.WinLoseType = winner == WL.WinLoseFinalWinner.ME ? WL.WinLose.MULTIPLAYER_WIN : WL.WinLose.MULTIPLAYER_LOSE;
-		GameObject net = new GameObject("NetController", typeof(PhotonView), typeof(NetControllerReceiver));
-		Object.DontDestroyOnLoad(net);
-		Settings.NetController = net;
+		World.Fresh();
+		Host.Load("menu");
+		Host.Frames(70);
+		if (!master) Host.Run("peer join");
+		Click("Canvas/Buttons/Online", 30);
+		if (master) Assert.Contains("Canvas/Waiting text=\"Waiting for an opponent...\"", Dump());
+		Host.Run("peer join");
+		Host.Frames(2);
+		Assert.Equal("newselection", Level);
+		Click("Canvas/ButtonRight", 60);
+		if (master) { Click("Canvas/Frame/Right", 30); Click("Canvas/ButtonRight", 30); }
+		Assert.Contains("sent: OnOpponentChoice butler " + (master ? "Nursing" : "West"), Dump());
+		Host.Run("net OnOpponentChoice captain West");
+		Host.Frames(2);
+		Assert.Equal(master ? "nursing" : "west", Level);
 	}
 
-	static void Show()
+	/// <summary>The fight ends (this machine wins or not) and the results screen shows.</summary>
+	static void End(bool win)
 	{
-		Host.Load("winlose");
-		Host.Frames(90);
+		GameBaseController.Instance.EndFight(win == (Settings.NetGentelmanIndex == 0) ? 0 : 1);
+		for (int i = 0; i < 300 && Level != "winlose"; i++) Host.Frames(1);
+		Host.Frames(2);
+		Click("LoadingScreen/Content/CloseButton", 90);
 	}
 
-	static void Click(string button, int frames = 120)
+	static void Click(string path, int frames = 120)
 	{
-		Host.Run("click " + Buttons + button);
+		Host.Run("click " + (path.Contains("/") ? path : Buttons + path));
 		Host.Frames(frames);
 	}
 
@@ -60,13 +67,14 @@ public class WinLoseTests
 	{
 		Fresh();
 		Settings.WinLoseType = WL.WinLose.SINGLE_LOSE;
-		Show();
+		Host.Load("winlose");
+		Host.Frames(90);
 		Assert.Equal("Stage 1/3", TextAt(Header + "Label"));
 		Assert.Equal("You Lose", TextAt(Header + "Subtitle"));
 		Assert.Equal("ParrotLose", SpriteAt("Canvas/WinLoseImage"));
 		Assert.False(Host.Find(Buttons + "Rematch").activeSelf);
 		Click("Continue");
-		Assert.Equal("nursing", Application.loadedLevelName);
+		Assert.Equal("nursing", Level);
 	}
 
 	[Fact]
@@ -74,121 +82,137 @@ public class WinLoseTests
 	{
 		Fresh();
 		Settings.WinLoseType = WL.WinLose.SINGLE_LOSE;
-		Show();
+		Host.Load("winlose");
+		Host.Frames(90);
 		Click("Back");
-		Assert.Equal("singlemodeinfo", Application.loadedLevelName);
+		Assert.Equal("singlemodeinfo", Level);
 	}
 
 	[Fact]
-	public void OnlineResultShowsBothFightersAndSendsMyState()
+	public void J21b_OnlineFightEndsOnMyResultWithTheSessionsWins()
 	{
-		Online(false, WL.WinLoseFinalWinner.ME);
-		Show();
+		Online(true);
+		Assert.Equal("captain", Settings.GetGentelmanTwoId());
+		End(true);
 		Assert.Equal("You Win!", TextAt(Header + "Label"));
 		Assert.Equal("ParrotWin", SpriteAt("Canvas/WinLoseImage"));
-		// Not the master: slot one is the opponent's fighter, and my win counts on slot two.
-		Assert.Equal("Captain", SpriteAt("Canvas/LeftPortrait/Image"));
-		Assert.Equal("Butler", SpriteAt("Canvas/RightPortrait/Image"));
-		Assert.Equal("0", TextAt("Canvas/LeftPortrait/MultiStat/Wins"));
-		Assert.Equal("1", TextAt("Canvas/RightPortrait/MultiStat/Wins"));
-		Assert.Equal(new[] { "OnOpponentState" }, Sent());
+		Assert.Equal("Butler", SpriteAt("Canvas/LeftPortrait/Image"));
+		Assert.Equal("Captain", SpriteAt("Canvas/RightPortrait/Image"));
+		Assert.Equal("1", TextAt("Canvas/LeftPortrait/MultiStat/Wins"));
+		Assert.Equal("0", TextAt("Canvas/RightPortrait/MultiStat/Wins"));
+		Assert.Contains("sent: OnOpponentState 1.0", Dump());
 	}
 
 	[Fact]
-	public void RematchWaitsForTheOpponentThenReloadsTheStage()
+	public void GuestPlaysSlotTwoOnTheMastersStage()
 	{
-		Online(true, WL.WinLoseFinalWinner.OPPONENT);
-		Show();
+		Online(false);
+		Assert.Equal("captain", Settings.GetGentelmanOneId());
+		End(true);
+		Assert.Equal("Captain", SpriteAt("Canvas/LeftPortrait/Image"));
+		Assert.Equal("0", TextAt("Canvas/LeftPortrait/MultiStat/Wins"));
+		Assert.Equal("1", TextAt("Canvas/RightPortrait/MultiStat/Wins"));
+	}
+
+	[Fact]
+	public void J21c_RematchWaitsForTheOpponentThenReloadsTheStage()
+	{
+		Online(true);
+		End(false);
 		Assert.Equal("ParrotLose", SpriteAt("Canvas/WinLoseImage"));
 		Click("Rematch", 30);
-		Assert.Contains("OnRematch", Sent());
+		Assert.Contains("sent: OnRematch False", Dump());
 		Assert.False(Interactable("RandomRematch"));
-		Assert.Equal("winlose", Application.loadedLevelName);
-		Host.Run("net OnRematch false");
+		Assert.Equal("winlose", Level);
+		Host.Run("net OnRematch true");
 		Host.Frames(120);
-		Assert.Equal("nursing", Application.loadedLevelName);
+		Assert.Equal("nursing", Level);
 	}
 
 	[Fact]
 	public void RematchReceivedBeforeTheScreenStartsOnTheClick()
 	{
-		Online(true, WL.WinLoseFinalWinner.ME);
+		Online(true);
 		Host.Run("net OnRematch false");
-		Show();
+		End(true);
 		Assert.False(Interactable("RandomRematch"));
 		Click("Rematch");
-		Assert.Equal("nursing", Application.loadedLevelName);
+		Assert.Equal("nursing", Level);
 	}
 
 	[Fact]
-	public void MasterPicksARandomSceneBothMayPlay()
+	public void J21d_MasterPicksARandomSceneBothMayPlay()
 	{
-		Online(true, WL.WinLoseFinalWinner.ME);
-		Settings.SceneId = "West";
+		Online(true);
 		Settings.CurrentMatchVer = "2.0";
 		Settings.MatchVerDiffDesc = new List<GameSettings.MatchVerDesc>
 		{
-			new GameSettings.MatchVerDesc { ForMatchVer = "1.0", NewScenes = new List<string> { "West", "Nursing" } },
+			new GameSettings.MatchVerDesc { ForMatchVer = "1.0", NewScenes = new List<string> { "West", "Whitehouse" } },
 			new GameSettings.MatchVerDesc { ForMatchVer = "2.0", NewScenes = new List<string> { "Zombie" } },
 		};
 		Host.Run("net OnOpponentState 1.0");
-		Show();
+		End(true);
 		Click("RandomRematch", 30);
-		Assert.Contains("OnRandomRematch", Sent());
+		Assert.Contains("sent: OnRandomRematch", Dump());
 		Assert.False(Interactable("Rematch"));
-		Host.Run("net OnRandomRematch {\"List\":[\"Zombie\",\"Nursing\"]} false");
+		Host.Run("net OnRandomRematch {\"List\":[\"Zombie\",\"Whitehouse\"]} false");
 		Host.Frames(120);
-		Assert.Equal(new object[] { "Nursing" }, PhotonNetwork.Outbox.Last(rpc => rpc.Method == "OnSetRandomScene").Args);
-		Assert.Equal("nursing", Application.loadedLevelName);
+		Assert.Contains("sent: OnSetRandomScene Whitehouse", Dump());
+		Assert.Equal("whitehouse", Level);
 	}
 
 	[Fact]
-	public void OtherSideLoadsTheSceneItReceives()
+	public void GuestLoadsTheRandomSceneItReceives()
 	{
-		Online(false, WL.WinLoseFinalWinner.ME);
-		Show();
+		Online(false);
+		End(true);
 		Click("RandomRematch", 30);
 		Host.Run("net OnRandomRematch {\"List\":[\"West\"]} false");
 		Host.Frames(60);
-		Assert.Equal("winlose", Application.loadedLevelName);
+		Assert.Equal("winlose", Level);
 		Host.Run("net OnSetRandomScene Zombie");
 		Host.Frames(120);
-		Assert.Equal("zombie", Application.loadedLevelName);
-		Assert.DoesNotContain("OnSetRandomScene", Sent());
+		Assert.Equal("zombie", Level);
+		Assert.DoesNotContain("OnSetRandomScene", Dump());
 	}
 
 	[Fact]
-	public void OpponentLeavingDisablesRematchAndBackLeavesQuietly()
+	public void J21e_OpponentLeavingOrALostConnectionEndsTheSession()
 	{
-		Online(true, WL.WinLoseFinalWinner.ME);
-		Show();
-		Host.Run("net OnPlayerLeft false");
+		Online(true);
+		End(true);
+		Host.Run("peer leave");
 		Assert.False(Interactable("Rematch"));
 		Assert.False(Interactable("RandomRematch"));
 		Assert.True(Host.Find(Buttons + "LeaveState").activeSelf);
 		Click("Back");
-		Assert.DoesNotContain("OnPlayerLeft", Sent());
-		Assert.Equal("multijoining", Application.loadedLevelName);
+		Assert.DoesNotContain("OnPlayerLeft", Dump());
+		Assert.Contains("Waiting for an opponent", Dump());
+
+		Host.Run("peer join");
+		Host.Frames(2);
+		Assert.Equal("newselection", Level);
 	}
 
 	[Fact]
-	public void BackTellsTheOpponentAndDisconnects()
+	public void BackTellsTheOpponentAndOpensTheJoiningScreen()
 	{
-		Online(true, WL.WinLoseFinalWinner.ME);
-		Show();
-		Click("Back");
-		Assert.Contains("OnPlayerLeft", Sent());
-		Assert.False(OSNetController.IsConnectedInRoomAndTwoPlayers());
+		Online(true);
+		End(true);
+		Click("Back", 20);
+		Assert.Contains("sent: OnPlayerLeft False", Dump());
+		Host.Run("peer leave");
+		Host.Frames(60);
 		Assert.Null(Settings.GetNetController());
-		Assert.Equal("multijoining", Application.loadedLevelName);
+		Assert.Contains("Waiting for an opponent", Dump());
 	}
 
 	[Fact]
-	public void DisconnectDisablesRematch()
+	public void LostConnectionDisablesRematch()
 	{
-		Online(true, WL.WinLoseFinalWinner.ME);
-		Show();
-		OSNetController.Get().OnConnectionLost();
+		Online(false);
+		End(true);
+		Host.Run("peer lost");
 		Assert.False(Interactable("Rematch"));
 		Assert.True(Host.Find(Buttons + "LeaveState").activeSelf);
 	}
@@ -196,14 +220,14 @@ public class WinLoseTests
 	[Fact]
 	public void LeaveDuringTheHideReloadsWithTheDisconnectedLabel()
 	{
-		Online(true, WL.WinLoseFinalWinner.ME);
-		Show();
+		Online(true);
+		End(true);
 		Click("Rematch", 30);
 		Host.Run("net OnRematch false");
 		Host.Frames(5);
 		Host.Run("net OnPlayerLeft false");
 		Host.Frames(120);
-		Assert.Equal("winlose", Application.loadedLevelName);
+		Assert.Equal("winlose", Level);
 		Assert.Equal("Disconnected", TextAt(Header + "Label"));
 		Host.Run("click LoadingScreen/Content/CloseButton");
 		Host.Frames(90);
@@ -214,9 +238,9 @@ public class WinLoseTests
 	[Fact]
 	public void OpponentLeftInTheFightIsMyWin()
 	{
-		Online(true, WL.WinLoseFinalWinner.OPPONENT);
+		Online(true);
 		Host.Run("net OnPlayerLeft true");
-		Show();
+		End(false);
 		Assert.Equal("You Win!", TextAt(Header + "Label"));
 		Assert.False(Interactable("RandomRematch"));
 	}

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The main menu: the start controller with its splash, a column of menu buttons (story, versus,
-/// workshop, quit), a volume slider row and the quit confirm box.
+/// online, workshop, quit), a volume slider row and the quit confirm box.
 /// </summary>
 public static class MenuScene
 {
@@ -17,7 +17,7 @@ public static class MenuScene
 		NewStartController start = Build.Add<NewStartController>(Build.Obj("StartController", canvas));
 
 		VerticalButtonPanel panel = Build.Add<VerticalButtonPanel>(Build.Obj("Buttons", canvas));
-		string[] names = { "Story", "Versus", "Workshop", "Quit" };
+		string[] names = { "Story", "Versus", "Online", "Workshop", "Quit" };
 		for (int i = 0; i < names.Length; i++)
 		{
 			MainMenuButton button = Build.Button<MainMenuButton>(names[i], panel.transform);
@@ -37,7 +37,8 @@ public static class MenuScene
 			GameSettings.Instance.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER;
 			start.LoadScene("newselection");
 		});
-		panel.Buttons[2].onClick.AddListener(delegate { start.LoadScene("workshopselection"); });
+		panel.Buttons[2].onClick.AddListener(start.OnOnline);
+		panel.Buttons[3].onClick.AddListener(delegate { start.LoadScene("workshopselection"); });
 
 		MainMenuSlider volume = Build.Add<MainMenuSlider>(Build.Obj("Volume", canvas));
 		volume.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 100 - 60 * names.Length);
@@ -60,7 +61,7 @@ public static class MenuScene
 		box.AcceptButton.onClick.AddListener(Application.Quit);
 		box.DeclineButton.onClick.AddListener(delegate { boxGo.SetActive(false); });
 		boxGo.SetActive(false);
-		panel.Buttons[3].onClick.AddListener(delegate { boxGo.SetActive(true); });
+		panel.Buttons[4].onClick.AddListener(delegate { boxGo.SetActive(true); });
 
 		start.SplashScreenBackground = Build.Image("Splash", canvas).gameObject;
 	}
