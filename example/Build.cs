@@ -50,15 +50,18 @@ public static class Build
 		return t;
 	}
 
+	/// <summary>A bottom slot of the menu screens holding its SelectionBottomButton, whose text is localized.</summary>
+	public static RectTransform BottomSlot(string name, Transform parent, string label)
+	{
+		RectTransform slot = (RectTransform)Obj(name, parent).transform;
+		Add<I2.Loc.Localize>(Text("Text", Button<SelectionBottomButton>("Button", slot).transform, label).gameObject);
+		return slot;
+	}
+
 	public static Image Image(string name, Transform parent) { return Add<Image>(Obj(name, parent)); }
 
 	/// <summary>A blank placeholder sprite with that name.</summary>
-	public static Sprite Sprite(string name)
-	{
-		Sprite s = UnityEngine.Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-		s.name = name;
-		return s;
-	}
+	public static Sprite Sprite(string name) { return OSAnimationManager.Placeholder(name); }
 
 	/// <summary>A silent clip (0.1 s) with that name.</summary>
 	public static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }

@@ -151,9 +151,7 @@ public class GameSettings : MonoBehaviour
 	/// </summary>
 	public Sprite GetScenePortrait(int portraitIndex)
 	{
-		Sprite sprite = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-		sprite.name = "ScenePortrait" + portraitIndex;
-		return sprite;
+		return OSAnimationManager.Placeholder("ScenePortrait" + portraitIndex);
 	}
 
 	public void LoadScene(string sceneName, bool withLoadingScreen = false)

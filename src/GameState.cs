@@ -195,11 +195,7 @@ public class GameState : MonoBehaviour
 	public void CheckCanCollectNewReward(int stageIndex)
 	{
 		GameData.GentelmanData data = Data.GetOrGreateGentelman(GameSettings.Instance.GetGentelmanOneId());
-		int parrots = 0;
-		foreach (GameData.StageData stage in data.CampaignStageData)
-		{
-			parrots += stage.FinishedConditions.List.Count;
-		}
+		int parrots = Parrots(data);
 
 		List<Dictionary<string, int>> required = ComebackManager.Instance.RequiredOscars2StrangthValue;
 		int level = data.UnlockedComebackStage;
@@ -254,11 +250,7 @@ public class GameState : MonoBehaviour
 	{
 		foreach (GameData.GentelmanData data in Data.Gentelmans.Values)
 		{
-			int parrots = 0;
-			foreach (GameData.StageData stage in data.CampaignStageData)
-			{
-				parrots += stage.FinishedConditions.List.Count;
-			}
+			int parrots = Parrots(data);
 			if (parrots > 0)
 			{
 				Achievements.AchievementService.Unlock("FIRST_GOLDEN_PARROT");
@@ -268,6 +260,14 @@ public class GameState : MonoBehaviour
 				Achievements.AchievementService.Unlock("ALL_GOLDEN_PARROTS");
 			}
 		}
+	}
+
+	/// <summary>
+	/// The fighter's golden parrots: the finished conditions of its stages.
+	/// </summary>
+	static int Parrots(GameData.GentelmanData data)
+	{
+		return System.Linq.Enumerable.Sum(data.CampaignStageData, stage => stage.FinishedConditions.List.Count);
 	}
 
 	public void UpdateGlobalRankingPlace()

@@ -30,9 +30,6 @@ public class GentelmanAnimator : MonoBehaviour
 		if (File.Exists(spritesheet.Sheet))
 			sheet.LoadImage(File.ReadAllBytes(spritesheet.Sheet));
 		sheet.name = spritesheet.Sheet;
-		// A workshop character's sheet is its skin file.
-		if (System.IO.File.Exists(spritesheet.Sheet))
-			sheet.LoadImage(System.IO.File.ReadAllBytes(spritesheet.Sheet));
 		Animator = new OSSpriteAnimator(SpriteToAnimate);
 		for (int c = 0; c < clips.Length; c++)
 		{

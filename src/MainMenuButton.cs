@@ -1,24 +1,17 @@
-using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 /// <summary>
 /// A button of a VerticalButtonPanel: a click (pointer or submit) runs onClick and a short hit
 /// animation, at whose end OnHitFinished runs.
 /// </summary>
-public class MainMenuButton : Button
+public class MainMenuButton : HitButton
 {
 	/// <summary>
 	/// Slot in the VerticalButtonPanel.
 	/// </summary>
 	public int Index;
-	/// <summary>
-	/// False while the hit animation plays.
-	/// </summary>
-	public bool CanOnClick = true;
 	public UnityEvent OnHitFinished = new UnityEvent();
-	public float HitTime = 0.25f;
 
 	public override void OnPointerClick(PointerEventData eventData)
 	{
@@ -28,15 +21,7 @@ public class MainMenuButton : Button
 
 	public void OnClick()
 	{
-		if (!CanOnClick)
-			return;
-		CanOnClick = false;
-		onClick.Invoke();
-		LeanTween.value(gameObject, factor => transform.localScale = Vector3.one * factor, 0.8f, 1f, HitTime).setOnComplete(() =>
-		{
-			CanOnClick = true;
-			OnHitFinished.Invoke();
-		});
+		Hit(onClick.Invoke, OnHitFinished.Invoke);
 	}
 
 	public void SetInteractable(bool value)

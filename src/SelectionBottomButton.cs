@@ -1,20 +1,14 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// A bottom button of the menu screens: a click runs OnClickAction and a short hit animation,
 /// at whose end OnHitFinishedAction runs.
 /// </summary>
-public class SelectionBottomButton : Button
+public class SelectionBottomButton : HitButton
 {
 	public System.Action OnClickAction;
 	public System.Action OnHitFinishedAction;
-	/// <summary>
-	/// False while the hit animation plays.
-	/// </summary>
-	public bool CanOnClick = true;
 	public GameObject LockedIcon;
-	public float HitTime = 0.25f;
 
 	protected override void Awake()
 	{
@@ -24,17 +18,7 @@ public class SelectionBottomButton : Button
 
 	public void OnClick()
 	{
-		if (!CanOnClick)
-			return;
-		CanOnClick = false;
-		if (OnClickAction != null)
-			OnClickAction();
-		LeanTween.value(gameObject, factor => transform.localScale = Vector3.one * factor, 0.8f, 1f, HitTime).setOnComplete(() =>
-		{
-			CanOnClick = true;
-			if (OnHitFinishedAction != null)
-				OnHitFinishedAction();
-		});
+		Hit(delegate { if (OnClickAction != null) OnClickAction(); }, delegate { if (OnHitFinishedAction != null) OnHitFinishedAction(); });
 	}
 
 	public void SetLocked(bool locked)

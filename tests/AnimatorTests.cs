@@ -40,6 +40,7 @@ public class AnimatorTests
 	[Fact]
 	public void J18a_ClockShowsWallTime()
 	{
+		while (DateTime.Now.Second > 57) System.Threading.Thread.Sleep(100);
 		Stage("west");
 		DateTime now = DateTime.Now;
 		Transform hours = At("Stage/Clock/Hours"), minutes = At("Stage/Clock/Minutes");
@@ -47,8 +48,7 @@ public class AnimatorTests
 		Assert.True(SameZ(hours.localRotation, -(now.Hour + now.Minute / 60f) / 12f * 360f));
 		minutes.localRotation = Quaternion.identity;
 		Host.Frames(2);
-		if (DateTime.Now.Minute == now.Minute)
-			Assert.True(SameZ(minutes.localRotation, 0));
+		Assert.True(SameZ(minutes.localRotation, 0));
 	}
 
 	[Fact]

@@ -148,9 +148,7 @@ public class CampaignTests
 	[Fact]
 	public void J19e_BackLoadsTheSelection()
 	{
-		string dir = World.Fresh();
-		Directory.CreateDirectory(Path.Combine(dir, "mods", "m1"));
-		File.WriteAllText(Path.Combine(dir, "mods", "m1", "mod.json"), """{"_NameID":"m1","_CharacterData":{"_Name":"Modman","_BaseGentelmanID":"butler"}}""");
+		World.AddMod(World.Fresh());
 		Host.Load("singlemodeinfo");
 		Host.Frames(60);
 		Key(KeyCode.Escape, 30);

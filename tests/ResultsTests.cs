@@ -29,12 +29,6 @@ public class ResultsTests
 	static void Click(string path, int frames) { StandInEngine.Click(Find(path)); Host.Frames(frames); }
 	static SelectionBottomButton Center { get { return Find("Bottom/Center/Button").GetComponent<SelectionBottomButton>(); } }
 
-	static void AddMod(string dir)
-	{
-		Directory.CreateDirectory(Path.Combine(dir, "mods", "m1"));
-		File.WriteAllText(Path.Combine(dir, "mods", "m1", "mod.json"), """{"_NameID":"m1","_CharacterData":{"_Name":"Modman","_BaseGentelmanID":"butler"}}""");
-	}
-
 	/// <summary>Steps frames frames; how many times the sound at path started.</summary>
 	static int Starts(string path, int frames)
 	{
@@ -114,7 +108,7 @@ public class ResultsTests
 
 		// Mods are loaded again even when they already were.
 		string dir = Results(s => { s.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER; WorkshopController.Instance.ReloadModsIfNeeded(WorkshopController.EModSource.MAX_COUNT); });
-		AddMod(dir);
+		World.AddMod(dir);
 		Host.Frames(60);
 		Click("Bottom/Right/Button", 120);
 		Assert.Equal("newselection", Application.loadedLevelName);

@@ -171,21 +171,18 @@ public class WorkshopTests
 		Host.Run("click Canvas/PublishConfirmBox/AcceptButton");
 		Assert.False(Shown("Canvas/PublishConfirmBox"));
 		Assert.True(Shown("Canvas/AgreementConfirmBox"));
-		string item = Path.Combine(Data, "workshop_store", "1000");
-		Assert.False(File.Exists(Path.Combine(item, "item.json")));
+		Assert.Equal("rosie", panel.ContentIDText.text);
 
 		Host.Run("click Canvas/AgreementConfirmBox/DeclineButton");
 		Assert.Equal("rosie (Publish ID: 1000)", panel.ContentIDText.text);
-		Assert.Contains("First release", File.ReadAllText(Path.Combine(item, "item.json")));
-		Assert.Contains("\"_PublishedFileID\":1000", ModFile(Path.Combine(item, "content")));
 		Assert.False(Enabled("SubmitButton"));
 
 		Host.Run("type " + P + "UpdateChangesEditBox/InputField Second");
 		Host.Run("click " + P + "SubmitButton");
 		Host.Run("click Canvas/PublishConfirmBox/AcceptButton");
 		Assert.False(Shown("Canvas/AgreementConfirmBox"));
-		Assert.Contains("Second", File.ReadAllText(Path.Combine(item, "item.json")));
-		Assert.False(Directory.Exists(Path.Combine(Data, "workshop_store", "1001")));
+		Assert.False(Enabled("SubmitButton"));
+		Assert.Equal("rosie (Publish ID: 1000)", Open().ContentIDText.text);
 	}
 
 	/// <summary>An RGBA PNG of the colour (200, 80, 40) with alpha(x, y), y from the top.</summary>

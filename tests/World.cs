@@ -15,4 +15,11 @@ public static class World
 		UnityEngine.Random.InitState(1);
 		return dir;
 	}
+
+	/// <summary>Writes the mod "m1" (Modman, made on the butler) under dir's mods folder.</summary>
+	public static void AddMod(string dir)
+	{
+		Directory.CreateDirectory(Path.Combine(dir, "mods", "m1"));
+		File.WriteAllText(Path.Combine(dir, "mods", "m1", "mod.json"), """{"_NameID":"m1","_CharacterData":{"_Name":"Modman","_BaseGentelmanID":"butler"}}""");
+	}
 }

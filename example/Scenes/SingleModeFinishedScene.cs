@@ -1,4 +1,3 @@
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -51,9 +50,9 @@ public static class SingleModeFinishedScene
 		c.NewUnlockHand = Hand("NewUnlockHand", canvas, "New content unlocked!");
 
 		Transform bottom = Build.Obj("Bottom", canvas).transform;
-		c.SelectionBottomButtonLeft = BottomSlot("Left", bottom, "Play Again");
-		c.SelectionBottomButtonCenter = BottomSlot("Center", bottom, "Continue");
-		c.SelectionBottomButtonRight = BottomSlot("Right", bottom, "Continue");
+		c.SelectionBottomButtonLeft = Build.BottomSlot("Left", bottom, "Play Again");
+		c.SelectionBottomButtonCenter = Build.BottomSlot("Center", bottom, "Continue");
+		c.SelectionBottomButtonRight = Build.BottomSlot("Right", bottom, "Continue");
 
 		GameObject creditsGo = Build.Obj("Credits", canvas);
 		creditsGo.SetActive(false);
@@ -68,14 +67,5 @@ public static class SingleModeFinishedScene
 		hand.sprite = Build.Sprite("Hand");
 		Build.Text("Text", hand.transform, text);
 		return hand.rectTransform;
-	}
-
-	/// <summary>A bottom slot holding its button, whose text is localized.</summary>
-	static RectTransform BottomSlot(string name, Transform parent, string label)
-	{
-		RectTransform slot = (RectTransform)Build.Obj(name, parent).transform;
-		SelectionBottomButton button = Build.Button<SelectionBottomButton>("Button", slot);
-		Build.Add<Localize>(Build.Text("Text", button.transform, label).gameObject);
-		return slot;
 	}
 }

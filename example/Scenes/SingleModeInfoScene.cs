@@ -89,9 +89,9 @@ public static class SingleModeInfoScene
 		}
 
 		Transform bottom = Build.Obj("Bottom", canvas).transform;
-		c.SelectionBottomButtonLeft = BottomSlot("Left", bottom, "Back");
-		c.SelectionBottomButtonCenter = BottomSlot("Center", bottom, "Reset");
-		c.SelectionBottomButtonRight = BottomSlot("Right", bottom, "Play");
+		c.SelectionBottomButtonLeft = Build.BottomSlot("Left", bottom, "Back");
+		c.SelectionBottomButtonCenter = Build.BottomSlot("Center", bottom, "Reset");
+		c.SelectionBottomButtonRight = Build.BottomSlot("Right", bottom, "Play");
 		SelectionBottomButton play = c.SelectionBottomButtonRight.GetComponentInChildren<SelectionBottomButton>();
 		play.LockedIcon = Build.Image("Locked", play.transform).gameObject;
 
@@ -147,13 +147,5 @@ public static class SingleModeInfoScene
 		tab.targetGraphic = tab.GetComponent<Image>();
 		Build.Text("Text", tab.transform, name);
 		return tab;
-	}
-
-	static RectTransform BottomSlot(string name, Transform parent, string label)
-	{
-		RectTransform slot = Rect(Build.Obj(name, parent));
-		SelectionBottomButton button = Build.Button<SelectionBottomButton>("Button", slot);
-		Build.Text("Text", button.transform, label);
-		return slot;
 	}
 }

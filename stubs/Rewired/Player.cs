@@ -7,7 +7,6 @@ namespace Rewired
 	public class Player
 	{
 		internal readonly HashSet<string> Pressed = new HashSet<string>();
-		internal readonly HashSet<string> Held = new HashSet<string>();
 		internal readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
 		internal readonly HashSet<string> NegativeDown = new HashSet<string>();
 		readonly ControllerHelper helper = new ControllerHelper();
@@ -15,9 +14,9 @@ namespace Rewired
 		public ControllerHelper controllers { get { return helper; } }
 
 		public bool GetButtonDown(string actionName) { return Pressed.Contains(actionName); }
-		public bool GetButton(string actionName) { return Pressed.Contains(actionName) || Held.Contains(actionName); }
+		public bool GetButton(string actionName) { return Pressed.Contains(actionName); }
 		public float GetAxis(string actionName) { float v; return Axes.TryGetValue(actionName, out v) ? v : 0f; }
-		public bool GetAnyButton() { return Pressed.Count > 0 || Held.Count > 0 || Axes.Values.Any(v => v > 0); }
+		public bool GetAnyButton() { return Pressed.Count > 0 || Axes.Values.Any(v => v > 0); }
 		public bool GetAnyButtonDown() { return Pressed.Count > 0; }
 		public bool GetAnyNegativeButton() { return Axes.Values.Any(v => v < 0); }
 		public bool GetAnyNegativeButtonDown() { return NegativeDown.Count > 0; }

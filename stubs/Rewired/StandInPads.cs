@@ -33,7 +33,7 @@ namespace Rewired
 		{
 			foreach (Player p in players.Values)
 			{
-				p.Pressed.Clear(); p.Held.Clear(); p.Axes.Clear(); p.NegativeDown.Clear();
+				p.Pressed.Clear(); p.Axes.Clear(); p.NegativeDown.Clear();
 				p.controllers.joystickCount = 0;
 			}
 		}

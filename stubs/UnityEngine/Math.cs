@@ -153,27 +153,10 @@ namespace UnityEngine
 		public Vector2 size { get { return new Vector2(w, h); } }
 	}
 
-	public struct Keyframe
-	{
-		public float time, value;
-	}
-
+	// The scenes' curves have no keys: such a curve is linear.
 	[Serializable]
 	public class AnimationCurve
 	{
-		public Keyframe[] keys;
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; Array.Sort(this.keys, (a, b) => a.time.CompareTo(b.time)); }
-		public float Evaluate(float time)
-		{
-			if (keys == null || keys.Length == 0) return time;
-			if (time <= keys[0].time) return keys[0].value;
-			for (int i = 1; i < keys.Length; i++)
-				if (time <= keys[i].time)
-				{
-					Keyframe a = keys[i - 1], b = keys[i];
-					return b.time == a.time ? b.value : a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
-				}
-			return keys[keys.Length - 1].value;
-		}
+		public float Evaluate(float time) { return time; }
 	}
 }

@@ -8,12 +8,8 @@ namespace UnityEngine.UI
 {
 	public struct Navigation
 	{
-		[Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+		[Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3 }
 		public Mode mode { get; set; }
-		public Selectable selectOnUp { get; set; }
-		public Selectable selectOnDown { get; set; }
-		public Selectable selectOnLeft { get; set; }
-		public Selectable selectOnRight { get; set; }
 	}
 
 	public struct ColorBlock
@@ -58,14 +54,13 @@ namespace UnityEngine.UI
 		public virtual void OnSelect(BaseEventData eventData) { }
 		public virtual void OnDeselect(BaseEventData eventData) { }
 
-		public Selectable FindSelectableOnLeft() { return Neighbour(m_Navigation.selectOnLeft, Navigation.Mode.Horizontal, new Vector3(-1, 0, 0)); }
-		public Selectable FindSelectableOnRight() { return Neighbour(m_Navigation.selectOnRight, Navigation.Mode.Horizontal, new Vector3(1, 0, 0)); }
-		public Selectable FindSelectableOnUp() { return Neighbour(m_Navigation.selectOnUp, Navigation.Mode.Vertical, new Vector3(0, 1, 0)); }
-		public Selectable FindSelectableOnDown() { return Neighbour(m_Navigation.selectOnDown, Navigation.Mode.Vertical, new Vector3(0, -1, 0)); }
+		public Selectable FindSelectableOnLeft() { return Neighbour(Navigation.Mode.Horizontal, new Vector3(-1, 0, 0)); }
+		public Selectable FindSelectableOnRight() { return Neighbour(Navigation.Mode.Horizontal, new Vector3(1, 0, 0)); }
+		public Selectable FindSelectableOnUp() { return Neighbour(Navigation.Mode.Vertical, new Vector3(0, 1, 0)); }
+		public Selectable FindSelectableOnDown() { return Neighbour(Navigation.Mode.Vertical, new Vector3(0, -1, 0)); }
 
-		Selectable Neighbour(Selectable explicitTarget, Navigation.Mode axis, Vector3 dir)
+		Selectable Neighbour(Navigation.Mode axis, Vector3 dir)
 		{
-			if (m_Navigation.mode == Navigation.Mode.Explicit) return explicitTarget;
 			if ((m_Navigation.mode & axis) == 0) return null;
 			return FindSelectable(transform.rotation * dir);
 		}
