@@ -73,9 +73,13 @@ public static class Host
 				case "dump": return Dump();
 				case "click": StandInEngine.Click(Need(w[1])); return "";
 				case "type":
-					Need<InputField>(w[1]).text = string.Join(" ", w.Skip(2));
+					InputField field = Need<InputField>(w[1]);
+					StandInEngine.Handle(() => field.text = string.Join(" ", w.Skip(2)));
 					return "";
-				case "choose": Need<Dropdown>(w[1]).value = int.Parse(w[2]); return "";
+				case "choose":
+					Dropdown list = Need<Dropdown>(w[1]); int n = int.Parse(w[2]);
+					StandInEngine.Handle(() => list.value = n);
+					return "";
 				case "net":
 					GameObject net = GameSettings.Instance.GetNetController();
 					if (net == null) return "no net controller";
@@ -116,6 +120,13 @@ public static class Host
 		return s;
 	}
 
+	// Numbers to two decimals, a trailing zero z dropped: "1.5,2" for (1.5, 2, 0).
+	static string F(params float[] v)
+	{
+		if (v.Length == 3 && v[2] == 0) v = v.Take(2).ToArray();
+		return string.Join(",", v.Select(f => f.ToString("0.##", CultureInfo.InvariantCulture)));
+	}
+
 	public static string PathOf(GameObject go)
 	{
 		string path = go.name;
@@ -123,7 +134,10 @@ public static class Host
 		return path;
 	}
 
-	/// <summary>Active objects by path with their texts, sprites, values, non-interactable state; then the selected object.</summary>
+	/// <summary>
+	/// Active objects by path with their local position, scale, z rotation and alpha where not the defaults, texts, sprites,
+	/// values, camera size and viewport, canvas scale factor and non-interactable state; then the selected object.
+	/// </summary>
 	public static string Dump()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -131,18 +145,34 @@ public static class Host
 		{
 			if (go == null || !go.activeInHierarchy) continue;
 			sb.Append(PathOf(go));
+			Transform t = go.transform;
+			if (t.localPosition != Vector3.zero) sb.Append(" pos=").Append(F(t.localPosition.x, t.localPosition.y, t.localPosition.z));
+			if (t.localScale != Vector3.one) sb.Append(" scale=").Append(F(t.localScale.x, t.localScale.y, t.localScale.z));
+			string rot = F((float)Math.IEEERemainder(Math.Atan2(t.localRotation.z, t.localRotation.w) * 360 / Math.PI, 360));
+			if (rot != "0" && rot != "-0") sb.Append(" rot=").Append(rot);
+			Graphic graphic = go.GetComponent<Graphic>();
+			CanvasRenderer renderer = go.GetComponent<CanvasRenderer>();
+			SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
+			CanvasGroup group = go.GetComponent<CanvasGroup>();
+			float alpha = (graphic != null ? graphic.color.a : 1) * (renderer != null ? renderer.GetAlpha() : 1) * (sr != null ? sr.color.a : 1) * (group != null ? group.alpha : 1);
+			if (alpha != 1) sb.Append(" alpha=").Append(F(alpha));
+			UnityEngine.Camera camera = go.GetComponent<UnityEngine.Camera>();
+			if (camera != null) sb.Append(" size=").Append(F(camera.orthographicSize)).Append(" viewport=").Append(F(camera.rect.x, camera.rect.y, camera.rect.width, camera.rect.height));
+			Canvas canvas = go.GetComponent<Canvas>();
+			if (canvas != null) sb.Append(" scaleFactor=").Append(F(canvas.scaleFactor));
 			Text text = go.GetComponent<Text>();
 			if (text != null) sb.Append(" text=\"").Append(text.text).Append('"');
 			Image image = go.GetComponent<Image>();
 			if (image != null && image.sprite != null) sb.Append(" sprite=").Append(image.sprite.name);
-			SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
 			if (sr != null && sr.sprite != null) sb.Append(" sprite=").Append(sr.sprite.name);
 			InputField input = go.GetComponent<InputField>();
 			if (input != null) sb.Append(" input=\"").Append(input.text).Append('"');
 			Dropdown dropdown = go.GetComponent<Dropdown>();
 			if (dropdown != null) sb.Append(" value=").Append(dropdown.value);
+			Slider slider = go.GetComponent<Slider>();
+			if (slider != null) sb.Append(" value=").Append(F(slider.value));
 			Selectable sel = go.GetComponent<Selectable>();
-			if (sel != null && !sel.interactable) sb.Append(" [not interactable]");
+			if (sel != null && !sel.IsInteractable()) sb.Append(" [not interactable]");
 			sb.Append('\n');
 		}
 		GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;

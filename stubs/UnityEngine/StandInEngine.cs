@@ -118,9 +118,16 @@ namespace UnityEngine
 		{
 			var data = new PointerEventData(EventSystem.current);
 			Selectable sel = go.GetComponent<Selectable>();
-			if (sel) sel.PointerDown();
+			if (sel) Handle(sel.PointerDown);
 			foreach (Component c in go.components.ToArray())
-				if (c is IPointerClickHandler h && (!(c is Behaviour b) || b.isActiveAndEnabled)) h.OnPointerClick(data);
+				if (c is IPointerClickHandler h && (!(c is Behaviour b) || b.isActiveAndEnabled)) Handle(() => h.OnPointerClick(data));
+		}
+
+		/// <summary>Runs an input event's handler as the event system does: an exception is logged and the frame goes on.</summary>
+		public static void Handle(Action handler)
+		{
+			try { handler(); }
+			catch (Exception e) { Debug.LogException(e); }
 		}
 
 		// ---- internals
