@@ -50,7 +50,7 @@ public static class Build
 		return t;
 	}
 
-	/// <summary>A bottom slot of the menu screens holding its SelectionBottomButton, whose text is localized.</summary>
+	/// <summary>A bottom slot holding its SelectionBottomButton, whose text is localized.</summary>
 	public static RectTransform BottomSlot(string name, Transform parent, string label)
 	{
 		RectTransform slot = (RectTransform)Obj(name, parent).transform;

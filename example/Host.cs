@@ -78,8 +78,7 @@ public static class Host
 					return "";
 				case "choose":
 					Dropdown list = Need<Dropdown>(w[1]); int n = int.Parse(w[2]);
-					StandInEngine.Handle(() => list.value = n);
-					return "";
+					StandInEngine.Handle(() => list.value = n); return "";
 				case "net":
 					GameObject net = GameSettings.Instance.GetNetController();
 					if (net == null) return "no net controller";
@@ -120,12 +119,8 @@ public static class Host
 		return s;
 	}
 
-	// Numbers to two decimals, a trailing zero z dropped: "1.5,2" for (1.5, 2, 0).
-	static string F(params float[] v)
-	{
-		if (v.Length == 3 && v[2] == 0) v = v.Take(2).ToArray();
-		return string.Join(",", v.Select(f => f.ToString("0.##", CultureInfo.InvariantCulture)));
-	}
+	static string F(params float[] v) { return string.Join(",", v.Select(f => f.ToString("0.##", CultureInfo.InvariantCulture))); }
+	static string V(Vector3 v) { return v.z == 0 ? F(v.x, v.y) : F(v.x, v.y, v.z); }
 
 	public static string PathOf(GameObject go)
 	{
@@ -134,10 +129,7 @@ public static class Host
 		return path;
 	}
 
-	/// <summary>
-	/// Active objects by path with their local position, scale, z rotation and alpha where not the defaults, texts, sprites,
-	/// values, camera size and viewport, canvas scale factor and non-interactable state; then the selected object.
-	/// </summary>
+	/// <summary>Active objects by path with what shows of them (README); then the selected object.</summary>
 	public static string Dump()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -146,20 +138,15 @@ public static class Host
 			if (go == null || !go.activeInHierarchy) continue;
 			sb.Append(PathOf(go));
 			Transform t = go.transform;
-			if (t.localPosition != Vector3.zero) sb.Append(" pos=").Append(F(t.localPosition.x, t.localPosition.y, t.localPosition.z));
-			if (t.localScale != Vector3.one) sb.Append(" scale=").Append(F(t.localScale.x, t.localScale.y, t.localScale.z));
+			if (t.localPosition != Vector3.zero) sb.Append(" pos=").Append(V(t.localPosition));
+			if (t.localScale != Vector3.one) sb.Append(" scale=").Append(V(t.localScale));
 			string rot = F((float)Math.IEEERemainder(Math.Atan2(t.localRotation.z, t.localRotation.w) * 360 / Math.PI, 360));
-			if (rot != "0" && rot != "-0") sb.Append(" rot=").Append(rot);
-			Graphic graphic = go.GetComponent<Graphic>();
-			CanvasRenderer renderer = go.GetComponent<CanvasRenderer>();
+			if (rot.Trim('-') != "0") sb.Append(" rot=").Append(rot);
 			SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
-			CanvasGroup group = go.GetComponent<CanvasGroup>();
-			float alpha = (graphic != null ? graphic.color.a : 1) * (renderer != null ? renderer.GetAlpha() : 1) * (sr != null ? sr.color.a : 1) * (group != null ? group.alpha : 1);
+			float alpha = (go.GetComponent<Graphic>()?.color.a ?? 1) * (go.GetComponent<CanvasRenderer>()?.GetAlpha() ?? 1) * (sr?.color.a ?? 1) * (go.GetComponent<CanvasGroup>()?.alpha ?? 1);
 			if (alpha != 1) sb.Append(" alpha=").Append(F(alpha));
-			UnityEngine.Camera camera = go.GetComponent<UnityEngine.Camera>();
-			if (camera != null) sb.Append(" size=").Append(F(camera.orthographicSize)).Append(" viewport=").Append(F(camera.rect.x, camera.rect.y, camera.rect.width, camera.rect.height));
-			Canvas canvas = go.GetComponent<Canvas>();
-			if (canvas != null) sb.Append(" scaleFactor=").Append(F(canvas.scaleFactor));
+			if (go.GetComponent<Camera>() is Camera cam) sb.Append(" size=").Append(F(cam.orthographicSize)).Append(" viewport=").Append(F(cam.rect.x, cam.rect.y, cam.rect.width, cam.rect.height));
+			if (go.GetComponent<Canvas>() is Canvas canvas) sb.Append(" scaleFactor=").Append(F(canvas.scaleFactor));
 			Text text = go.GetComponent<Text>();
 			if (text != null) sb.Append(" text=\"").Append(text.text).Append('"');
 			Image image = go.GetComponent<Image>();
@@ -169,8 +156,7 @@ public static class Host
 			if (input != null) sb.Append(" input=\"").Append(input.text).Append('"');
 			Dropdown dropdown = go.GetComponent<Dropdown>();
 			if (dropdown != null) sb.Append(" value=").Append(dropdown.value);
-			Slider slider = go.GetComponent<Slider>();
-			if (slider != null) sb.Append(" value=").Append(F(slider.value));
+			if (go.GetComponent<Slider>() is Slider slider) sb.Append(" value=").Append(F(slider.value));
 			Selectable sel = go.GetComponent<Selectable>();
 			if (sel != null && !sel.IsInteractable()) sb.Append(" [not interactable]");
 			sb.Append('\n');

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A button with a short hit animation, shared by MainMenuButton and SelectionBottomButton.
+/// A button with a short hit animation.
 /// </summary>
 public class HitButton : Button
 {
@@ -13,7 +13,7 @@ public class HitButton : Button
 	public float HitTime = 0.25f;
 
 	/// <summary>
-	/// Runs clicked and the hit animation, at whose end finished runs; nothing while it plays.
+	/// Runs clicked and the animation, at whose end finished runs.
 	/// </summary>
 	protected void Hit(System.Action clicked, System.Action finished)
 	{

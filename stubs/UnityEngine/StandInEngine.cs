@@ -123,7 +123,7 @@ namespace UnityEngine
 				if (c is IPointerClickHandler h && (!(c is Behaviour b) || b.isActiveAndEnabled)) Handle(() => h.OnPointerClick(data));
 		}
 
-		/// <summary>Runs an input event's handler as the event system does: an exception is logged and the frame goes on.</summary>
+		// Runs an input event's handler as the event system does: an exception is logged, the frame goes on.
 		public static void Handle(Action handler)
 		{
 			try { handler(); }
