@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -14,7 +15,7 @@ public static class Persistent
 	{
 		// Each root is filled while inactive, so its components wake with their fields set, as from a scene file.
 		GameObject settings = Root("GameSettings");
-		settings.AddComponent<GameSettings>();
+		settings.AddComponent<GameSettings>().TimeOfInactiveToBackToMain = float.Parse(System.Environment.GetEnvironmentVariable("GAME_INACTIVE_SECONDS") ?? "0", CultureInfo.InvariantCulture);
 		settings.AddComponent<OSInputController>();
 		settings.AddComponent<GameState>();
 		settings.AddComponent<AtomManager>();

@@ -13,6 +13,8 @@ public static class Program
 			string output = Host.Run(line);
 			if (output.Length > 0) Console.Write(output.EndsWith("\n") ? output : output + "\n");
 		}
+		// The input has ended: the player closes the game.
+		UnityEngine.Application.Quit();
 		return 0;
 	}
 }

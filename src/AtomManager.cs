@@ -40,27 +40,46 @@ public class AtomManager : MonoBehaviour
 				Atom atom = go.AddComponent<Atom>();
 				atom.SetAtom(sheet.rowNames[i], sheet.Rows[i]);
 				atom.Index = i;
-				Atoms.Add(atom);
-
-				if (atom.IsComeback())
-				{
-					Atom.ComebackStrengthType strength = Atom.StringToComebackStrengthType(sheet.Rows[i]._ComebackStrength);
-					if (!Comebacks.ContainsKey(strength))
-					{
-						Comebacks.Add(strength, new AtomList());
-					}
-					Comebacks[strength].List.Add(atom);
-				}
+				AddAtom(atom, sheet.Rows[i]._ComebackStrength);
+			}
+		}
+		// Reloaded mods have new atoms: the destroyed ones leave, the loaded ones join. A mod file
+		// gives no comeback strength, so a mod's comebacks are weak.
+		Atoms.RemoveAll(a => !a);
+		foreach (AtomList list in Comebacks.Values)
+		{
+			list.List.RemoveAll(a => !a);
+		}
+		foreach (Atom atom in WorkshopController.Instance.ModAtoms)
+		{
+			if (!Atoms.Contains(atom))
+			{
+				AddAtom(atom, "WEAK_COMEBACK");
 			}
 		}
 
 		CurrentSentences = new List<Sentence> { new Sentence(), new Sentence() };
 	}
 
+	void AddAtom(Atom atom, string comebackStrength)
+	{
+		Atoms.Add(atom);
+		if (atom.IsComeback())
+		{
+			Atom.ComebackStrengthType strength = Atom.StringToComebackStrengthType(comebackStrength);
+			if (!Comebacks.ContainsKey(strength))
+			{
+				Comebacks.Add(strength, new AtomList());
+			}
+			Comebacks[strength].List.Add(atom);
+		}
+	}
+
 	/// <summary>
 	/// Gives the player the comebacks their fighter has unlocked: for each unlocked level and
 	/// strength of the unlock table, the fighter's comeback of that strength with the level's
-	/// number, counting the fighter's own comebacks first, then those free for all.
+	/// number among the fighter's own comebacks. Each strength the fighter has comebacks of is
+	/// held, even with none unlocked yet, so the campaign summary counts all of them.
 	/// </summary>
 	public void ResetPlayerComebacks(int playerIndex)
 	{
@@ -75,19 +94,13 @@ public class AtomManager : MonoBehaviour
 		foreach (KeyValuePair<Atom.ComebackStrengthType, AtomList> pair in Comebacks)
 		{
 			List<Atom> own = new List<Atom>();
-			List<Atom> free = new List<Atom>();
 			foreach (Atom atom in pair.Value.List)
 			{
-				if (!atom.IsGentelmanRestricted())
-				{
-					free.Add(atom);
-				}
-				else if (atom.GentelmanRestricted.ToLower() == gentelmanId.ToLower())
+				if (atom.IsGentelmanRestricted() && atom.GentelmanRestricted.ToLower() == gentelmanId.ToLower())
 				{
 					own.Add(atom);
 				}
 			}
-			own.AddRange(free);
 
 			int strength = (int)pair.Key;
 			AtomList unlocked = new AtomList();
@@ -98,7 +111,7 @@ public class AtomManager : MonoBehaviour
 					unlocked.List.Add(own[level]);
 				}
 			}
-			if (unlocked.List.Count > 0)
+			if (own.Count > 0)
 			{
 				playerComebacks.Add(pair.Key, unlocked);
 			}

@@ -109,6 +109,32 @@ public class GameSettings : MonoBehaviour
 		Instance = this;
 	}
 
+	/// <summary>
+	/// Counts the seconds without input; past TimeOfInactiveToBackToMain (when set) the counter
+	/// becomes -1 and the results or win/lose screen goes back, to the main menu.
+	/// </summary>
+	void Update()
+	{
+		if (OSInputController.Instance.WasSomeInput())
+			TimeOfInactiveToBackToMainCounter = 0;
+		else if (TimeOfInactiveToBackToMainCounter >= 0)
+			TimeOfInactiveToBackToMainCounter += Time.deltaTime;
+		if (TimeOfInactiveToBackToMain <= 0 || TimeOfInactiveToBackToMainCounter <= TimeOfInactiveToBackToMain)
+			return;
+		if (WinLoseController.Instance)
+		{
+			TimeOfInactiveToBackToMainCounter = -1;
+			WinLoseController.Instance.OnBack();
+			WinLoseController.Instance.OnHitFinished();
+		}
+		else if (SingleModeFinishedController.Instance)
+		{
+			TimeOfInactiveToBackToMainCounter = -1;
+			SingleModeFinishedController.Instance.OnBack();
+			SingleModeFinishedController.Instance.OnHitFinished(true);
+		}
+	}
+
 	public bool IsGamePaused()
 	{
 		return GameBaseController.Instance != null && GameBaseController.Instance.Paused;

@@ -115,6 +115,7 @@ public class GameState : MonoBehaviour
 	{
 		ApplicationQuitting = true;
 		KillingApp = true;
+		Save();
 	}
 
 	public bool IsApplicationQuitting()

@@ -49,7 +49,10 @@ public class LoadingScreen : MonoBehaviour
 			LeanTween.delayedCall(TimeToFadeOut, Hide);
 	}
 
-	void Hide()
+	/// <summary>
+	/// Also called by the screens without a fade-in of their own when they start.
+	/// </summary>
+	public void Hide()
 	{
 		IsVisible = false;
 		Content.SetActive(false);

@@ -16,6 +16,13 @@ public class MainMenuHands : MonoBehaviour
 		Instance = this;
 	}
 
+	void Update()
+	{
+		// The target's screen is gone (destroyed with its scene).
+		if (IsShowed && !CurrentTargetObject)
+			Hide();
+	}
+
 	public void Show(GameObject target)
 	{
 		IsShowed = true;

@@ -30,6 +30,10 @@ public class NewSelectionController : MonoBehaviour
 	}
 
 	public static NewSelectionController Instance;
+	/// <summary>
+	/// Set by the main menu: open at the stage choice (the fighters kept) rather than the fighter choice.
+	/// </summary>
+	public static bool StartWithSceneChoice;
 
 	public SelectionState State = SelectionState.GENTELMAN;
 	public InfoPanel Info;
@@ -50,6 +54,17 @@ public class NewSelectionController : MonoBehaviour
 			Info.TabButtons[i].onClick.AddListener(delegate { OnTab(tab); });
 		}
 		Info.Panel.gameObject.SetActive(false);
+	}
+
+	void Start()
+	{
+		LoadingScreen.Instance.Hide();
+		if (StartWithSceneChoice)
+		{
+			StartWithSceneChoice = false;
+			State = SelectionState.SCENE;
+			SelectionWheeler.Instance.ShowScenes();
+		}
 	}
 
 	void Update()
@@ -148,6 +163,7 @@ public class NewSelectionController : MonoBehaviour
 			wheeler.SelectionApproved = false;
 			if (first && GameSettings.Instance.GameType != GameSettings.EGameType.LOCAL_MULTIPLAYER)
 			{
+				GameSettings.Instance.LastWasSelectionScene = true;
 				GameSettings.Instance.LoadScene("singlemodeinfo");
 			}
 			else if (first)

@@ -134,6 +134,11 @@ public class WorkshopController : MonoBehaviour
         Instance = this;
     }
 
+    void Start()
+    {
+        ReloadModsIfNeeded(EModSource.MAX_COUNT);
+    }
+
     public string GetModsDirectory()
     {
         return ModsDirectory.Length > 0 ? ModsDirectory : Path.Combine(Application.persistentDataPath, "mods");
@@ -196,6 +201,7 @@ public class WorkshopController : MonoBehaviour
     public void SaveMod(WorkshopMod mod)
     {
         mod._IsDirty = false;
+        Directory.CreateDirectory(mod._InternalData.ModDirectoryPath);
         File.WriteAllText(Path.Combine(mod._InternalData.ModDirectoryPath, ModFileName), JsonUtility.ToJson(mod));
     }
 
@@ -234,15 +240,24 @@ public class WorkshopController : MonoBehaviour
     public void PublishMod(SteamWorkshopSubmitPanel panel)
     {
         var mod = panel.ModData;
+        var editorMod = WorkshopEditorController.Instance.ModData;
+        ulong oldID = mod._PublishedFileID;
         if (mod._PublishedFileID == 0 || mod._PublishedFileID == ulong.MaxValue)
         {
             panel.SetNewPublishFileID(Workshop.WorkshopServer.CreateItem());
-            var editorMod = WorkshopEditorController.Instance.ModData;
             editorMod._PublishedFileID = mod._PublishedFileID;
             SaveMod(editorMod);
         }
-        Workshop.WorkshopServer.SubmitItem(mod._PublishedFileID, mod._InternalData.ModDirectoryPath, mod._Title, mod._Description,
-            mod._LastUpdateChanges, (int)mod._Visibility, mod._InternalData.PreviewImagePath);
+        if (!Workshop.WorkshopServer.SubmitItem(mod._PublishedFileID, mod._InternalData.ModDirectoryPath, mod._Title, mod._Description,
+            mod._LastUpdateChanges, (int)mod._Visibility, mod._InternalData.PreviewImagePath))
+        {
+            // Not published: the mod keeps its old id and still waits for a submit.
+            Debug.LogError("Publishing mod " + mod._NameID + " failed");
+            panel.SetNewPublishFileID(editorMod._PublishedFileID = oldID);
+            editorMod._IsSubmitDirty = true;
+            SaveMod(editorMod);
+            return;
+        }
         panel.ClearDirty(true);
     }
 }

@@ -1,11 +1,13 @@
 using System;
+using System.IO;
 using UnityEngine;
 
 public class WorkshopEditorController : MonoBehaviour
 {
     public static WorkshopEditorController Instance;
 
-    // The mod folder being edited.
+    // The mod folder being edited: a path or a folder name under the mods folder; empty means the
+    // folder named after the fighter chosen on the workshop selection screen.
     public string ModDirectory = string.Empty;
     public WorkshopController.WorkshopMod ModData = null;
     public bool WasSomeChangesBeforeSubmit = false;
@@ -25,11 +27,24 @@ public class WorkshopEditorController : MonoBehaviour
 
     void Start()
     {
-        ModData = WorkshopController.Instance.LoadMod(ModDirectory);
-        if (ModData != null)
-        {
-            MyWorkshopAnimationFrame.Setup(ModData);
-        }
+        string id = GameSettings.Instance.GetGentelmanOneId();
+        ModDirectory = Path.Combine(WorkshopController.Instance.GetModsDirectory(), ModDirectory.Length > 0 ? ModDirectory : id);
+        ModData = File.Exists(Path.Combine(ModDirectory, WorkshopController.ModFileName)) ? WorkshopController.Instance.LoadMod(ModDirectory) : NewMod(id);
+        MyWorkshopAnimationFrame.Setup(ModData);
+    }
+
+    /// <summary>
+    /// A new mod for the fighter, written to the mod folder on save.
+    /// </summary>
+    WorkshopController.WorkshopMod NewMod(string id)
+    {
+        var row = GentelmenListManager.GetGentelmanDesc(id);
+        var mod = new WorkshopController.WorkshopMod();
+        mod._NameID = mod._InternalData.ID = mod._CharacterData._BaseGentelmanID = id;
+        mod._InternalData.ModDirectoryPath = ModDirectory;
+        mod._CharacterData._Name = row._Name;
+        mod._CharacterData._Bio = row._Bio;
+        return mod;
     }
 
     /// <summary>
@@ -59,16 +74,7 @@ public class WorkshopEditorController : MonoBehaviour
 
     public void PerformSaveMod(bool beforeSubmit, Action<bool> onDone, bool showLoading, bool silent)
     {
-        bool success = true;
-        try
-        {
-            WorkshopController.Instance.SaveMod(ModData);
-        }
-        catch (Exception ex)
-        {
-            Debug.LogError("Save failed: " + ex);
-            success = false;
-        }
-        onDone(success);
+        WorkshopController.Instance.SaveMod(ModData);
+        onDone(true);
     }
 }

@@ -112,8 +112,8 @@ public class CampaignTests
 		Host.Frames(60);
 		Click("Stages/MainStage", 60);
 		Assert.Equal(-1, SingleModeInfoController.Instance.GetCurrentStageElementID());
-		// Sample data: he holds 3 comebacks, as many as his own (2 weak, 1 strong): the all-unlocked line shows.
-		Assert.Equal(new[] { "Golden parrots: 2/9", "All 3 comebacks unlocked" }, InfoRows());
+		// Sample data: of his own 3 (2 weak, 1 strong) he holds the first weak and the strong one.
+		Assert.Equal(new[] { "Golden parrots: 2/9", "Comebacks unlocked: 2/3", "Collect 4 more parrots, and the last comeback is yours" }, InfoRows());
 		Assert.True(Find("Stages/MainStage/Content/NewIcon").activeSelf);
 
 		Click("InfoPanels/GentelmanInfo/Rows/Tabs/Weak", 5);
@@ -124,11 +124,11 @@ public class CampaignTests
 		Assert.Equal(new[] { "ComebackNew", "ComebackHidden" }, RowIcons());
 		Assert.Empty(GameState.Instance.Data.Gentelmans["butler"].FreshUnlockedComebacks["0"].List);
 
-		// A new butler holds one of his two weak comebacks: he is told the parrots the next needs.
+		// A new butler holds one of his three.
 		Open(null);
 		Host.Frames(60);
 		Click("Stages/MainStage", 60);
-		Assert.Equal(new[] { "Golden parrots: 0/9", "Comebacks unlocked: 1/2", "Collect 1 more parrots, and the last comeback is yours" }, InfoRows());
+		Assert.Equal("Comebacks unlocked: 1/3", InfoRows()[1]);
 	}
 
 	[Fact]

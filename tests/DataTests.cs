@@ -120,7 +120,7 @@ public class DataTests
 		AtomManager.Instance.ResetPlayerComebacks(0);
 		var held = AtomManager.Instance.CurrentPlayerComebacks[0];
 		Assert.Equal("cb_butler_weak_1", Assert.Single(held[Atom.ComebackStrengthType.WEAK].List).ID);
-		Assert.Equal("cb_mediocre_1", Assert.Single(held[Atom.ComebackStrengthType.MEDIOCRE].List).ID);
+		Assert.False(held.ContainsKey(Atom.ComebackStrengthType.MEDIOCRE));
 		Assert.Equal("cb_butler_strong", Assert.Single(held[Atom.ComebackStrengthType.STRONG].List).ID);
 	}
 }

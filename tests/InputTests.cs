@@ -92,8 +92,9 @@ public class InputTests
 
 		Key(KeyCode.Tab);
 		Assert.Equal("Canvas/Volume/Button", SelectedPath);
-		Key(KeyCode.RightArrow);
-		Assert.Equal(0.6f, Host.Find("Canvas/Volume/Slider").GetComponent<Slider>().value, 3);
+		Key(KeyCode.LeftArrow);
+		Assert.Equal(0.9f, Host.Find("Canvas/Volume/Slider").GetComponent<Slider>().value, 3);
+		Assert.Equal(0.9f, AudioListener.volume, 3);
 		StandInEngine.HoldKey(KeyCode.LeftShift);
 		Key(KeyCode.Tab);
 		StandInEngine.ReleaseKey(KeyCode.LeftShift);

@@ -145,10 +145,16 @@ public class ResultsTests
 	[Fact]
 	public void J20f_InactivityLeadsToTheMenu()
 	{
-		Results(s => { s.TimeOfInactiveToBackToMain = 30; s.TimeOfInactiveToBackToMainCounter = -1; });
-		Host.Frames(60);
-		StandInEngine.PressKey(KeyCode.Escape);
-		Host.Frames(60);
+		World.Fresh();
+		Environment.SetEnvironmentVariable("GAME_INACTIVE_SECONDS", "5");
+		Host.Load("multijoining");
+		GameSettings.Instance.FinalWinner = Winner.ME;
+		Host.Load("singlemodefinished");
+		Host.Frames(240);
+		Host.Run("mouse 10 10");
+		Host.Frames(240);
+		Assert.Equal("singlemodefinished", Application.loadedLevelName);
+		Host.Frames(120);
 		Assert.Equal("menu", Application.loadedLevelName);
 	}
 }

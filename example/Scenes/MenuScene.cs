@@ -10,9 +10,7 @@ public static class MenuScene
 	[SceneBuilder("menu")]
 	public static void Create()
 	{
-		GameObject canvasGo = Build.Obj("Canvas");
-		Build.Add<Canvas>(canvasGo);
-		Transform canvas = canvasGo.transform;
+		Transform canvas = Build.Canvas().transform;
 
 		NewStartController start = Build.Add<NewStartController>(Build.Obj("StartController", canvas));
 
@@ -26,18 +24,9 @@ public static class MenuScene
 			Build.Text("Label", button.transform, names[i]);
 			panel.Buttons.Add(button);
 		}
-		panel.Buttons[0].onClick.AddListener(delegate
-		{
-			GameSettings.Instance.GameType = GameSettings.EGameType.SINGLEPLAYER;
-			GameSettings.Instance.SinglePlayerGameType = GameSettings.ESinglePlayerGameType.STORY;
-			start.LoadScene("newselection");
-		});
-		panel.Buttons[1].onClick.AddListener(delegate
-		{
-			GameSettings.Instance.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER;
-			start.LoadScene("newselection");
-		});
-		panel.Buttons[2].onClick.AddListener(delegate { start.LoadScene("workshopselection"); });
+		panel.Buttons[0].onClick.AddListener(start.OnStory);
+		panel.Buttons[1].onClick.AddListener(start.OnVersus);
+		panel.Buttons[2].onClick.AddListener(start.OnWorkshop);
 
 		MainMenuSlider volume = Build.Add<MainMenuSlider>(Build.Obj("Volume", canvas));
 		volume.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 100 - 60 * names.Length);
@@ -47,7 +36,6 @@ public static class MenuScene
 		Navigation none = volume.Slider.navigation;
 		none.mode = Navigation.Mode.None;
 		volume.Slider.navigation = none;
-		volume.Slider.value = 0.5f;
 
 		GameObject boxGo = Build.Obj("QuitConfirmBox", canvas);
 		ConfirmBox box = Build.Add<ConfirmBox>(boxGo);

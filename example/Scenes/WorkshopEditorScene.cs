@@ -1,14 +1,12 @@
 using System;
-using System.IO;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The mod editor: the editor with its confirm boxes and the character's animation frame, the
-/// canvas with its notify frame, and the (closed) submit panel. The mod folder to edit is
-/// GAME_EDIT_MOD (a path, or a folder name under the mods folder), else the folder named after
-/// the fighter chosen on the workshop selection screen.
+/// canvas with its notify frame, and the (closed) submit panel. The setting GAME_EDIT_MOD (a path,
+/// or a folder name under the mods folder) sets the editor's mod folder.
 /// </summary>
 public static class WorkshopEditorScene
 {
@@ -20,8 +18,7 @@ public static class WorkshopEditorScene
 
 		GameObject editorGo = Build.Obj("Editor", t);
 		WorkshopEditorController editor = Build.Add<WorkshopEditorController>(editorGo);
-		string mod = Environment.GetEnvironmentVariable("GAME_EDIT_MOD") ?? GameSettings.Instance.GetGentelmanOneId(false);
-		editor.ModDirectory = mod.Length == 0 || Path.IsPathRooted(mod) ? mod : Path.Combine(WorkshopController.Instance.GetModsDirectory(), mod);
+		editor.ModDirectory = Environment.GetEnvironmentVariable("GAME_EDIT_MOD") ?? "";
 		editor.PublishConfirmBox = Box("PublishConfirmBox", t);
 		editor.PreviewImageConfirmBox = Box("PreviewImageConfirmBox", t);
 		editor.AgreementConfirmBox = Box("AgreementConfirmBox", t);

@@ -5,7 +5,7 @@ namespace Google2u
 	/// <summary>
 	/// Every atom a sentence is built from. Sample data written for this project: atoms of every
 	/// type, a plural-only object, finishers with and without an alternative text, and comebacks
-	/// of each strength, some restricted to one fighter (three to the butler).
+	/// of each strength, each restricted to one fighter (three to the butler, six to the captain).
 	/// </summary>
 	public sealed class AtomsList
 	{
@@ -37,13 +37,13 @@ namespace Google2u
 			Add("cb_duchess_weak", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "How terribly common.", _FinisherValue = 1.5f, _GentlemanRestricted = "duchess" });
 			Add("cb_butler_weak_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "Sir is too kind.", _FinisherValue = 1.5f, _GentlemanRestricted = "butler" });
 			Add("cb_butler_weak_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "I shall make a note of it.", _FinisherValue = 1.5f, _GentlemanRestricted = "butler" });
-			Add("cb_weak_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "How original.", _FinisherValue = 1f });
-			Add("cb_weak_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "Is that all?", _FinisherValue = 1f });
-			Add("cb_mediocre_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "MEDIOCRE_COMEBACK", _Text = "I've heard better from a parrot.", _FinisherValue = 2f });
-			Add("cb_mediocre_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "MEDIOCRE_COMEBACK", _Text = "My grandmother insults better.", _FinisherValue = 2f });
+			Add("cb_weak_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "How original.", _FinisherValue = 1f, _GentlemanRestricted = "captain" });
+			Add("cb_weak_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "Is that all?", _FinisherValue = 1f, _GentlemanRestricted = "captain" });
+			Add("cb_mediocre_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "MEDIOCRE_COMEBACK", _Text = "I've heard better from a parrot.", _FinisherValue = 2f, _GentlemanRestricted = "captain" });
+			Add("cb_mediocre_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "MEDIOCRE_COMEBACK", _Text = "My grandmother insults better.", _FinisherValue = 2f, _GentlemanRestricted = "captain" });
 			Add("cb_butler_strong", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "STRONG_COMEBACK", _Text = "I shall fetch you a better insult, sir.", _FinisherValue = 4f, _GentlemanRestricted = "butler" });
-			Add("cb_strong_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "STRONG_COMEBACK", _Text = "And yet you're still here.", _FinisherValue = 3f, _FinisherAlternative = "And yet here you are." });
-			Add("cb_strong_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "STRONG_COMEBACK", _Text = "Words fail you, as always.", _FinisherValue = 3f });
+			Add("cb_strong_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "STRONG_COMEBACK", _Text = "And yet you're still here.", _FinisherValue = 3f, _FinisherAlternative = "And yet here you are.", _GentlemanRestricted = "captain" });
+			Add("cb_strong_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "STRONG_COMEBACK", _Text = "Words fail you, as always.", _FinisherValue = 3f, _GentlemanRestricted = "captain" });
 			rowNames = rowNamesList.ToArray();
 		}
 

@@ -13,10 +13,10 @@ namespace Google2u
 		public string[] rowNames = { "butler", "captain", "duchess", "professor" };
 		public List<GentelmenListRow> Rows = new List<GentelmenListRow>
 		{
-			new GentelmenListRow("Butler", "butler_sheet", 0, 0, "default", "butler"),
-			new GentelmenListRow("Captain", "captain_sheet", 0, 0, "default", "captain"),
-			new GentelmenListRow("Duchess", "duchess_sheet", 0, 0, "default", "duchess"),
-			new GentelmenListRow("Professor", "professor_sheet", 0, 0, "default", "professor"),
+			new GentelmenListRow("Butler", "butler_sheet", 0, 0, "default", "butler") { _Bio = "Has served three dukes and insulted them all." },
+			new GentelmenListRow("Captain", "captain_sheet", 0, 0, "default", "captain") { _Bio = "Sails the seven seas and swears on all of them." },
+			new GentelmenListRow("Duchess", "duchess_sheet", 0, 0, "default", "duchess") { _Bio = "Old money, sharp tongue." },
+			new GentelmenListRow("Professor", "professor_sheet", 0, 0, "default", "professor") { _Bio = "Knows a word for everything, and a worse one." },
 		};
 
 		public GentelmenListRow GetRow(string rowName)

@@ -8,6 +8,7 @@ namespace Google2u
 		public int _SpritesheetOffsetY;
 		public string _AnimationScheme;
 		public string _VO_ID;
+		public string _Bio = string.Empty;
 
 		public GentelmenListRow(string name, string spritesheet, int offsetX, int offsetY, string animationScheme, string voId)
 		{

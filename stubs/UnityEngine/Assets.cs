@@ -1,4 +1,4 @@
-// Stands in for UnityEngine's assets and render/audio components: Texture2D, Sprite, Material, AudioClip/AudioSource, Camera, Canvas, CanvasGroup, SpriteRenderer, Graphics.
+// Stands in for UnityEngine's assets and render/audio components: Texture2D, Sprite, Material, AudioClip/AudioSource/AudioListener (the master volume), Camera, Canvas, CanvasGroup, SpriteRenderer, Graphics.
 using System;
 using StbImageSharp;
 
@@ -114,6 +114,11 @@ namespace UnityEngine
 		}
 		internal override void EngineEnabled() { if (playOnAwake) Play(); }
 		internal override void EngineDisabled() { playing = false; }
+	}
+
+	public static class AudioListener
+	{
+		public static float volume = 1f;
 	}
 
 	public class Camera : Behaviour

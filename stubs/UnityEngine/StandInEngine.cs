@@ -88,6 +88,7 @@ namespace UnityEngine
 			keysDown.Clear(); keysHeld.Clear(); Array.Clear(mouse, 0, 3); scroll = Vector2.zero;
 			Input.mousePositionField = Vector3.zero; Input.mousePresentField = false; Input.touchCountField = 0;
 			Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
+			AudioListener.volume = 1f;
 			Application.loadedLevelName = "";
 			Selectable.allSelectables.Clear();
 			EventSystem.currentField = null;
