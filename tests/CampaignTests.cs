@@ -132,6 +132,22 @@ public class CampaignTests
 	}
 
 	[Fact]
+	public void J19_StoryOpensTheNextStageAndWhatItShowedIsSavedOnQuit()
+	{
+		string dir = World.Fresh();
+		File.WriteAllText(Path.Combine(dir, "gamestate.json"), Stage1Done);
+		Host.Load("menu");
+		Host.Frames(70);
+		Host.Run("click Canvas/Buttons/Story");
+		Host.Frames(5);
+		Click("ButtonRight", 120);
+		// From the selection (not a fight) the stage with the fresh parrot is not chosen.
+		Assert.Equal(1, SingleModeInfoController.Instance.GetCurrentStageElementID());
+		Application.Quit();
+		Assert.Contains("\"FreshFinishedConditions\":{\"List\":[]}", File.ReadAllText(Path.Combine(dir, "gamestate.json")));
+	}
+
+	[Fact]
 	public void J19d_PlayLoadsTheStageScene()
 	{
 		Open(null);
