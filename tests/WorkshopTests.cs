@@ -53,7 +53,7 @@ public class WorkshopTests
 	{
 		MakeMod();
 		Host.Load("workshopeditor");
-		WorkshopController.Instance.ReloadModsIfNeeded(WorkshopController.EModSource.MAX_COUNT);
+		Host.Frames(1);
 		var atoms = WorkshopController.Instance.ModAtoms;
 		Assert.Equal(new[] { "a feather duster", "and dust to dust" }, atoms.Select(a => a.Text));
 		Assert.True(atoms[0].IsObject());
@@ -61,6 +61,27 @@ public class WorkshopTests
 		Assert.Equal("and dust to dust", atoms[1].FinisherAlternative);
 		Assert.All(atoms, a => Assert.Equal("rosie", a.GentelmanRestricted));
 		Assert.Equal("Rosie", GentelmenListManager.GetGentelmanDesc("rosie")._Name);
+	}
+
+	[Fact]
+	public void J2_ModFightersShowOnAFirstVisitAndTheirAtomsAreDealt()
+	{
+		MakeMod();
+		Host.Load("menu");
+		Host.Frames(70);
+		Host.Run("click Canvas/Buttons/Versus");
+		Host.Frames(2);
+		Host.Run("click Canvas/Mods");
+		Host.Frames(1);
+		Assert.Equal("Rosie", Host.Find("Canvas/Wheel/Element0/Name").GetComponent<Text>().text);
+		foreach (string button in new[] { "ButtonRight", "BuiltIn", "ButtonRight", "ButtonRight" })
+		{
+			Host.Run("click Canvas/" + button);
+			Host.Frames(40);
+		}
+		var hand = GameBaseController.Instance.Players.SelectMany(p => p.Hand).Select(b => b.AtomHolder.Atom.ID);
+		Assert.Contains("rosie_duster", hand);
+		Assert.Contains("rosie_end", hand);
 	}
 
 	[Fact]
@@ -186,6 +207,35 @@ public class WorkshopTests
 		Assert.False(Shown("Canvas/AgreementConfirmBox"));
 		Assert.Contains("Second", File.ReadAllText(Path.Combine(item, "item.json")));
 		Assert.False(Directory.Exists(Path.Combine(Data, "workshop_store", "1001")));
+	}
+
+	[Fact]
+	public void J22e_TheEditorStartsANewModForAFighterWithoutOne()
+	{
+		Data = World.Fresh();
+		Host.Load("workshopselection");
+		Host.Frames(2);
+		Host.Run("click Canvas/ButtonRight");
+		Host.Frames(60);
+		Assert.StartsWith("butler_sheet", Host.Find("Canvas/Editor/AnimationFrame/Gentelman").GetComponent<SpriteRenderer>().sprite.name);
+		var panel = Open();
+		Assert.Equal("Butler", panel.ItemTitleInputField.text);
+		Assert.Equal("Has served three dukes and insulted them all.", panel.ItemDescriptionEditBox.MyInputField.text);
+		Host.Run("type " + P + "TitleInputField Butler II");
+		Host.Run("click " + P + "SaveButton");
+		Assert.Contains("Butler II", ModFile(Path.Combine(Data, "mods", "butler")));
+	}
+
+	[Fact]
+	public void J22f_AFailedPublishLeavesTheModToSubmit()
+	{
+		MakeMod(m => m._PublishedFileID = 77);
+		Open();
+		Host.Run("type " + P + "UpdateChangesEditBox/InputField Second");
+		Host.Run("click " + P + "SubmitButton");
+		Host.Run("click Canvas/PublishConfirmBox/AcceptButton");
+		Assert.True(Enabled("SubmitButton"));
+		Assert.Contains("\"_IsSubmitDirty\":true", ModFile(ModDir));
 	}
 
 	/// <summary>An RGBA PNG of the colour (200, 80, 40) with alpha(x, y), y from the top.</summary>
