@@ -113,9 +113,9 @@ public class ResultsTests
 		Assert.Equal("menu", Application.loadedLevelName);
 
 		// Mods are loaded again even when they already were.
-		string dir = Results(s => { s.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER; WorkshopController.Instance.ReloadModsIfNeeded(WorkshopController.EModSource.MAX_COUNT); });
-		AddMod(dir);
+		string dir = Results(s => s.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER);
 		Host.Frames(60);
+		AddMod(dir);
 		Click("Bottom/Right/Button", 120);
 		Assert.Equal("newselection", Application.loadedLevelName);
 		Assert.True(GentelmenListManager.WorkshopGentelmen.ContainsKey("m1"));
