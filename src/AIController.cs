@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The computer player: on its turn during a round it asks its strategy for one atom every
-/// ThinkTime seconds and clicks that button.
+/// ThinkTime seconds and clicks that button; with no choice its turn ends.
 /// </summary>
 public class AIController : MonoBehaviour
 {
@@ -49,8 +49,8 @@ public class AIController : MonoBehaviour
 
 		AIChoice choice = Strategy.MakeChoice(PlayerIndex);
 		if (choice == null)
-			return;
-		if (choice.Comeback)
+			game.EndTurn();
+		else if (choice.Comeback)
 			game.Players[PlayerIndex].MyComebackPanel.OnClick();
 		else if (choice.Source == AIChoice.Choice.CLOUD)
 			Cloud.Instance.CloudButtons[choice.Index].onClick.Invoke();

@@ -9,13 +9,17 @@ public class AtomButton : Button
 	public AtomHolder AtomHolder;
 
 	/// <summary>
-	/// Wired to onClick: the atom goes at the end of the current player's sentence, once.
+	/// Wired to onClick: the atom goes at the end of the current player's sentence, once; a hand
+	/// button only on its owner's turn.
 	/// </summary>
 	public void OnClick()
 	{
-		if (Used)
+		GameBaseController game = GameBaseController.Instance;
+		int player = game.GetCurrentPlayerIndex();
+		if (Used || !game.CanPlay(player) || this is HandButton && System.Array.IndexOf(game.Players[player].Hand, this) < 0)
 			return;
-		AtomManager.Instance.CurrentSentences[GameBaseController.Instance.GetCurrentPlayerIndex()].Atoms.Add(AtomHolder.Atom);
+		AtomManager.Instance.CurrentSentences[player].Atoms.Add(AtomHolder.Atom);
 		Used = true;
+		interactable = false;
 	}
 }

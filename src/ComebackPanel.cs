@@ -31,13 +31,13 @@ public class ComebackPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Wired to the panel's button.
+	/// Wired to the panel's button; plays on its player's turn.
 	/// </summary>
 	public void OnClick()
 	{
 		bool isError;
 		Atom.ComebackStrengthType strength = GetMaxLoadedStrength(out isError);
-		if (isError || !AtomManager.Instance.CurrentPlayerComebacks[PlayerIndex].ContainsKey(strength))
+		if (isError || !GameBaseController.Instance.CanPlay(PlayerIndex) || !AtomManager.Instance.CurrentPlayerComebacks[PlayerIndex].ContainsKey(strength))
 			return;
 		var list = AtomManager.Instance.CurrentPlayerComebacks[PlayerIndex][strength].List;
 		if (list.Count == 0)

@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The fight's controller. The fight's own rules (scoring, rounds' timing, who wins) are not here:
-/// the round state and the current player are plain settable fields.
+/// The fight's controller: deals the atoms at the start, passes the turns, speaks and scores the
+/// one round, records what the fight gives and hands on.
 /// </summary>
 public class GameBaseController : GameController
 {
@@ -17,19 +19,27 @@ public class GameBaseController : GameController
 
 	public TestGrammarAtomsContainer _TestGrammarAtomsContainer;
 
+	// the buttons a deal makes, each row under its container (the cloud, a player)
+	public CloudButton CloudButtonTemplate;
+	public HandButton HandButtonTemplate;
+	public float SpeakTime = 2f;
+	public float OutroTime = 2f;
+
 	string SceneToLoad;
+	float Timer, RoundTime;
+	int Winner;
 
 	new void Awake()
 	{
 		base.Awake();
 		Instance = this;
-		// a new fight starts with empty sentences
-		foreach (Sentence sentence in AtomManager.Instance.CurrentSentences)
-			sentence.Atoms.Clear();
 	}
 
 	void Start()
 	{
+		Deal();
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
+			gameObject.AddComponent<AIController>();
 		this.CameraController.SetFadeInProgress(0f);
 		if (GameSettings.Instance.StartWithFadeIn)
 			this.CameraController.FadeIn(0f);
@@ -45,6 +55,179 @@ public class GameBaseController : GameController
 		base.OnFadedIn();
 		if (State == RoundState.INTRO)
 			State = RoundState.ROUND;
+		Timer = 0f;
+	}
+
+	/// <summary>
+	/// The sheet's and the mods' atoms of this scene: fighter atoms to that fighter's hand, cloud
+	/// atoms to the cloud, the other sentence atoms to the hands in turn; one use of each comeback
+	/// strength the fighters hold.
+	/// </summary>
+	void Deal()
+	{
+		AtomManager atoms = AtomManager.Instance;
+		atoms.PrepareGame();
+		atoms.CurrentCloud.Clear();
+		string[] fighters = { GameSettings.Instance.GetGentelmanOneId(), GameSettings.Instance.GetGentelmanTwoId() };
+		List<HandButton>[] hands = { new List<HandButton>(), new List<HandButton>() };
+		int dealt = 0;
+		foreach (Atom atom in atoms.Atoms)
+		{
+			if (atom.IsSceneRestricted() && atom.SceneRestricted.ToLower() != Application.loadedLevelName)
+				continue;
+			if (atom.GiveToCloud)
+			{
+				atoms.CurrentCloud.Add(atom);
+				Cloud.Instance.CloudButtons.Add(MakeButton(CloudButtonTemplate, Cloud.Instance.transform, atom, Cloud.Instance.CloudButtons.Count));
+			}
+			else if (atom.IsObject() || atom.IsVerbphrase() || atom.IsConnector() || atom.IsFinisher())
+			{
+				int p = atom.IsGentelmanRestricted() ? System.Array.IndexOf(fighters, atom.GentelmanRestricted.ToLower()) : dealt++ % 2;
+				if (p >= 0)
+					hands[p].Add(MakeButton(HandButtonTemplate, Players[p].transform, atom, hands[p].Count));
+			}
+		}
+		for (int p = 0; p < 2; p++)
+		{
+			Players[p].Hand = hands[p].ToArray();
+			atoms.ResetPlayerComebacks(p);
+			foreach (Atom.ComebackStrengthType strength in atoms.CurrentPlayerComebacks[p].Keys)
+				Players[p].MyComebackPanel.Loaded[(int)strength] = true;
+		}
+	}
+
+	T MakeButton<T>(T template, Transform row, Atom atom, int index) where T : AtomButton
+	{
+		T button = Instantiate(template, row);
+		button.name = atom.ID;
+		RectTransform rect = (RectTransform)button.transform;
+		rect.anchoredPosition = new Vector2(index * rect.sizeDelta.x, 0);
+		button.AtomHolder.Atom = atom;
+		button.GetComponentInChildren<Text>().text = atom.Text;
+		return button;
+	}
+
+	void Update()
+	{
+		OSInputController input = OSInputController.Instance;
+		if (State != RoundState.OUTRO && (Input.GetKeyDown(KeyCode.Escape) || input.IsMenu()))
+		{
+			input.UpdateMenu();
+			if (CanvasController.Instance.Menu.gameObject.activeSelf)
+				CanvasController.Instance.OnResume();
+			else
+				CanvasController.Instance.OnPause();
+		}
+		if (Paused)
+			return;
+		Timer += Time.deltaTime;
+		if (State == RoundState.ROUND)
+		{
+			bool human = IsHuman(CurrentPlayerIndex);
+			if (AtomManager.Instance.CurrentSentences[CurrentPlayerIndex].Atoms.Exists(atom => atom.IsEndingAtom()) || human && input.IsEndSentence(CurrentPlayerIndex))
+				EndTurn();
+			else if (human && input.IsComeback(CurrentPlayerIndex))
+				Players[CurrentPlayerIndex].MyComebackPanel.OnClick();
+		}
+		else if (State == RoundState.END_ROUND && Timer >= SpeakTime)
+		{
+			Timer = 0f;
+			if (PersonController.CurrentGameSentenceSpeakPlayerIndex == 0)
+				PersonController.CurrentGameSentenceSpeakPlayerIndex = 1;
+			else
+			{
+				// the higher score wins; a tie goes to the answer
+				Winner = Score(0) > Score(1) ? 0 : 1;
+				State = RoundState.OUTRO;
+			}
+		}
+		else if (State == RoundState.OUTRO && Timer >= OutroTime)
+		{
+			enabled = false;
+			Record();
+			EndFight(Winner);
+		}
+	}
+
+	/// <summary>
+	/// Ends the current player's turn: player 0's passes to player 1, player 1's ends the round.
+	/// </summary>
+	public void EndTurn()
+	{
+		Sentence.LastPlayedRoleIndex = CurrentPlayerIndex;
+		if (CurrentPlayerIndex == 0)
+		{
+			CurrentPlayerIndex = 1;
+			return;
+		}
+		State = RoundState.END_ROUND;
+		RoundTime = Timer;
+		Timer = 0f;
+		PersonController.CurrentGameSentenceSpeakPlayerIndex = 0;
+	}
+
+	/// <summary>
+	/// Whether this machine may add atoms to that player's sentence now: on its turn in the round,
+	/// unless it is the online opponent.
+	/// </summary>
+	public bool CanPlay(int playerIndex)
+	{
+		return State == RoundState.ROUND && playerIndex == CurrentPlayerIndex && !IsRemote(playerIndex);
+	}
+
+	int MyIndex()
+	{
+		return GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER ? GameSettings.Instance.NetGentelmanIndex : 0;
+	}
+
+	// played here by keys and pads: both players in a local fight, else this machine's player
+	bool IsHuman(int playerIndex)
+	{
+		return GameSettings.Instance.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER || playerIndex == MyIndex();
+	}
+
+	bool IsRemote(int playerIndex)
+	{
+		return GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER && playerIndex != MyIndex();
+	}
+
+	float Score(int playerIndex)
+	{
+		float score = 0f;
+		foreach (Atom atom in AtomManager.Instance.CurrentSentences[playerIndex].Atoms)
+			score += atom.FinisherScore;
+		return score;
+	}
+
+	/// <summary>
+	/// Player 0's statistics; a won story fight finishes the stage's first condition once, and
+	/// shows the credits when that completes the campaign.
+	/// </summary>
+	void Record()
+	{
+		GameSettings settings = GameSettings.Instance;
+		GameState state = GameState.Instance;
+		state.LastGameStats = new GameState.GameData.GameStatsData
+		{
+			TotalTimeInGame = RoundTime,
+			BestInsultScore = Score(0),
+			TotalComebacksUsed = AtomManager.Instance.CurrentSentences[0].Atoms.FindAll(atom => atom.IsComeback()).Count
+		};
+		if (Winner == 0 && settings.GameType == GameSettings.EGameType.SINGLEPLAYER && settings.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
+		{
+			string id = settings.GetGentelmanOneId();
+			GameState.GameData.StageData stage = state.Data.GetOrGreateGentelman(id).CampaignStageData[settings.CurrentCampaignStageIndex];
+			if (!stage.FinishedConditions.List.Contains(0))
+			{
+				stage.FinishedConditions.List.Add(0);
+				stage.FreshFinishedConditions.List.Add(0);
+				settings.FreshFinishedConditionsInLastGame++;
+				if (state.IsCareerCompleted(id))
+					settings.IsShowingCreditsAfterLastUnlock = true;
+			}
+			stage.StageStats = state.LastGameStats;
+		}
+		state.Save();
 	}
 
 	public bool IsDuringIntro() { return State == RoundState.INTRO; }
@@ -85,8 +268,7 @@ public class GameBaseController : GameController
 	{
 		State = RoundState.OUTRO;
 		GameSettings settings = GameSettings.Instance;
-		int myIndex = settings.GameType == GameSettings.EGameType.MULTIPLAYER ? settings.NetGentelmanIndex : 0;
-		bool won = winnerIndex == myIndex;
+		bool won = winnerIndex == MyIndex();
 		settings.FinalWinner = won ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT;
 
 		if (settings.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER)

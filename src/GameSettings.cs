@@ -158,6 +158,8 @@ public class GameSettings : MonoBehaviour
 
 	public void LoadScene(string sceneName, bool withLoadingScreen = false)
 	{
+		// a scene loaded under the loading screen fades in, which hides it
+		StartWithFadeIn |= withLoadingScreen;
 		if (withLoadingScreen && LoadingScreen.Instance && !LoadingScreen.IsVisible)
 		{
 			LoadingScreen.Instance.Show();

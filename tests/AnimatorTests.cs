@@ -137,18 +137,16 @@ public class AnimatorTests
 		Stage("zombie");
 		GameBaseController game = GameBaseController.Instance;
 		Transform face = At("Stage/Moon/Face");
-		Action<GameBaseController.RoundState, float> expect = (state, x) => { game.State = state; Host.Frames(1); Assert.Equal(x, face.localScale.x); };
-		game.CurrentPlayerIndex = 1;
-		expect(GameBaseController.RoundState.ROUND, 1);
-		game.CurrentPlayerIndex = 0;
-		expect(GameBaseController.RoundState.ROUND, -1);
-		PersonController.CurrentGameSentenceSpeakPlayerIndex = 1;
-		expect(GameBaseController.RoundState.END_ROUND, 1);
-		Sentence.LastPlayedRoleIndex = 0;
-		expect(GameBaseController.RoundState.OUTRO, -1);
-		Sentence.LastPlayedRoleIndex = 1;
-		expect(GameBaseController.RoundState.INTRO, 1);
 		Until(() => !face.gameObject.activeSelf, 16);
+		Assert.Equal(-1f, face.localScale.x);	// player 0 plays
+		Host.Run("click Canvas/Player0/fin_indeed");
+		Host.Frames(2);
+		Assert.Equal(1f, face.localScale.x);	// the computer plays
+		Until(() => game.IsDuringEndRound(), 2);
+		Assert.Equal(-1f, face.localScale.x);	// player 0's sentence is spoken
+		Until(() => face.localScale.x == 1f, 3);	// then player 1's
+		Until(() => game.IsDuringOutro(), 3);
+		Assert.Equal(1f, face.localScale.x);	// the last player
 	}
 
 	[Fact]

@@ -5,19 +5,42 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 6: the fight scene's controller, cloud and hands, computer player, menus and camera.</summary>
+/// <summary>Issues 6 and 15: the fight scene played through its turns, its menus and camera, and what it records.</summary>
 public class FightTests
 {
 	static string Dir;
 
-	static GameBaseController Fight(int width = 1920, int height = 1080)
+	static GameBaseController Fight(int width = 1920, int height = 1080, string save = null)
 	{
 		Dir = World.Fresh();
+		if (save != null) File.WriteAllText(Path.Combine(Dir, "gamestate.json"), save);
 		StandInEngine.SetScreen(width, height);
 		Host.Load("west");
 		Host.Frames(1);
 		return GameBaseController.Instance;
 	}
+
+	// menu → mode → each click (fighters, stage, Play) → the fight, past the loading screen's fade-in
+	static void Menu(string mode, string save, params string[] clicks)
+	{
+		Dir = World.Fresh();
+		if (save != null) File.WriteAllText(Path.Combine(Dir, "gamestate.json"), save);
+		Host.Load("menu");
+		Run("frames 60", "click Canvas/Buttons/" + mode, "frames 120");
+		foreach (string path in clicks)
+			Run("click Canvas/" + path, "frames 120");
+		Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 90");
+	}
+
+	static void Story(string save = null, string stage = "Stages/Stage1") { Menu("Story", save, "ButtonRight", stage, "Bottom/Right/Button"); }
+
+	static void Versus() { Menu("Versus", null, "ButtonRight", "ButtonRight", "ButtonRight"); }
+
+	static void Until(System.Func<bool> condition) { for (int i = 0; i < 900 && !condition(); i++) Host.Frames(1); }
+
+	static void Run(params string[] lines) { foreach (string line in lines) Host.Run(line); }
+
+	static System.Collections.Generic.List<Atom> Said(int player) { return AtomManager.Instance.CurrentSentences[player].Atoms; }
 
 	static T Get<T>(string path) where T : Component { return Host.Find(path).GetComponent<T>(); }
 
@@ -35,36 +58,23 @@ public class FightTests
 	}
 
 	[Fact]
-	public void J4_ComputerPlaysAnObjectFromCloudThenHandThenNothing()
+	public void J4_ComputerPlaysCloudThenHandAndEndsWithNoChoice()
 	{
-		GameBaseController game = Fight();
-		game.State = GameBaseController.RoundState.ROUND;
-		game.CurrentPlayerIndex = 1;
-		var sentence = AtomManager.Instance.CurrentSentences[1].Atoms;
+		// the captain holds no comeback here, so the computer builds a sentence
+		GameBaseController game = Fight(save: """{"Gentelmans":{"captain":{"UnlockedComebackStrength":-1}}}""");
+		Run("pad 0 EndSentence", "frames 1");
+		Assert.Equal(1, game.GetCurrentPlayerIndex());
+		Assert.Empty(Said(0));
 
 		Host.Frames(61);
-		Assert.Single(sentence);
-		Assert.True(sentence[0].IsObject());
-		Assert.True(Cloud.Instance.CloudButtons.Single(b => b.AtomHolder.Atom == sentence[0]).Used);
-
-		// no object left in the cloud: one from the computer's hand
-		sentence.Clear();
-		Host.Frames(61);
-		Assert.True(sentence[0].IsObject());
-		Assert.True(game.Players[1].Hand.Single(b => b.AtomHolder.Atom == sentence[0]).Used);
-
-		// no object anywhere: nothing
-		foreach (HandButton b in game.Players[1].Hand) b.Used = b.Used || b.AtomHolder.Atom.IsObject();
-		sentence.Clear();
-		Host.Frames(121);
-		Assert.Empty(sentence);
-
-		// a loaded comeback comes first and ends the sentence
-		ComebackPanel panel = game.Players[1].MyComebackPanel;
-		panel.Loaded[(int)Atom.ComebackStrengthType.WEAK] = true;
-		Host.Frames(121);
-		Assert.True(sentence.Single().IsComeback());
-		Assert.False(panel.CanBeUsed());
+		Assert.Equal("obj_farmer", Said(1).Single().ID);
+		Assert.False(Get<Button>("Canvas/Cloud/obj_farmer").interactable);
+		Host.Frames(61 * 6);
+		Assert.Equal(new[] { "obj_farmer", "vp_dance", "OBJECT", "con_and", "OBJECT", "vp_smell" },
+			Said(1).Select(a => a.IsObject() && !a.GiveToCloud ? "OBJECT" : a.ID));
+		Assert.False(Get<Button>("Canvas/Player1/obj_trousers").interactable);
+		Assert.True(game.IsDuringEndRound());
+		Assert.Equal(1, Sentence.LastPlayedRoleIndex);
 	}
 
 	[Fact]
@@ -98,47 +108,116 @@ public class FightTests
 		Assert.False(game.Paused);
 	}
 
-	[Theory]
-	[InlineData("Rematch", "west")]
-	[InlineData("ChangeScene", "menu")]
-	[InlineData("ChangeCharacter", "menu")]
-	[InlineData("MainMenu", "menu")]
-	public void J6_AfterFightMenu(string button, string scene)
+	[Fact]
+	public void J6_VersusByKeysAndPadsEndsOnTheAfterFightMenu()
 	{
-		GameBaseController game = Fight();
-		GameSettings.Instance.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER;
-		game.EndFight(1);
+		Versus();
+		GameBaseController game = GameBaseController.Instance;
+		Run("key Escape", "frames 1");
+		Assert.True(Host.Find("Canvas/InGameMenu").activeSelf && game.Paused);
+		Run("pad 0 Menu", "frames 1");
+		Assert.False(Host.Find("Canvas/InGameMenu").activeSelf || game.Paused);
+
+		// player 0 by keys and its pad, player 1 by its pad on its turn
+		Run("joysticks 0 1", "joysticks 1 1", "key RightArrow", "frames 2", "key Return", "frames 1");
+		Assert.Equal("obj_cow", Said(0).Single().ID);
+		Run("pad 1 EndSentence", "frames 1");
+		Assert.Equal(0, game.GetCurrentPlayerIndex());
+		Run("pad 0 EndSentence", "frames 1", "pad 1 Comeback", "frames 1");
+		Assert.True(Said(1).Single().IsComeback());
+
+		Until(() => GameSettings.Instance.FinalWinner != WinLoseController.WinLoseFinalWinner.NONE);
 		Assert.Equal(WinLoseController.WinLoseFinalWinner.OPPONENT, GameSettings.Instance.FinalWinner);
-		RectTransform panel = Get<RectTransform>("Canvas/MenuAfterFight/Panel");
-		Assert.Equal(800f, panel.anchoredPosition.y);
 		Host.Frames(15);
+		RectTransform panel = Get<RectTransform>("Canvas/MenuAfterFight/Panel");
 		Assert.InRange(panel.anchoredPosition.y, 1f, 799f);
-		Host.Frames(16);
+		Host.Frames(30);
 		Assert.Equal(0f, panel.anchoredPosition.y);
 		Assert.Equal(0.5f, Get<Image>("Canvas/MenuAfterFight/Background").color.a, 3);
 
-		Click("Canvas/MenuAfterFight/Panel/" + button);
+		Click("Canvas/MenuAfterFight/Panel/Rematch");
 		Assert.True(Saved());
 		Assert.False(Get<CanvasGroup>("Canvas/MenuAfterFight").interactable);
-		Assert.Equal(button == "ChangeScene", GameSettings.Instance.ChangeSceneAfterFight);
-		Assert.Equal(button == "ChangeCharacter", GameSettings.Instance.ChangeCharacterAfterFight);
-		Assert.Equal(scene, NextScene());
+		Assert.Equal("west", NextScene());
 	}
 
 	[Theory]
-	[InlineData(GameSettings.EGameType.MULTIPLAYER, 0, "winlose", WinLoseController.WinLose.MULTIPLAYER_WIN)]
-	[InlineData(GameSettings.EGameType.MULTIPLAYER, 1, "winlose", WinLoseController.WinLose.MULTIPLAYER_LOSE)]
-	[InlineData(GameSettings.EGameType.SINGLEPLAYER, 1, "winlose", WinLoseController.WinLose.SINGLE_LOSE)]
-	[InlineData(GameSettings.EGameType.SINGLEPLAYER, 0, "singlemodefinished", WinLoseController.WinLose.MULTIPLAYER_ABANDONED)]
-	public void EndOfFightHandsOn(GameSettings.EGameType type, int winner, string scene, WinLoseController.WinLose result)
+	[InlineData("ChangeScene")]
+	[InlineData("ChangeCharacter")]
+	[InlineData("MainMenu")]
+	public void AfterFightMenuGoesToTheMenu(string button)
 	{
-		GameBaseController game = Fight();
-		GameSettings.Instance.GameType = type;
-		GameSettings.Instance.WinLoseType = WinLoseController.WinLose.MULTIPLAYER_ABANDONED;
-		game.EndFight(winner);
-		Assert.Equal(winner == 0 ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT, GameSettings.Instance.FinalWinner);
-		Assert.Equal(result, GameSettings.Instance.WinLoseType);
-		Assert.Equal(scene, NextScene());
+		Versus();
+		Run("click Canvas/Player0/Comeback", "frames 1", "click Canvas/Player1/Comeback", "frames 400");
+		Click("Canvas/MenuAfterFight/Panel/" + button);
+		Assert.True(Saved());
+		Assert.Equal(button == "ChangeScene", GameSettings.Instance.ChangeSceneAfterFight);
+		Assert.Equal(button == "ChangeCharacter", GameSettings.Instance.ChangeCharacterAfterFight);
+		Assert.Equal("menu", NextScene());
+	}
+
+	[Fact]
+	public void StoryWinSpeaksScoresAndRecordsTheStage()
+	{
+		Story();
+		GameBaseController game = GameBaseController.Instance;
+		Assert.False(LoadingScreen.IsVisible);
+		Assert.True(game.IsDuringRound());
+		// the other hand's atom waits for its owner's turn
+		foreach (string atom in new[] { "Player0/obj_cow", "Player0/vp_fight", "Player1/obj_trousers", "Cloud/obj_farmer", "Player0/fin_sothere" })
+			Click("Canvas/" + atom);
+		Host.Frames(1);
+		Assert.Equal(new[] { "obj_cow", "vp_fight", "obj_farmer", "fin_sothere" }, Said(0).Select(a => a.ID));
+		Assert.Equal(1, game.GetCurrentPlayerIndex());
+
+		// the computer's loaded comeback (1) ends its sentence; the finisher (2) wins
+		Until(() => game.IsDuringEndRound());
+		Assert.True(Said(1).Single().IsComeback());
+		Assert.Equal(0, PersonController.CurrentGameSentenceSpeakPlayerIndex);
+		Host.Frames(125);
+		Assert.Equal(1, PersonController.CurrentGameSentenceSpeakPlayerIndex);
+		Assert.Equal("singlemodefinished", NextScene());
+		GameState.GameData.StageData stage = GameState.Instance.Data.Gentelmans["butler"].CampaignStageData[0];
+		Assert.Equal(new[] { 0 }, stage.FreshFinishedConditions.List);
+		Assert.Equal(2f, stage.StageStats.BestInsultScore);
+
+		Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 120");
+		Assert.Equal("You Win!", Get<Text>("Canvas/LabelContainer/Label").text);
+		Assert.Equal(new[] { "Best Insult Score", "2", "Total Combos", "0", "Comebacks Used", "0" },
+			Host.Find("Canvas/SummaryPanel/Content").GetComponentsInChildren<Text>().Skip(4).Select(t => t.text));
+		Run("key Escape");
+		Assert.Equal("singlemodeinfo", NextScene());
+		Host.Frames(240);
+		Assert.True(Get<Selectable>("Canvas/Stages/Stage2").interactable);
+		Assert.Equal("ParrotGold", Get<Image>("Canvas/Stages/Stage1/Content/Parrots/Slot0/Parrot").sprite.name);
+	}
+
+	[Fact]
+	public void J21a_LostStoryFightShowsTheSingleLose()
+	{
+		Story();
+		// the cloud's finisher (1) ties the computer's comeback (1): the answer wins
+		Click("Canvas/Cloud/fin_ha");
+		Assert.Equal("winlose", NextScene());
+		Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 120");
+		Assert.Equal("You Lose", Get<Text>("Canvas/Labels/Header/LabelContainer/Subtitle").text);
+		Assert.Equal("ParrotLose", Get<Image>("Canvas/WinLoseImage").sprite.name);
+	}
+
+	[Theory]
+	[InlineData("""[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}}]""", true)]
+	[InlineData("""[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]},"OpponentGentelmanID":"professor"}]""", false)]
+	public void WinningTheLastStageShowsTheCreditsOnce(string stages, bool credits)
+	{
+		Story("""{"Gentelmans":{"butler":{"CampaignStageData":""" + stages + "}}}", "Stages/Stage3");
+		Assert.Equal("zombie", Application.loadedLevelName);
+		Click("Canvas/Player0/fin_indeed");
+		Assert.Equal("singlemodefinished", NextScene());
+		GameState.GameData.StageData stage = GameState.Instance.Data.Gentelmans["butler"].CampaignStageData[2];
+		Assert.Equal(new[] { 0 }, stage.FinishedConditions.List);
+		Assert.Equal(credits ? 1 : 0, stage.FreshFinishedConditions.List.Count);
+		Host.Frames(60);
+		Assert.Equal(credits, Host.Find("Canvas/Credits").activeSelf);
 	}
 
 	[Fact]

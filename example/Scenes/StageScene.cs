@@ -1,11 +1,11 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// The five stage scenes: the in-game canvas, the camera, the fight controller with its cloud and
-/// hands of sample atoms, the scene controller with music, and the stage's animators.
+/// The five stage scenes: the in-game canvas, the camera, the fight controller with the cloud's
+/// and the hands' containers and the atom button templates, the scene controller with music, and
+/// the stage's animators.
 /// </summary>
 public static class StageScene
 {
@@ -25,38 +25,16 @@ public static class StageScene
 		sceneController.InGameMusic.loop = true;
 		sceneController.InGameMusic.playOnAwake = true;
 
-		// The dealing is not in the first commit: cloud atoms are those the sheet gives to the cloud,
-		// the other sentence atoms go to the two hands in turn.
-		AtomManager atoms = AtomManager.Instance;
-		atoms.PrepareGame();
-		atoms.ResetPlayerComebacks(0);
-		atoms.ResetPlayerComebacks(1);
-		atoms.CurrentCloud.Clear();
-		List<Atom>[] hands = { new List<Atom>(), new List<Atom>() };
-		foreach (Atom atom in atoms.Atoms)
-		{
-			if (atom.IsSceneRestricted() && atom.SceneRestricted.ToLower() != stage)
-				continue;
-			if (atom.GiveToCloud)
-				atoms.CurrentCloud.Add(atom);
-			else if (atom.IsObject() || atom.IsVerbphrase() || atom.IsConnector() || atom.IsFinisher())
-				hands[(hands[0].Count + hands[1].Count) % 2].Add(atom);
-		}
+		// containers and button templates: the fight controller deals into them
 		Cloud cloud = Build.Add<Cloud>(Build.Obj("Cloud", canvas.transform));
-		foreach (Atom atom in atoms.CurrentCloud)
-		{
-			CloudButton button = Build.Button<CloudButton>(atom.ID, cloud.transform);
-			button.AtomHolder = Holder(button, atom);
-			button.onClick.AddListener(button.OnClick);
-			cloud.CloudButtons.Add(button);
-		}
-
-		GameObject controllerGo = new GameObject("GameController");
-		GameBaseController game = controllerGo.AddComponent<GameBaseController>();
+		cloud.transform.localPosition = new Vector3(-200, 250, 0);
+		GameBaseController game = new GameObject("GameController").AddComponent<GameBaseController>();
 		for (int p = 0; p < 2; p++)
-			game.Players[p] = BuildPlayer(canvas.transform, p, hands[p]);
-		if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
-			controllerGo.AddComponent<AIController>().PlayerIndex = 1;
+			game.Players[p] = BuildPlayer(canvas.transform, p);
+		Transform templates = Build.Obj("Templates", canvas.transform).transform;
+		game.CloudButtonTemplate = Template<CloudButton>(templates);
+		game.HandButtonTemplate = Template<HandButton>(templates);
+		templates.gameObject.SetActive(false);
 
 		BuildAnimators(stage);
 	}
@@ -68,15 +46,15 @@ public static class StageScene
 
 		GameObject menu = Build.Obj("InGameMenu", t);
 		canvas.Menu = (RectTransform)menu.transform;
-		canvas.ResumeButton = Wired(Build.Button("Resume", menu.transform), canvas.OnResume);
-		canvas.MainMenuButton = Wired(Build.Button("MainMenu", menu.transform), canvas.OnMainMenu);
+		canvas.ResumeButton = Wired(Place(Build.Button("Resume", menu.transform), 0, 60), canvas.OnResume);
+		canvas.MainMenuButton = Wired(Place(Build.Button("MainMenu", menu.transform), 0, -60), canvas.OnMainMenu);
 		menu.SetActive(false);
 
 		GameObject box = Build.Obj("ConfirmBox", t);
 		canvas.ConfirmBox = (RectTransform)box.transform;
-		Build.Text("Question", box.transform, "Back to main menu?");
-		Wired(Build.Button("Yes", box.transform), canvas.OnConfirm);
-		Wired(Build.Button("No", box.transform), canvas.OnNonConfirm);
+		Place(Build.Text("Question", box.transform, "Back to main menu?"), 0, 100);
+		Wired(Place(Build.Button("Yes", box.transform), -120, -60), canvas.OnConfirm);
+		Wired(Place(Build.Button("No", box.transform), 120, -60), canvas.OnNonConfirm);
 		box.SetActive(false);
 
 		GameObject after = Build.Obj("MenuAfterFight", t);
@@ -85,41 +63,43 @@ public static class StageScene
 		canvas.MenuAfterFightBackground = Build.Image("Background", after.transform);
 		GameObject panel = Build.Obj("Panel", after.transform);
 		canvas.MenuAfterFightPanel = (RectTransform)panel.transform;
-		canvas.MenuAfterFightRematchButton = Wired(Build.Button("Rematch", panel.transform), canvas.OnRematchAfterFigh);
-		Wired(Build.Button("ChangeScene", panel.transform), canvas.OnChangeSceneAfterFigh);
-		Wired(Build.Button("ChangeCharacter", panel.transform), canvas.OnChangeCharacterAfterFigh);
-		Wired(Build.Button("MainMenu", panel.transform), canvas.OnMainMenuAfterFigh);
+		canvas.MenuAfterFightRematchButton = Wired(Place(Build.Button("Rematch", panel.transform), 0, 180), canvas.OnRematchAfterFigh);
+		Wired(Place(Build.Button("ChangeScene", panel.transform), 0, 60), canvas.OnChangeSceneAfterFigh);
+		Wired(Place(Build.Button("ChangeCharacter", panel.transform), 0, -60), canvas.OnChangeCharacterAfterFigh);
+		Wired(Place(Build.Button("MainMenu", panel.transform), 0, -180), canvas.OnMainMenuAfterFigh);
 		after.SetActive(false);
 
-		canvas.Pause = Wired(Build.Button("Pause", t), canvas.OnPause);
+		canvas.Pause = Wired(Place(Build.Button("Pause", t), 860, 480), canvas.OnPause);
 		canvas.ElementFrameNotify = Build.Image("ElementFrameNotify", t);
 		canvas.ElementFrameNotify.gameObject.SetActive(false);
 		return canvas;
 	}
 
-	static GamePlayer BuildPlayer(Transform parent, int index, List<Atom> atoms)
+	static GamePlayer BuildPlayer(Transform parent, int index)
 	{
 		GamePlayer player = Build.Add<GamePlayer>(Build.Obj("Player" + index, parent));
-		player.Hand = new HandButton[atoms.Count];
-		for (int i = 0; i < atoms.Count; i++)
-		{
-			HandButton button = player.Hand[i] = Build.Button<HandButton>(atoms[i].ID, player.transform);
-			button.AtomHolder = Holder(button, atoms[i]);
-			button.onClick.AddListener(button.OnClick);
-		}
+		player.transform.localPosition = new Vector3(index == 0 ? -900 : 300, -400, 0);
 		Button comeback = Build.Button("Comeback", player.transform);
+		comeback.transform.localPosition = new Vector3(600, 0, 0);
 		player.MyComebackPanel = Build.Add<ComebackPanel>(comeback.gameObject);
 		player.MyComebackPanel.PlayerIndex = index;
 		comeback.onClick.AddListener(player.MyComebackPanel.OnClick);
 		return player;
 	}
 
-	static AtomHolder Holder(Button button, Atom atom)
+	static T Template<T>(Transform parent) where T : AtomButton
 	{
-		AtomHolder holder = Build.Add<AtomHolder>(button.gameObject);
-		holder.Atom = atom;
-		Build.Text("Text", button.transform, atom.Text);
-		return holder;
+		T button = Build.Button<T>(typeof(T).Name, parent);
+		button.AtomHolder = Build.Add<AtomHolder>(button.gameObject);
+		Build.Text("Text", button.transform, "");
+		button.onClick.AddListener(button.OnClick);
+		return button;
+	}
+
+	static T Place<T>(T component, float x, float y) where T : Component
+	{
+		component.transform.localPosition = new Vector3(x, y, 0);
+		return component;
 	}
 
 	static Button Wired(Button button, UnityAction action)
@@ -159,9 +139,9 @@ public static class StageScene
 			person.GameObjectToControll = Renderer("Walker", person.transform, -8, -2, "person").gameObject;
 			person.StartPos = new Vector3(-8, -2, 0);
 			person.EndPos = new Vector3(8, -2, 0);
-			person.DieGameObjectToControll = Renderer("Die", person.transform, -8, -2, "person_die").gameObject;
-			person.DieStartLPos = new Vector3(-8, -2, 0);
-			person.DieStartRPos = new Vector3(8, -2, 0);
+			person.DieGameObjectToControll = Renderer("Die", person.transform, -8, -6, "person_die").gameObject;
+			person.DieStartLPos = new Vector3(-8, -6, 0);
+			person.DieStartRPos = new Vector3(8, -6, 0);
 			person.DieMiddlePos = new Vector3(0, 1, 0);
 			person.DieEndPos = new Vector3(0, -6, 0);
 			person.DieRandomOffsetPosSpread = new Vector3(2, 0.5f, 0);
