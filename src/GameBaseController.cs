@@ -107,7 +107,7 @@ public class GameBaseController : GameController
 		return button;
 	}
 
-	void Update()
+	new void Update()
 	{
 		OSInputController input = OSInputController.Instance;
 		if (State != RoundState.OUTRO && (Input.GetKeyDown(KeyCode.Escape) || input.IsMenu()))

@@ -10,10 +10,15 @@ public class FightTests
 {
 	static string Dir;
 
-	static GameBaseController Fight(int width = 1920, int height = 1080, string save = null)
+	static void Fresh(string save)
 	{
 		Dir = World.Fresh();
 		if (save != null) File.WriteAllText(Path.Combine(Dir, "gamestate.json"), save);
+	}
+
+	static GameBaseController Fight(int width = 1920, int height = 1080, string save = null)
+	{
+		Fresh(save);
 		StandInEngine.SetScreen(width, height);
 		Host.Load("west");
 		Host.Frames(1);
@@ -23,8 +28,7 @@ public class FightTests
 	// menu → mode → each click (fighters, stage, Play) → the fight, past the loading screen's fade-in
 	static void Menu(string mode, string save, params string[] clicks)
 	{
-		Dir = World.Fresh();
-		if (save != null) File.WriteAllText(Path.Combine(Dir, "gamestate.json"), save);
+		Fresh(save);
 		Host.Load("menu");
 		Run("frames 60", "click Canvas/Buttons/" + mode, "frames 120");
 		foreach (string path in clicks)
@@ -221,13 +225,15 @@ public class FightTests
 	}
 
 	[Fact]
-	public void J7_MainMenuAsksFirst()
+	public void J7_MainMenuAsksFirstAndKeysReachEachButton()
 	{
 		Fight();
-		Click("Canvas/Pause");
-		Click("Canvas/InGameMenu/MainMenu");
-		Assert.True(Host.Find("Canvas/ConfirmBox").activeSelf);
-		Click("Canvas/ConfirmBox/No");
+		StandInEngine.PressKey(KeyCode.DownArrow);
+		Run("frames 2", "key Escape", "frames 1", "key DownArrow", "frames 2");
+		Assert.Equal(Host.Find("Canvas/InGameMenu/MainMenu"), EventSystem.current.currentSelectedGameObject);
+		Run("key Return", "frames 1", "key RightArrow", "frames 2", "key RightArrow", "frames 2");
+		Assert.Equal(Host.Find("Canvas/ConfirmBox/No"), EventSystem.current.currentSelectedGameObject);
+		Run("key Return", "frames 1");
 		Assert.False(Host.Find("Canvas/ConfirmBox").activeSelf);
 		Host.Frames(30);
 		Assert.Equal("west", Application.loadedLevelName);
