@@ -91,8 +91,8 @@ public class GameBaseController : GameController
 		{
 			Players[p].Hand = hands[p].ToArray();
 			atoms.ResetPlayerComebacks(p);
-			foreach (Atom.ComebackStrengthType strength in atoms.CurrentPlayerComebacks[p].Keys)
-				Players[p].MyComebackPanel.Loaded[(int)strength] = true;
+			foreach (KeyValuePair<Atom.ComebackStrengthType, AtomList> pair in atoms.CurrentPlayerComebacks[p])
+				Players[p].MyComebackPanel.Loaded[(int)pair.Key] = pair.Value.List.Count > 0;
 		}
 	}
 

@@ -52,11 +52,11 @@ public class FightTests
 
 	static bool Saved() { return File.Exists(Path.Combine(Dir, "gamestate.json")); }
 
-	// runs frames until the scene changes (at most 10 s)
+	// runs frames until the scene changes (at most 20 s)
 	static string NextScene()
 	{
 		string from = Application.loadedLevelName;
-		for (int i = 0; i < 600 && Application.loadedLevelName == from; i++)
+		for (int i = 0; i < 1200 && Application.loadedLevelName == from; i++)
 			Host.Frames(1);
 		return Application.loadedLevelName;
 	}

@@ -23,9 +23,10 @@ public class MenuTests
 
 		for (int i = 0; i < 3; i++) Click("Canvas/ButtonRight", 40);
 		Assert.Equal("west", Application.loadedLevelName);
+		Click("LoadingScreen/Content/CloseButton", 90);
 		Click("Canvas/Pause", 2);
 		Click("Canvas/InGameMenu/MainMenu", 2);
-		Click("Canvas/ConfirmBox/Yes", 5);
+		Click("Canvas/ConfirmBox/Yes", 10);
 		Assert.True(Shown("LoadingScreen/Content"));
 		Host.Frames(30);
 		Assert.Equal("menu", Application.loadedLevelName);

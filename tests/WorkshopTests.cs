@@ -79,9 +79,10 @@ public class WorkshopTests
 			Host.Run("click Canvas/" + button);
 			Host.Frames(40);
 		}
-		var hand = GameBaseController.Instance.Players.SelectMany(p => p.Hand).Select(b => b.AtomHolder.Atom.ID);
+		var hand = GameBaseController.Instance.Players[0].Hand.Select(b => b.AtomHolder.Atom.ID);
 		Assert.Contains("rosie_duster", hand);
 		Assert.Contains("rosie_end", hand);
+		Assert.DoesNotContain(GameBaseController.Instance.Players[1].Hand, b => b.AtomHolder.Atom.ID.StartsWith("rosie"));
 	}
 
 	[Fact]
