@@ -72,9 +72,12 @@ public static class Host
 				case "dump": return Dump();
 				case "click": StandInEngine.Click(Need(w[1])); return "";
 				case "type":
-					Need<InputField>(w[1]).text = string.Join(" ", w.Skip(2));
+					InputField field = Need<InputField>(w[1]);
+					StandInEngine.Handle(() => field.text = string.Join(" ", w.Skip(2)));
 					return "";
-				case "choose": Need<Dropdown>(w[1]).value = int.Parse(w[2]); return "";
+				case "choose":
+					Dropdown list = Need<Dropdown>(w[1]); int n = int.Parse(w[2]);
+					StandInEngine.Handle(() => list.value = n); return "";
 				case "net":
 					GameObject net = GameSettings.Instance.GetNetController();
 					if (net == null) return "no net controller";
@@ -116,6 +119,9 @@ public static class Host
 		return s;
 	}
 
+	static string F(params float[] v) { return string.Join(",", v.Select(f => f.ToString("0.##", CultureInfo.InvariantCulture))); }
+	static string V(Vector3 v) { return v.z == 0 ? F(v.x, v.y) : F(v.x, v.y, v.z); }
+
 	public static string PathOf(GameObject go)
 	{
 		string path = go.name;
@@ -123,7 +129,7 @@ public static class Host
 		return path;
 	}
 
-	/// <summary>Active objects by path with their texts, sprites, values, non-interactable state; then the selected object and the calls sent.</summary>
+	/// <summary>Active objects by path with what shows of them (README); then the selected object and the calls sent.</summary>
 	public static string Dump()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -131,18 +137,28 @@ public static class Host
 		{
 			if (go == null || !go.activeInHierarchy) continue;
 			sb.Append(PathOf(go));
+			Transform t = go.transform;
+			if (t.localPosition != Vector3.zero) sb.Append(" pos=").Append(V(t.localPosition));
+			if (t.localScale != Vector3.one) sb.Append(" scale=").Append(V(t.localScale));
+			string rot = F((float)Math.IEEERemainder(Math.Atan2(t.localRotation.z, t.localRotation.w) * 360 / Math.PI, 360));
+			if (rot.Trim('-') != "0") sb.Append(" rot=").Append(rot);
+			SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
+			float alpha = (go.GetComponent<Graphic>()?.color.a ?? 1) * (go.GetComponent<CanvasRenderer>()?.GetAlpha() ?? 1) * (sr?.color.a ?? 1) * (go.GetComponent<CanvasGroup>()?.alpha ?? 1);
+			if (alpha != 1) sb.Append(" alpha=").Append(F(alpha));
+			if (go.GetComponent<Camera>() is Camera cam) sb.Append(" size=").Append(F(cam.orthographicSize)).Append(" viewport=").Append(F(cam.rect.x, cam.rect.y, cam.rect.width, cam.rect.height));
+			if (go.GetComponent<Canvas>() is Canvas canvas) sb.Append(" scaleFactor=").Append(F(canvas.scaleFactor));
 			Text text = go.GetComponent<Text>();
 			if (text != null) sb.Append(" text=\"").Append(text.text).Append('"');
 			Image image = go.GetComponent<Image>();
 			if (image != null && image.sprite != null) sb.Append(" sprite=").Append(image.sprite.name);
-			SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
 			if (sr != null && sr.sprite != null) sb.Append(" sprite=").Append(sr.sprite.name);
 			InputField input = go.GetComponent<InputField>();
 			if (input != null) sb.Append(" input=\"").Append(input.text).Append('"');
 			Dropdown dropdown = go.GetComponent<Dropdown>();
 			if (dropdown != null) sb.Append(" value=").Append(dropdown.value);
+			if (go.GetComponent<Slider>() is Slider slider) sb.Append(" value=").Append(F(slider.value));
 			Selectable sel = go.GetComponent<Selectable>();
-			if (sel != null && !sel.interactable) sb.Append(" [not interactable]");
+			if (sel != null && !sel.IsInteractable()) sb.Append(" [not interactable]");
 			sb.Append('\n');
 		}
 		GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;

@@ -109,6 +109,32 @@ public class GameSettings : MonoBehaviour
 		Instance = this;
 	}
 
+	/// <summary>
+	/// Counts the seconds without input; past TimeOfInactiveToBackToMain (when set) the counter
+	/// becomes -1 and the results or win/lose screen goes back, to the main menu.
+	/// </summary>
+	void Update()
+	{
+		if (OSInputController.Instance.WasSomeInput())
+			TimeOfInactiveToBackToMainCounter = 0;
+		else if (TimeOfInactiveToBackToMainCounter >= 0)
+			TimeOfInactiveToBackToMainCounter += Time.deltaTime;
+		if (TimeOfInactiveToBackToMain <= 0 || TimeOfInactiveToBackToMainCounter <= TimeOfInactiveToBackToMain)
+			return;
+		if (WinLoseController.Instance)
+		{
+			TimeOfInactiveToBackToMainCounter = -1;
+			WinLoseController.Instance.OnBack();
+			WinLoseController.Instance.OnHitFinished();
+		}
+		else if (SingleModeFinishedController.Instance)
+		{
+			TimeOfInactiveToBackToMainCounter = -1;
+			SingleModeFinishedController.Instance.OnBack();
+			SingleModeFinishedController.Instance.OnHitFinished(true);
+		}
+	}
+
 	public bool IsGamePaused()
 	{
 		return GameBaseController.Instance != null && GameBaseController.Instance.Paused;
@@ -151,13 +177,13 @@ public class GameSettings : MonoBehaviour
 	/// </summary>
 	public Sprite GetScenePortrait(int portraitIndex)
 	{
-		Sprite sprite = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-		sprite.name = "ScenePortrait" + portraitIndex;
-		return sprite;
+		return OSAnimationManager.Placeholder("ScenePortrait" + portraitIndex);
 	}
 
 	public void LoadScene(string sceneName, bool withLoadingScreen = false)
 	{
+		// a scene loaded under the loading screen fades in, which hides it
+		StartWithFadeIn |= withLoadingScreen;
 		if (withLoadingScreen && LoadingScreen.Instance && !LoadingScreen.IsVisible)
 		{
 			LoadingScreen.Instance.Show();

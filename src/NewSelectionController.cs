@@ -31,6 +31,10 @@ public class NewSelectionController : MonoBehaviour
 	}
 
 	public static NewSelectionController Instance;
+	/// <summary>
+	/// Set by the main menu: open at the stage choice (the fighters kept) rather than the fighter choice.
+	/// </summary>
+	public static bool StartWithSceneChoice;
 
 	public SelectionState State = SelectionState.GENTELMAN;
 	public InfoPanel Info;
@@ -51,6 +55,17 @@ public class NewSelectionController : MonoBehaviour
 			Info.TabButtons[i].onClick.AddListener(delegate { OnTab(tab); });
 		}
 		Info.Panel.gameObject.SetActive(false);
+	}
+
+	void Start()
+	{
+		LoadingScreen.Instance.Hide();
+		if (StartWithSceneChoice)
+		{
+			StartWithSceneChoice = false;
+			State = SelectionState.SCENE;
+			SelectionWheeler.Instance.ShowScenes();
+		}
 	}
 
 	void Update()
@@ -157,6 +172,7 @@ public class NewSelectionController : MonoBehaviour
 			}
 			else if (first && GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
 			{
+				GameSettings.Instance.LastWasSelectionScene = true;
 				GameSettings.Instance.LoadScene("singlemodeinfo");
 			}
 			else if (first && !online)

@@ -29,12 +29,6 @@ public class ResultsTests
 	static void Click(string path, int frames) { StandInEngine.Click(Find(path)); Host.Frames(frames); }
 	static SelectionBottomButton Center { get { return Find("Bottom/Center/Button").GetComponent<SelectionBottomButton>(); } }
 
-	static void AddMod(string dir)
-	{
-		Directory.CreateDirectory(Path.Combine(dir, "mods", "m1"));
-		File.WriteAllText(Path.Combine(dir, "mods", "m1", "mod.json"), """{"_NameID":"m1","_CharacterData":{"_Name":"Modman","_BaseGentelmanID":"butler"}}""");
-	}
-
 	/// <summary>Steps frames frames; how many times the sound at path started.</summary>
 	static int Starts(string path, int frames)
 	{
@@ -113,9 +107,9 @@ public class ResultsTests
 		Assert.Equal("menu", Application.loadedLevelName);
 
 		// Mods are loaded again even when they already were.
-		string dir = Results(s => { s.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER; WorkshopController.Instance.ReloadModsIfNeeded(WorkshopController.EModSource.MAX_COUNT); });
-		AddMod(dir);
+		string dir = Results(s => s.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER);
 		Host.Frames(60);
+		World.AddMod(dir);
 		Click("Bottom/Right/Button", 120);
 		Assert.Equal("newselection", Application.loadedLevelName);
 		Assert.True(GentelmenListManager.WorkshopGentelmen.ContainsKey("m1"));
@@ -145,10 +139,16 @@ public class ResultsTests
 	[Fact]
 	public void J20f_InactivityLeadsToTheMenu()
 	{
-		Results(s => { s.TimeOfInactiveToBackToMain = 30; s.TimeOfInactiveToBackToMainCounter = -1; });
-		Host.Frames(60);
-		StandInEngine.PressKey(KeyCode.Escape);
-		Host.Frames(60);
+		World.Fresh();
+		Environment.SetEnvironmentVariable("GAME_INACTIVE_SECONDS", "5");
+		Host.Load("multijoining");
+		GameSettings.Instance.FinalWinner = Winner.ME;
+		Host.Load("singlemodefinished");
+		Host.Frames(240);
+		Host.Run("mouse 10 10");
+		Host.Frames(240);
+		Assert.Equal("singlemodefinished", Application.loadedLevelName);
+		Host.Frames(120);
 		Assert.Equal("menu", Application.loadedLevelName);
 	}
 }

@@ -88,6 +88,7 @@ namespace UnityEngine
 			keysDown.Clear(); keysHeld.Clear(); Array.Clear(mouse, 0, 3); scroll = Vector2.zero;
 			Input.mousePositionField = Vector3.zero; Input.mousePresentField = false; Input.touchCountField = 0;
 			Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
+			AudioListener.volume = 1f;
 			Application.loadedLevelName = "";
 			Selectable.allSelectables.Clear();
 			EventSystem.currentField = null;
@@ -118,9 +119,16 @@ namespace UnityEngine
 		{
 			var data = new PointerEventData(EventSystem.current);
 			Selectable sel = go.GetComponent<Selectable>();
-			if (sel) sel.PointerDown();
+			if (sel) Handle(sel.PointerDown);
 			foreach (Component c in go.components.ToArray())
-				if (c is IPointerClickHandler h && (!(c is Behaviour b) || b.isActiveAndEnabled)) h.OnPointerClick(data);
+				if (c is IPointerClickHandler h && (!(c is Behaviour b) || b.isActiveAndEnabled)) Handle(() => h.OnPointerClick(data));
+		}
+
+		// Runs an input event's handler as the event system does: an exception is logged, the frame goes on.
+		public static void Handle(Action handler)
+		{
+			try { handler(); }
+			catch (Exception e) { Debug.LogException(e); }
 		}
 
 		// ---- internals
