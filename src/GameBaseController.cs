@@ -151,10 +151,13 @@ public class GameBaseController : GameController
 
 	/// <summary>
 	/// Ends the current player's turn: player 0's passes to player 1, player 1's ends the round.
+	/// Online, this machine's sentence goes to the other one in one call.
 	/// </summary>
 	public void EndTurn()
 	{
 		Sentence.LastPlayedRoleIndex = CurrentPlayerIndex;
+		if (IsRemote(1 - CurrentPlayerIndex))
+			GameSettings.Instance.GetNetController().GetComponent<PhotonView>().RPC("OnOpponentSentence", PhotonTargets.Others, string.Join(",", AtomManager.Instance.CurrentSentences[CurrentPlayerIndex].Atoms.ConvertAll(atom => atom.ID)));
 		if (CurrentPlayerIndex == 0)
 		{
 			CurrentPlayerIndex = 1;

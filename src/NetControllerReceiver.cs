@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -56,6 +57,29 @@ public class NetControllerReceiver : MonoBehaviour
 			GameSettings.Instance.SceneId = sceneId;
 		if (NewSelectionController.Instance)
 			NewSelectionController.Instance.OnOnlineChoice();
+	}
+
+	/// <summary>
+	/// The opponent's sentence (atom ids, comma separated) joins its slot's sentence, the buttons
+	/// of those atoms used, and its turn ends.
+	/// </summary>
+	[PunRPC]
+	public void OnOpponentSentence(string atomIds)
+	{
+		GameBaseController game = GameBaseController.Instance;
+		int slot = 1 - GameSettings.Instance.NetGentelmanIndex;
+		List<AtomButton> buttons = new List<AtomButton>(game.Players[slot].Hand);
+		buttons.AddRange(Cloud.Instance.CloudButtons);
+		foreach (string id in atomIds.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+		{
+			AtomManager.Instance.CurrentSentences[slot].Atoms.Add(AtomManager.Instance.Atoms.Find(atom => atom.ID == id));
+			foreach (AtomButton button in buttons.FindAll(b => b.AtomHolder.Atom.ID == id))
+			{
+				button.Used = true;
+				button.interactable = false;
+			}
+		}
+		game.EndTurn();
 	}
 
 	[PunRPC]

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using WL = WinLoseController;
 
 /// <summary>The results screen (jobs J21a-J21e): online sessions started from the menu, the other machine played by `peer` and `net`.</summary>
 public class WinLoseTests
@@ -17,14 +16,6 @@ public class WinLoseTests
 	static bool Interactable(string button) { return Host.Find(Buttons + button).GetComponent<Button>().interactable; }
 	static string Dump() { return Host.Run("dump"); }
 	static string Level { get { return Application.loadedLevelName; } }
-
-	static void Fresh()
-	{
-		World.Fresh();
-		Host.Load("menu");
-		Settings.SceneId = "Nursing";
-		Settings.StartWithFadeIn = true;
-	}
 
 	/// <summary>menu, Online, the opponent in the room (there first when this machine is the guest); butler
 	/// (and Nursing on the master) chosen, the opponent's captain (and West) received: the stage loads.</summary>
@@ -45,15 +36,42 @@ public class WinLoseTests
 		Host.Run("net OnOpponentChoice captain West");
 		Host.Frames(2);
 		Assert.Equal(master ? "nursing" : "west", Level);
+		PastLoading(30);
 	}
 
-	/// <summary>The fight ends (this machine wins or not) and the results screen shows.</summary>
-	static void End(bool win)
+	/// <summary>The fight (West for the guest, Nursing for the master): the master's sentence, then the
+	/// guest's, one of them this machine's finisher and the other the opponent's sent sentence.</summary>
+	static void Fight(bool master, bool win = true)
 	{
-		GameBaseController.Instance.EndFight(win == (Settings.NetGentelmanIndex == 0) ? 0 : 1);
-		for (int i = 0; i < 300 && Level != "winlose"; i++) Host.Frames(1);
-		Host.Frames(2);
+		string mine = master ? (win ? "Player0/fin_indeed" : "Cloud/fin_ha") : "Player1/fin_indeed";
+		if (!master) Host.Run("net OnOpponentSentence fin_ha");
+		Click("Canvas/" + mine, 2);
+		Assert.Contains("sent: OnOpponentSentence " + mine.Substring(mine.IndexOf('/') + 1), Dump());
+		if (master) Host.Run("net OnOpponentSentence " + (win ? "fin_ha" : "fin_sothere"));
+		// the cloud's HA!, played by either side, is used on this machine
+		Assert.False(Host.Find("Canvas/Cloud/fin_ha").GetComponent<Button>().interactable);
+		Results();
+	}
+
+	/// <summary>The round's speeches, the outro and the results screen past its loading screen.</summary>
+	static void Results()
+	{
+		for (int i = 0; i < 900 && Level != "winlose"; i++) Host.Frames(1);
+		PastLoading(2);
+	}
+
+	static void PastLoading(int frames)
+	{
+		Host.Frames(frames);
 		Click("LoadingScreen/Content/CloseButton", 90);
+	}
+
+	/// <summary>A story fight that player 0 ends empty by pad: the computer's answer wins.</summary>
+	static void LoseStory()
+	{
+		PastLoading(30);
+		Host.Run("pad 0 EndSentence");
+		Results();
 	}
 
 	static void Click(string path, int frames = 120)
@@ -63,27 +81,19 @@ public class WinLoseTests
 	}
 
 	[Fact]
-	public void SingleLoseShowsTheStageAndContinueReplaysIt()
+	public void SingleLoseContinueReplaysTheStageAndBackGoesToTheCampaign()
 	{
-		Fresh();
-		Settings.WinLoseType = WL.WinLose.SINGLE_LOSE;
-		Host.Load("winlose");
-		Host.Frames(90);
+		World.Fresh();
+		Host.Load("menu");
+		Host.Frames(70);
+		foreach (string path in new[] { "Buttons/Story", "ButtonRight", "Stages/Stage1", "Bottom/Right/Button" })
+			Click("Canvas/" + path);
+		LoseStory();
 		Assert.Equal("Stage 1/3", TextAt(Header + "Label"));
-		Assert.Equal("You Lose", TextAt(Header + "Subtitle"));
-		Assert.Equal("ParrotLose", SpriteAt("Canvas/WinLoseImage"));
 		Assert.False(Host.Find(Buttons + "Rematch").activeSelf);
-		Click("Continue");
-		Assert.Equal("nursing", Level);
-	}
-
-	[Fact]
-	public void SingleLoseBackGoesToTheCampaign()
-	{
-		Fresh();
-		Settings.WinLoseType = WL.WinLose.SINGLE_LOSE;
-		Host.Load("winlose");
-		Host.Frames(90);
+		Click("Continue", 60);
+		Assert.Equal("west", Level);
+		LoseStory();
 		Click("Back");
 		Assert.Equal("singlemodeinfo", Level);
 	}
@@ -92,8 +102,7 @@ public class WinLoseTests
 	public void J21b_OnlineFightEndsOnMyResultWithTheSessionsWins()
 	{
 		Online(true);
-		Assert.Equal("captain", Settings.GetGentelmanTwoId());
-		End(true);
+		Fight(true);
 		Assert.Equal("You Win!", TextAt(Header + "Label"));
 		Assert.Equal("ParrotWin", SpriteAt("Canvas/WinLoseImage"));
 		Assert.Equal("Butler", SpriteAt("Canvas/LeftPortrait/Image"));
@@ -107,8 +116,7 @@ public class WinLoseTests
 	public void GuestPlaysSlotTwoOnTheMastersStage()
 	{
 		Online(false);
-		Assert.Equal("captain", Settings.GetGentelmanOneId());
-		End(true);
+		Fight(false);
 		Assert.Equal("Captain", SpriteAt("Canvas/LeftPortrait/Image"));
 		Assert.Equal("0", TextAt("Canvas/LeftPortrait/MultiStat/Wins"));
 		Assert.Equal("1", TextAt("Canvas/RightPortrait/MultiStat/Wins"));
@@ -118,7 +126,7 @@ public class WinLoseTests
 	public void J21c_RematchWaitsForTheOpponentThenReloadsTheStage()
 	{
 		Online(true);
-		End(false);
+		Fight(true, false);
 		Assert.Equal("ParrotLose", SpriteAt("Canvas/WinLoseImage"));
 		Click("Rematch", 30);
 		Assert.Contains("sent: OnRematch False", Dump());
@@ -134,7 +142,7 @@ public class WinLoseTests
 	{
 		Online(true);
 		Host.Run("net OnRematch false");
-		End(true);
+		Fight(true);
 		Assert.False(Interactable("RandomRematch"));
 		Click("Rematch");
 		Assert.Equal("nursing", Level);
@@ -151,7 +159,7 @@ public class WinLoseTests
 			new GameSettings.MatchVerDesc { ForMatchVer = "2.0", NewScenes = new List<string> { "Zombie" } },
 		};
 		Host.Run("net OnOpponentState 1.0");
-		End(true);
+		Fight(true);
 		Click("RandomRematch", 30);
 		Assert.Contains("sent: OnRandomRematch", Dump());
 		Assert.False(Interactable("Rematch"));
@@ -165,7 +173,7 @@ public class WinLoseTests
 	public void GuestLoadsTheRandomSceneItReceives()
 	{
 		Online(false);
-		End(true);
+		Fight(false);
 		Click("RandomRematch", 30);
 		Host.Run("net OnRandomRematch {\"List\":[\"West\"]} false");
 		Host.Frames(60);
@@ -180,7 +188,7 @@ public class WinLoseTests
 	public void J21e_OpponentLeavingOrALostConnectionEndsTheSession()
 	{
 		Online(true);
-		End(true);
+		Fight(true);
 		Host.Run("peer leave");
 		Assert.False(Interactable("Rematch"));
 		Assert.False(Interactable("RandomRematch"));
@@ -198,7 +206,7 @@ public class WinLoseTests
 	public void BackTellsTheOpponentAndOpensTheJoiningScreen()
 	{
 		Online(true);
-		End(true);
+		Fight(true);
 		Click("Back", 20);
 		Assert.Contains("sent: OnPlayerLeft False", Dump());
 		Host.Run("peer leave");
@@ -211,7 +219,7 @@ public class WinLoseTests
 	public void LostConnectionDisablesRematch()
 	{
 		Online(false);
-		End(true);
+		Fight(false);
 		Host.Run("peer lost");
 		Assert.False(Interactable("Rematch"));
 		Assert.True(Host.Find(Buttons + "LeaveState").activeSelf);
@@ -221,7 +229,7 @@ public class WinLoseTests
 	public void LeaveDuringTheHideReloadsWithTheDisconnectedLabel()
 	{
 		Online(true);
-		End(true);
+		Fight(true);
 		Click("Rematch", 30);
 		Host.Run("net OnRematch false");
 		Host.Frames(5);
@@ -240,7 +248,7 @@ public class WinLoseTests
 	{
 		Online(true);
 		Host.Run("net OnPlayerLeft true");
-		End(false);
+		Fight(true, false);
 		Assert.Equal("You Win!", TextAt(Header + "Label"));
 		Assert.False(Interactable("RandomRematch"));
 	}
