@@ -16,10 +16,10 @@ public class FightTests
 		if (save != null) File.WriteAllText(Path.Combine(Dir, "gamestate.json"), save);
 	}
 
-	static GameBaseController Fight(int width = 1920, int height = 1080, string save = null)
+	static GameBaseController Fight()
 	{
-		Fresh(save);
-		StandInEngine.SetScreen(width, height);
+		Fresh(null);
+		StandInEngine.SetScreen(1920, 1080);
 		Host.Load("west");
 		Host.Frames(1);
 		return GameBaseController.Instance;
@@ -61,11 +61,17 @@ public class FightTests
 		return Application.loadedLevelName;
 	}
 
+	// the butler has won the first two stages, so the third (the professor, zombie) is open
+	const string TwoStagesWon = """[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}}]""";
+
+	static void ThirdStage(string stages = TwoStagesWon) { Story("""{"Gentelmans":{"butler":{"CampaignStageData":""" + stages + "}}}", "Stages/Stage3"); }
+
 	[Fact]
 	public void J4_ComputerPlaysCloudThenHandAndEndsWithNoChoice()
 	{
-		// the captain holds no comeback here, so the computer builds a sentence
-		GameBaseController game = Fight(save: """{"Gentelmans":{"captain":{"UnlockedComebackStrength":-1}}}""");
+		// the professor holds no comeback, so the computer builds a sentence
+		ThirdStage();
+		GameBaseController game = GameBaseController.Instance;
 		Run("pad 0 EndSentence", "frames 1");
 		Assert.Equal(1, game.GetCurrentPlayerIndex());
 		Assert.Empty(Said(0));
@@ -73,9 +79,8 @@ public class FightTests
 		Host.Frames(61);
 		Assert.Equal("obj_farmer", Said(1).Single().ID);
 		Assert.False(Get<Button>("Canvas/Cloud/obj_farmer").interactable);
-		Host.Frames(61 * 6);
-		Assert.Equal(new[] { "obj_farmer", "vp_dance", "OBJECT", "con_and", "OBJECT", "vp_smell" },
-			Said(1).Select(a => a.IsObject() && !a.GiveToCloud ? "OBJECT" : a.ID));
+		Host.Frames(61 * 4);
+		Assert.Equal(new[] { "obj_farmer", "vp_dance", "obj_trousers", "con_and" }, Said(1).Select(a => a.ID));
 		Assert.False(Get<Button>("Canvas/Player1/obj_trousers").interactable);
 		Assert.True(game.IsDuringEndRound());
 		Assert.Equal(1, Sentence.LastPlayedRoleIndex);
@@ -209,11 +214,11 @@ public class FightTests
 	}
 
 	[Theory]
-	[InlineData("""[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}}]""", true)]
+	[InlineData(TwoStagesWon, true)]
 	[InlineData("""[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]},"OpponentGentelmanID":"professor"}]""", false)]
 	public void WinningTheLastStageShowsTheCreditsOnce(string stages, bool credits)
 	{
-		Story("""{"Gentelmans":{"butler":{"CampaignStageData":""" + stages + "}}}", "Stages/Stage3");
+		ThirdStage(stages);
 		Assert.Equal("zombie", Application.loadedLevelName);
 		Click("Canvas/Player0/fin_indeed");
 		Assert.Equal("singlemodefinished", NextScene());
