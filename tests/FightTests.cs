@@ -25,7 +25,7 @@ public class FightTests
 		return GameBaseController.Instance;
 	}
 
-	// menu → mode → each click (fighters, stage, Play) → the fight, past the loading screen's fade-in
+	// menu → mode → each click (fighters, stage, Play)
 	static void Menu(string mode, string save, params string[] clicks)
 	{
 		Fresh(save);
@@ -33,12 +33,14 @@ public class FightTests
 		Run("frames 60", "click Canvas/Buttons/" + mode, "frames 120");
 		foreach (string path in clicks)
 			Run("click Canvas/" + path, "frames 120");
-		Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 90");
 	}
 
-	static void Story(string save = null, string stage = "Stages/Stage1") { Menu("Story", save, "ButtonRight", stage, "Bottom/Right/Button"); }
+	// ... then the fight, past the loading screen's fade-in
+	static void Story(string save = null, string stage = "Stages/Stage1") { Menu("Story", save, "ButtonRight", stage, "Bottom/Right/Button"); Close(); }
 
-	static void Versus() { Menu("Versus", null, "ButtonRight", "ButtonRight", "ButtonRight"); }
+	static void Versus() { Menu("Versus", null, "ButtonRight", "ButtonRight", "ButtonRight"); Close(); }
+
+	static void Close() { Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 90"); }
 
 	static void Until(System.Func<bool> condition) { for (int i = 0; i < 900 && !condition(); i++) Host.Frames(1); }
 
@@ -280,21 +282,22 @@ public class FightTests
 	[Fact]
 	public void J10_FadesWithMusicAndLoadingScreen()
 	{
-		Fight();
-		GameSettings.Instance.StartWithFadeIn = true;
-		Host.Load("west");
+		Menu("Versus", null, "ButtonRight", "ButtonRight");
+		Click("Canvas/ButtonRight");
+		Assert.Equal("west", NextScene());
+		Host.Frames(30);
 		GameBaseController game = GameBaseController.Instance;
 		CameraController cam = CameraController.Instance;
-		Host.Frames(30);
 		AudioSource music = SceneController.Instance.InGameMusic;
 		Assert.InRange(music.volume, 0.2f, 0.8f);
+		Assert.True(LoadingScreen.IsVisible);
+		Run("click LoadingScreen/Content/CloseButton", "frames 30");
 		Assert.InRange(cam.FadeInProgress, 0.2f, 0.8f);
-		Assert.False(game.IsDuringRound());
+		Assert.False(game.IsDuringRound() || LoadingScreen.IsVisible);
 		Host.Frames(32);
 		Assert.True(game.IsDuringRound());	// the controller's OnFadedIn
 
-		game.OnMainMenu();
-		Host.Frames(4);
+		Run("click Canvas/Pause", "click Canvas/InGameMenu/MainMenu", "click Canvas/ConfirmBox/Yes", "frames 4");
 		Assert.InRange(cam.FadeInProgress, 0.01f, 0.99f);
 		Assert.Contains(SoundManager.Instance.MenuSounds, s => s.clip.name == "ScreenFadeOut" && s.isPlaying);
 		Host.Frames(6);
