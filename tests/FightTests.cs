@@ -153,18 +153,20 @@ public class FightTests
 	}
 
 	[Theory]
-	[InlineData("ChangeScene")]
-	[InlineData("ChangeCharacter")]
-	[InlineData("MainMenu")]
-	public void AfterFightMenuGoesToTheMenu(string button)
+	[InlineData("ChangeScene", "newselection", NewSelectionController.SelectionState.SCENE)]
+	[InlineData("ChangeCharacter", "newselection", NewSelectionController.SelectionState.GENTELMAN)]
+	[InlineData("MainMenu", "menu", null)]
+	public void AfterFightMenuGoesToTheMenuAndOnToTheChoice(string button, string scene, NewSelectionController.SelectionState? state)
 	{
 		Versus();
 		Run("click Canvas/Player0/Comeback", "frames 1", "click Canvas/Player1/Comeback", "frames 400");
 		Click("Canvas/MenuAfterFight/Panel/" + button);
 		Assert.True(Saved());
-		Assert.Equal(button == "ChangeScene", GameSettings.Instance.ChangeSceneAfterFight);
-		Assert.Equal(button == "ChangeCharacter", GameSettings.Instance.ChangeCharacterAfterFight);
 		Assert.Equal("menu", NextScene());
+		Host.Frames(120);
+		Assert.Equal(scene, Application.loadedLevelName);
+		Assert.Equal(state, scene == "menu" ? null : NewSelectionController.Instance.State);
+		Assert.False(LoadingScreen.IsVisible || GameSettings.Instance.ChangeSceneAfterFight || GameSettings.Instance.ChangeCharacterAfterFight);
 	}
 
 	[Fact]
