@@ -16,16 +16,16 @@ public class FightTests
 		if (save != null) File.WriteAllText(Path.Combine(Dir, "gamestate.json"), save);
 	}
 
-	static GameBaseController Fight(int width = 1920, int height = 1080, string save = null)
+	static GameBaseController Fight()
 	{
-		Fresh(save);
-		StandInEngine.SetScreen(width, height);
+		Fresh(null);
+		StandInEngine.SetScreen(1920, 1080);
 		Host.Load("west");
 		Host.Frames(1);
 		return GameBaseController.Instance;
 	}
 
-	// menu → mode → each click (fighters, stage, Play) → the fight, past the loading screen's fade-in
+	// menu → mode → each click (fighters, stage, Play)
 	static void Menu(string mode, string save, params string[] clicks)
 	{
 		Fresh(save);
@@ -33,12 +33,14 @@ public class FightTests
 		Run("frames 60", "click Canvas/Buttons/" + mode, "frames 120");
 		foreach (string path in clicks)
 			Run("click Canvas/" + path, "frames 120");
-		Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 90");
 	}
 
-	static void Story(string save = null, string stage = "Stages/Stage1") { Menu("Story", save, "ButtonRight", stage, "Bottom/Right/Button"); }
+	// ... then the fight, past the loading screen's fade-in
+	static void Story(string save = null, string stage = "Stages/Stage1") { Menu("Story", save, "ButtonRight", stage, "Bottom/Right/Button"); Close(); }
 
-	static void Versus() { Menu("Versus", null, "ButtonRight", "ButtonRight", "ButtonRight"); }
+	static void Versus() { Menu("Versus", null, "ButtonRight", "ButtonRight", "ButtonRight"); Close(); }
+
+	static void Close() { Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 90"); }
 
 	static void Until(System.Func<bool> condition) { for (int i = 0; i < 900 && !condition(); i++) Host.Frames(1); }
 
@@ -61,11 +63,17 @@ public class FightTests
 		return Application.loadedLevelName;
 	}
 
+	// the butler has won the first two stages, so the third (the professor, zombie) is open
+	const string TwoStagesWon = """[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}}]""";
+
+	static void ThirdStage(string stages = TwoStagesWon) { Story("""{"Gentelmans":{"butler":{"CampaignStageData":""" + stages + "}}}", "Stages/Stage3"); }
+
 	[Fact]
 	public void J4_ComputerPlaysCloudThenHandAndEndsWithNoChoice()
 	{
-		// the captain holds no comeback here, so the computer builds a sentence
-		GameBaseController game = Fight(save: """{"Gentelmans":{"captain":{"UnlockedComebackStrength":-1}}}""");
+		// the professor holds no comeback, so the computer builds a sentence
+		ThirdStage();
+		GameBaseController game = GameBaseController.Instance;
 		Run("pad 0 EndSentence", "frames 1");
 		Assert.Equal(1, game.GetCurrentPlayerIndex());
 		Assert.Empty(Said(0));
@@ -73,9 +81,8 @@ public class FightTests
 		Host.Frames(61);
 		Assert.Equal("obj_farmer", Said(1).Single().ID);
 		Assert.False(Get<Button>("Canvas/Cloud/obj_farmer").interactable);
-		Host.Frames(61 * 6);
-		Assert.Equal(new[] { "obj_farmer", "vp_dance", "OBJECT", "con_and", "OBJECT", "vp_smell" },
-			Said(1).Select(a => a.IsObject() && !a.GiveToCloud ? "OBJECT" : a.ID));
+		Host.Frames(61 * 4);
+		Assert.Equal(new[] { "obj_farmer", "vp_dance", "obj_trousers", "con_and" }, Said(1).Select(a => a.ID));
 		Assert.False(Get<Button>("Canvas/Player1/obj_trousers").interactable);
 		Assert.True(game.IsDuringEndRound());
 		Assert.Equal(1, Sentence.LastPlayedRoleIndex);
@@ -146,18 +153,20 @@ public class FightTests
 	}
 
 	[Theory]
-	[InlineData("ChangeScene")]
-	[InlineData("ChangeCharacter")]
-	[InlineData("MainMenu")]
-	public void AfterFightMenuGoesToTheMenu(string button)
+	[InlineData("ChangeScene", "newselection", NewSelectionController.SelectionState.SCENE)]
+	[InlineData("ChangeCharacter", "newselection", NewSelectionController.SelectionState.GENTELMAN)]
+	[InlineData("MainMenu", "menu", null)]
+	public void AfterFightMenuGoesToTheMenuAndOnToTheChoice(string button, string scene, NewSelectionController.SelectionState? state)
 	{
 		Versus();
 		Run("click Canvas/Player0/Comeback", "frames 1", "click Canvas/Player1/Comeback", "frames 400");
 		Click("Canvas/MenuAfterFight/Panel/" + button);
 		Assert.True(Saved());
-		Assert.Equal(button == "ChangeScene", GameSettings.Instance.ChangeSceneAfterFight);
-		Assert.Equal(button == "ChangeCharacter", GameSettings.Instance.ChangeCharacterAfterFight);
 		Assert.Equal("menu", NextScene());
+		Host.Frames(120);
+		Assert.Equal(scene, Application.loadedLevelName);
+		Assert.Equal(state, scene == "menu" ? null : NewSelectionController.Instance.State);
+		Assert.False(LoadingScreen.IsVisible || GameSettings.Instance.ChangeSceneAfterFight || GameSettings.Instance.ChangeCharacterAfterFight);
 	}
 
 	[Fact]
@@ -209,11 +218,11 @@ public class FightTests
 	}
 
 	[Theory]
-	[InlineData("""[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}}]""", true)]
+	[InlineData(TwoStagesWon, true)]
 	[InlineData("""[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]},"OpponentGentelmanID":"professor"}]""", false)]
 	public void WinningTheLastStageShowsTheCreditsOnce(string stages, bool credits)
 	{
-		Story("""{"Gentelmans":{"butler":{"CampaignStageData":""" + stages + "}}}", "Stages/Stage3");
+		ThirdStage(stages);
 		Assert.Equal("zombie", Application.loadedLevelName);
 		Click("Canvas/Player0/fin_indeed");
 		Assert.Equal("singlemodefinished", NextScene());
@@ -275,21 +284,22 @@ public class FightTests
 	[Fact]
 	public void J10_FadesWithMusicAndLoadingScreen()
 	{
-		Fight();
-		GameSettings.Instance.StartWithFadeIn = true;
-		Host.Load("west");
+		Menu("Versus", null, "ButtonRight", "ButtonRight");
+		Click("Canvas/ButtonRight");
+		Assert.Equal("west", NextScene());
+		Host.Frames(30);
 		GameBaseController game = GameBaseController.Instance;
 		CameraController cam = CameraController.Instance;
-		Host.Frames(30);
 		AudioSource music = SceneController.Instance.InGameMusic;
 		Assert.InRange(music.volume, 0.2f, 0.8f);
+		Assert.True(LoadingScreen.IsVisible);
+		Run("click LoadingScreen/Content/CloseButton", "frames 30");
 		Assert.InRange(cam.FadeInProgress, 0.2f, 0.8f);
-		Assert.False(game.IsDuringRound());
+		Assert.False(game.IsDuringRound() || LoadingScreen.IsVisible);
 		Host.Frames(32);
 		Assert.True(game.IsDuringRound());	// the controller's OnFadedIn
 
-		game.OnMainMenu();
-		Host.Frames(4);
+		Run("click Canvas/Pause", "click Canvas/InGameMenu/MainMenu", "click Canvas/ConfirmBox/Yes", "frames 4");
 		Assert.InRange(cam.FadeInProgress, 0.01f, 0.99f);
 		Assert.Contains(SoundManager.Instance.MenuSounds, s => s.clip.name == "ScreenFadeOut" && s.isPlaying);
 		Host.Frames(6);
