@@ -111,12 +111,6 @@ public class FightTests
 		Assert.False(Host.Find("Canvas/InGameMenu").activeSelf);
 		Host.Frames(60);
 		Assert.NotEqual(x, train.localPosition.x);
-
-		// an online fight goes on behind the menu
-		GameSettings.Instance.GameType = GameSettings.EGameType.MULTIPLAYER;
-		Click("Canvas/Pause");
-		Assert.True(Host.Find("Canvas/InGameMenu").activeSelf);
-		Assert.False(game.Paused);
 	}
 
 	[Fact]

@@ -244,6 +244,15 @@ public class WinLoseTests
 	}
 
 	[Fact]
+	public void OnlineFightGoesOnBehindThePauseMenu()
+	{
+		Online(true);
+		Click("Canvas/Pause", 2);
+		Assert.True(Host.Find("Canvas/InGameMenu").activeSelf);
+		Assert.False(GameBaseController.Instance.Paused);
+	}
+
+	[Fact]
 	public void OpponentLeftInTheFightIsMyWin()
 	{
 		Online(true);
