@@ -127,16 +127,9 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J13_ResultsReturnAcceptsAndPadYRetriesButNotOverCredits()
+	public void J13_ResultsReturnAcceptsAndPadYRetries()
 	{
-		Load("singlemodefinished", 0);
-		GameSettings.Instance.IsShowingCreditsAfterLastUnlock = true;
-		Host.Frames(200);
-		Pads.SetJoysticks(0, 1);
-		Key(KeyCode.Return);
-		Pad(0, "YButton", 120);
-		Assert.Equal("singlemodefinished", Application.loadedLevelName);
-
+		// not over the credits: J20e
 		Load("singlemodefinished", 200);
 		Pads.SetJoysticks(0, 1);
 		Pad(0, "YButton", 120);
@@ -187,7 +180,9 @@ public class InputTests
 	[Fact]
 	public void J14_KeysAndPadsDriveTheSelectionWheel()
 	{
-		Load("newselection");
+		Menu();
+		Host.Run("click Canvas/Buttons/Versus");
+		Host.Frames(120);
 		SelectionWheeler wheel = SelectionWheeler.Instance;
 		NewSelectionController screen = NewSelectionController.Instance;
 		Assert.Equal("Canvas/Wheel/Element0/Button", SelectedPath);
@@ -213,7 +208,6 @@ public class InputTests
 		Assert.False(wheel.OnlyMods);
 		Assert.Equal("butler", wheel.GetSelected().Id);
 
-		GameSettings.Instance.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER;
 		Key(KeyCode.Return, 40);
 		Assert.Equal("butler", GameSettings.Instance.GetGentelmanOneId());
 		Assert.Equal(State.GENTELMAN_2, screen.State);

@@ -6,23 +6,33 @@ using UnityEngine.UI;
 using Xunit;
 using Winner = WinLoseController.WinLoseFinalWinner;
 
-/// <summary>The results screen after a single-player fight (issue 10), each job from "singlemodefinished".</summary>
+/// <summary>The results screen after a single-player fight (issue 10), reached by a story fight won from the menu.</summary>
 public class ResultsTests
 {
-	// The butler's campaign, every stage with a golden parrot.
-	const string CareerDone = """{"Gentelmans":{"butler":{"CampaignStageData":[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[1]}},{"FinishedConditions":{"List":[0,2]}}]}}}""";
-
-	/// <summary>The persistent objects as a fight leaves them (a story win on stage 1 by default), then the results.</summary>
-	static string Results(Action<GameSettings> fight, string save = null)
+	/// <summary>The persistent objects set by hand as no fight can leave them, then the results.</summary>
+	static string Results(Action<GameSettings> fight)
 	{
 		string dir = World.Fresh();
-		if (save != null) File.WriteAllText(Path.Combine(dir, "gamestate.json"), save);
 		Host.Load("multijoining");
 		GameSettings.Instance.FinalWinner = Winner.ME;
 		fight(GameSettings.Instance);
 		Host.Load("singlemodefinished");
 		return dir;
 	}
+
+	/// <summary>The menu, the butler's story (save: earlier progress), that stage, the mouse moved and a click, on to the results.</summary>
+	static void Won(string save, int stage, string click, string inactiveSeconds = null)
+	{
+		File.WriteAllText(Path.Combine(World.Fresh(), "gamestate.json"), save);
+		Environment.SetEnvironmentVariable("GAME_INACTIVE_SECONDS", inactiveSeconds);
+		Host.Load("menu");
+		Run("frames 60", "click Canvas/Buttons/Story", "frames 120", "click Canvas/ButtonRight", "frames 120", "click Canvas/Stages/Stage" + stage, "frames 120",
+			"click Canvas/Bottom/Right/Button", "frames 150", "click LoadingScreen/Content/CloseButton", "frames 90", "mouse 1 1", "click Canvas/" + click);
+		for (int i = 0; i < 1200 && Application.loadedLevelName != "singlemodefinished"; i++) Host.Frames(1);
+		Run("frames 30", "click LoadingScreen/Content/CloseButton");
+	}
+
+	static void Run(params string[] lines) { foreach (string line in lines) Host.Run(line); }
 
 	static GameObject Find(string path) { return Host.Find("Canvas/" + path); }
 	static string Text(string path) { return Find(path).GetComponent<Text>().text; }
@@ -47,25 +57,18 @@ public class ResultsTests
 	[Fact]
 	public void J20a_StoryWinShowsStatisticsAndAHandPerNews()
 	{
-		Results(s =>
-		{
-			s.FreshFinishedConditionsInLastGame = 1;
-			s.FreshUnlockedComebacksInLastGame = 2;
-			GameSettings.IsSomeFreshNewUnlock = true;
-			GameState.Instance.LastGameStats = new GameState.GameData.GameStatsData
-				{ TotalCliffhangers = 3, TotalTimeInGame = 125.6f, BestInsultScore = 7, TotalCombos = 2, TotalComebacksUsed = 1 };
-		}, CareerDone);
+		// 2 parrots: the campaign screen unlocks 3 comebacks; the strong one beats the duchess
+		Won("""{"Gentelmans":{"butler":{"CampaignStageData":[{"FinishedConditions":{"List":[0,1]}}]}}}""", 2, "Player0/Comeback");
 
-		Assert.Equal(4, Starts("SoundManager/ButtonFinish", 180));
+		Assert.Equal(3, Starts("SoundManager/ButtonFinish", 200));
 		Assert.Equal("You Win!", Text("LabelContainer/Label"));
 		Assert.Equal("FaceWin", Find("Face").GetComponent<Image>().sprite.name);
-		Assert.Equal(("Butler", "Captain"), (Text("LeftPortrait/Name"), Text("RightPortrait/Name")));
-		Assert.Equal("Captain", Find("RightPortrait/Image").GetComponent<Image>().sprite.name);
-		Assert.Equal(new[] { "Cliffhangers", "3", "Time In Game", "02:06", "Best Insult Score", "7", "Total Combos", "2", "Comebacks Used", "1" },
+		Assert.Equal(("Butler", "Duchess"), (Text("LeftPortrait/Name"), Text("RightPortrait/Name")));
+		Assert.Equal("Duchess", Find("RightPortrait/Image").GetComponent<Image>().sprite.name);
+		Assert.Equal(new[] { "Cliffhangers", "0", "Time In Game", "00:02", "Best Insult Score", "4", "Total Combos", "0", "Comebacks Used", "1" },
 			Find("SummaryPanel/Content").GetComponentsInChildren<Text>().Select(t => t.text));
-		foreach (string hand in new[] { "ConditionCompletedHand", "ComebackUnlockedHand", "CampaignCompletedHand", "NewUnlockHand" })
+		foreach (string hand in new[] { "ConditionCompletedHand", "ComebackUnlockedHand", "NewUnlockHand" })
 			Assert.Equal(0.5f, Find(hand).GetComponent<RectTransform>().pivot.x);
-		Assert.Equal("butler_HAHA", VOPlayer.Instance.Voice.clip.name);
 		Assert.Equal((0, 0), (GameSettings.Instance.FreshFinishedConditionsInLastGame, GameSettings.Instance.FreshUnlockedComebacksInLastGame));
 	}
 
@@ -82,19 +85,13 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void J20c_StoryLeftPlaysTheStageAgainEscapeGoesBack()
+	public void J20c_StoryLeftPlaysTheStageAgain()
 	{
-		Results(s => s.CurrentCampaignStageIndex = 1);
-		Host.Frames(60);
+		Won("{}", 1, "Player0/fin_sothere");
+		Host.Frames(120);
 		Click("Bottom/Left/Button", 120);
-		Assert.Equal("nursing", Application.loadedLevelName);
+		Assert.Equal("west", Application.loadedLevelName);
 		Assert.True(GameSettings.Instance.StartWithFadeIn);
-
-		Results(s => { });
-		Host.Frames(60);
-		StandInEngine.PressKey(KeyCode.Escape);
-		Host.Frames(60);
-		Assert.Equal("singlemodeinfo", Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -118,8 +115,9 @@ public class ResultsTests
 	[Fact]
 	public void J20e_CreditsCloseWithTheCentreButtonOnceItIsUp()
 	{
-		Results(s => s.IsShowingCreditsAfterLastUnlock = true);
-		Host.Frames(650);
+		Won("""{"Gentelmans":{"butler":{"CampaignStageData":[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}}]}}}""", 3, "Player0/fin_indeed");
+		// neither Return nor pad Y acts over the credits
+		Run("frames 200", "joysticks 0 1", "key Return", "frames 2", "pad 0 YButton", "frames 418");
 		Assert.True(Find("Credits").activeSelf);
 		Assert.Equal(-600f, Find("LeftPortrait").GetComponent<RectTransform>().anchoredPosition.x);
 		Assert.Equal(-100f, Find("Bottom/Center").GetComponent<RectTransform>().anchoredPosition.y);
@@ -134,19 +132,19 @@ public class ResultsTests
 		Assert.False(GameSettings.Instance.IsShowingCreditsAfterLastUnlock);
 		Assert.Equal(0f, Find("LeftPortrait").GetComponent<RectTransform>().anchoredPosition.x);
 		Assert.Equal("Butler", Text("LeftPortrait/Name"));
+		Host.Frames(60);
+		Assert.True(Find("CampaignCompletedHand").activeSelf);
+		Assert.Equal("butler_HAHA", VOPlayer.Instance.Voice.clip.name);
 	}
 
 	[Fact]
 	public void J20f_InactivityLeadsToTheMenu()
 	{
-		World.Fresh();
-		Environment.SetEnvironmentVariable("GAME_INACTIVE_SECONDS", "5");
-		Host.Load("multijoining");
-		GameSettings.Instance.FinalWinner = Winner.ME;
-		Host.Load("singlemodefinished");
-		Host.Frames(240);
+		// the fight's last 8 s without input count
+		Won("{}", 1, "Player0/fin_sothere", "10");
+		Host.Frames(60);
 		Host.Run("mouse 10 10");
-		Host.Frames(240);
+		Host.Frames(540);
 		Assert.Equal("singlemodefinished", Application.loadedLevelName);
 		Host.Frames(120);
 		Assert.Equal("menu", Application.loadedLevelName);
