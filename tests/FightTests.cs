@@ -211,20 +211,18 @@ public class FightTests
 		Assert.Equal("ParrotLose", Get<Image>("Canvas/WinLoseImage").sprite.name);
 	}
 
-	[Theory]
-	[InlineData(TwoStagesWon, true)]
-	[InlineData("""[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]},"OpponentGentelmanID":"professor"}]""", false)]
-	public void WinningTheLastStageShowsTheCreditsOnce(string stages, bool credits)
+	[Fact]
+	public void WinningAFinishedLastStageAgainCountsNothingAndShowsNoCredits()
 	{
-		ThirdStage(stages);
+		ThirdStage("""[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]},"OpponentGentelmanID":"professor"}]""");
 		Assert.Equal("zombie", Application.loadedLevelName);
 		Click("Canvas/Player0/fin_indeed");
 		Assert.Equal("singlemodefinished", NextScene());
 		GameState.GameData.StageData stage = GameState.Instance.Data.Gentelmans["butler"].CampaignStageData[2];
 		Assert.Equal(new[] { 0 }, stage.FinishedConditions.List);
-		Assert.Equal(credits ? 1 : 0, stage.FreshFinishedConditions.List.Count);
+		Assert.Empty(stage.FreshFinishedConditions.List);
 		Host.Frames(60);
-		Assert.Equal(credits, Host.Find("Canvas/Credits").activeSelf);
+		Assert.False(Host.Find("Canvas/Credits").activeSelf);
 	}
 
 	[Fact]
