@@ -81,7 +81,7 @@ public static class Host
 				case "net":
 					GameObject net = GameSettings.Instance.GetNetController();
 					if (net == null) return "no net controller";
-					net.GetComponent<PhotonView>().Receive(w[1], w.Skip(2).Select(Arg).ToArray());
+					StandInEngine.Handle(() => net.GetComponent<PhotonView>().Receive(w[1], w.Skip(2).Select(Arg).ToArray()));
 					return "";
 				case "peer": PhotonNetwork.StandInPeer(w[1]); return "";
 				default: return "unknown command: " + w[0];

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The computer player: on its turn during a round it asks its strategy for one atom every
-/// ThinkTime seconds and clicks that button; with no choice its turn ends.
+/// ThinkTime seconds and plays that button; with no choice its turn ends.
 /// </summary>
 public class AIController : MonoBehaviour
 {
@@ -51,10 +51,10 @@ public class AIController : MonoBehaviour
 		if (choice == null)
 			game.EndTurn();
 		else if (choice.Comeback)
-			game.Players[PlayerIndex].MyComebackPanel.OnClick();
+			game.Players[PlayerIndex].MyComebackPanel.Use();
 		else if (choice.Source == AIChoice.Choice.CLOUD)
-			Cloud.Instance.CloudButtons[choice.Index].onClick.Invoke();
+			Cloud.Instance.CloudButtons[choice.Index].Play(PlayerIndex);
 		else
-			game.Players[PlayerIndex].Hand[choice.Index].onClick.Invoke();
+			game.Players[PlayerIndex].Hand[choice.Index].Play(PlayerIndex);
 	}
 }

@@ -9,14 +9,21 @@ public class AtomButton : Button
 	public AtomHolder AtomHolder;
 
 	/// <summary>
-	/// Wired to onClick: the atom goes at the end of the current player's sentence, once; a hand
-	/// button only on its owner's turn.
+	/// Wired to onClick: plays for the current player when a player here may.
 	/// </summary>
 	public void OnClick()
 	{
 		GameBaseController game = GameBaseController.Instance;
-		int player = game.GetCurrentPlayerIndex();
-		if (Used || !game.CanPlay(player) || this is HandButton && System.Array.IndexOf(game.Players[player].Hand, this) < 0)
+		if (game.CanPlay(game.GetCurrentPlayerIndex()))
+			Play(game.GetCurrentPlayerIndex());
+	}
+
+	/// <summary>
+	/// The atom goes at the end of the player's sentence, once; a hand button only into its owner's.
+	/// </summary>
+	public void Play(int player)
+	{
+		if (Used || this is HandButton && System.Array.IndexOf(GameBaseController.Instance.Players[player].Hand, this) < 0)
 			return;
 		AtomManager.Instance.CurrentSentences[player].Atoms.Add(AtomHolder.Atom);
 		Used = true;

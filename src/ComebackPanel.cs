@@ -31,13 +31,19 @@ public class ComebackPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Wired to the panel's button; plays on its player's turn.
+	/// Wired to the panel's button; plays on its player's turn when a player here may.
 	/// </summary>
 	public void OnClick()
 	{
+		if (GameBaseController.Instance.CanPlay(PlayerIndex))
+			Use();
+	}
+
+	public void Use()
+	{
 		bool isError;
 		Atom.ComebackStrengthType strength = GetMaxLoadedStrength(out isError);
-		if (isError || !GameBaseController.Instance.CanPlay(PlayerIndex) || !AtomManager.Instance.CurrentPlayerComebacks[PlayerIndex].ContainsKey(strength))
+		if (isError || !AtomManager.Instance.CurrentPlayerComebacks[PlayerIndex].ContainsKey(strength))
 			return;
 		var list = AtomManager.Instance.CurrentPlayerComebacks[PlayerIndex][strength].List;
 		if (list.Count == 0)

@@ -75,6 +75,9 @@ public class GameBaseController : GameController
 		{
 			if (atom.IsSceneRestricted() && atom.SceneRestricted.ToLower() != Application.loadedLevelName)
 				continue;
+			// a fighter's own atom only when that fighter fights
+			if (atom.IsGentelmanRestricted() && System.Array.IndexOf(fighters, atom.GentelmanRestricted.ToLower()) < 0)
+				continue;
 			if (atom.GiveToCloud)
 			{
 				atoms.CurrentCloud.Add(atom);
@@ -83,8 +86,7 @@ public class GameBaseController : GameController
 			else if (atom.IsObject() || atom.IsVerbphrase() || atom.IsConnector() || atom.IsFinisher())
 			{
 				int p = atom.IsGentelmanRestricted() ? System.Array.IndexOf(fighters, atom.GentelmanRestricted.ToLower()) : dealt++ % 2;
-				if (p >= 0)
-					hands[p].Add(MakeButton(HandButtonTemplate, Players[p].transform, atom, hands[p].Count));
+				hands[p].Add(MakeButton(HandButtonTemplate, Players[p].transform, atom, hands[p].Count));
 			}
 		}
 		for (int p = 0; p < 2; p++)
@@ -110,13 +112,25 @@ public class GameBaseController : GameController
 	new void Update()
 	{
 		OSInputController input = OSInputController.Instance;
+		GameSettings settings = GameSettings.Instance;
+		// the online opponent left or the connection is lost: the results screen shows it
+		if (OpponentAbandoned || Disconnected || settings.WinLosePlayerLeft)
+		{
+			enabled = false;
+			settings.WinLosePlayerLeft |= OpponentAbandoned;
+			settings.WinLosePlayerLeftInGame |= OpponentAbandonedInGame;
+			settings.WinLoseDisconnected = Disconnected;
+			FadeOutTo("winlose");
+			return;
+		}
 		if (State != RoundState.OUTRO && (Input.GetKeyDown(KeyCode.Escape) || input.IsMenu()))
 		{
 			input.UpdateMenu();
-			if (CanvasController.Instance.Menu.gameObject.activeSelf)
-				CanvasController.Instance.OnResume();
-			else
+			// an open confirm box closes first
+			if (!CanvasController.Instance.Menu.gameObject.activeSelf)
 				CanvasController.Instance.OnPause();
+			else if (!GameSettings.TryCloseConfirmBox())
+				CanvasController.Instance.OnResume();
 		}
 		if (Paused)
 			return;
@@ -170,12 +184,12 @@ public class GameBaseController : GameController
 	}
 
 	/// <summary>
-	/// Whether this machine may add atoms to that player's sentence now: on its turn in the round,
-	/// unless it is the online opponent.
+	/// Whether a player here may add atoms to that player's sentence now: on its turn in the round,
+	/// not paused, unless it is the computer or the online opponent.
 	/// </summary>
 	public bool CanPlay(int playerIndex)
 	{
-		return State == RoundState.ROUND && playerIndex == CurrentPlayerIndex && !IsRemote(playerIndex);
+		return State == RoundState.ROUND && !Paused && playerIndex == CurrentPlayerIndex && IsHuman(playerIndex);
 	}
 
 	int MyIndex()
@@ -203,8 +217,8 @@ public class GameBaseController : GameController
 	}
 
 	/// <summary>
-	/// Player 0's statistics; a won story fight finishes the stage's first condition once, and
-	/// shows the credits when that completes the campaign.
+	/// Player 0's statistics; a won story fight finishes the stage's first condition once, unlocks
+	/// the comebacks its parrots now reach, and shows the credits when that completes the campaign.
 	/// </summary>
 	void Record()
 	{
@@ -225,6 +239,7 @@ public class GameBaseController : GameController
 				stage.FinishedConditions.List.Add(0);
 				stage.FreshFinishedConditions.List.Add(0);
 				settings.FreshFinishedConditionsInLastGame++;
+				state.CheckCanCollectNewReward(settings.CurrentCampaignStageIndex);
 				if (state.IsCareerCompleted(id))
 					settings.IsShowingCreditsAfterLastUnlock = true;
 			}
@@ -253,8 +268,19 @@ public class GameBaseController : GameController
 		Paused = false;
 	}
 
+	/// <summary>
+	/// Leaving an online fight tells the opponent and ends the session.
+	/// </summary>
 	public void OnMainMenu()
 	{
+		GameSettings settings = GameSettings.Instance;
+		if (settings.GameType == GameSettings.EGameType.MULTIPLAYER)
+		{
+			settings.GetNetController().GetComponent<PhotonView>().RPC("OnPlayerLeft", PhotonTargets.Others, true);
+			settings.ResetMultiplayerData();
+			OSNetController.Get().Disconnect();
+			settings.DestroyNetController();
+		}
 		FadeOutTo("menu");
 	}
 

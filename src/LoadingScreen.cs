@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -26,6 +27,18 @@ public class LoadingScreen : MonoBehaviour
 		Instance = this;
 		IsVisible = false;
 		Content.SetActive(false);
+	}
+
+	/// <summary>
+	/// While it shows, Return or pad Submit presses its close button.
+	/// </summary>
+	void Update()
+	{
+		if (IsVisible && CloseButton && OSInputController.Instance.IsSubmit())
+		{
+			OSInputController.Instance.SetWasSubmit();
+			CloseButton.onClick.Invoke();
+		}
 	}
 
 	public void Show()
@@ -56,9 +69,12 @@ public class LoadingScreen : MonoBehaviour
 	{
 		IsVisible = false;
 		Content.SetActive(false);
-		// The close button outlives the scenes: drop this scene's listeners (the camera's too).
+		// The close button outlives the scenes: drop this scene's listeners (the camera's too), and
+		// the selection a click on it left.
 		if (CloseButton)
 			CloseButton.onClick = new Button.ButtonClickedEvent();
+		if (CloseButton && EventSystem.current && EventSystem.current.currentSelectedGameObject == CloseButton.gameObject)
+			EventSystem.current.SetSelectedGameObject(null);
 	}
 
 	public void UpdateCanvasScale()

@@ -34,6 +34,18 @@ public class WorkshopEditorController : MonoBehaviour
     }
 
     /// <summary>
+    /// Escape or pad Cancel, while the submit panel is closed, goes back to the workshop selection.
+    /// </summary>
+    void Update()
+    {
+        if (!SubmitPanel.gameObject.activeSelf && OSInputController.Instance.IsCancel())
+        {
+            OSInputController.Instance.UpdateEscape();
+            GameSettings.Instance.LoadScene("workshopselection");
+        }
+    }
+
+    /// <summary>
     /// A new mod for the fighter, written to the mod folder on save.
     /// </summary>
     WorkshopController.WorkshopMod NewMod(string id)

@@ -113,7 +113,7 @@ public class CampaignTests
 		Click("Stages/MainStage", 60);
 		Assert.Equal(-1, SingleModeInfoController.Instance.GetCurrentStageElementID());
 		// Sample data: of his own 3 (2 weak, 1 strong) he holds the first weak and the strong one.
-		Assert.Equal(new[] { "Golden parrots: 2/9", "Comebacks unlocked: 2/3", "Collect 4 more parrots, and the last comeback is yours" }, InfoRows());
+		Assert.Equal(new[] { "Golden parrots: 2/9", "Comebacks unlocked: 2/3", "Reach 4 parrots, and the last comeback is yours" }, InfoRows());
 		Assert.True(Find("Stages/MainStage/Content/NewIcon").activeSelf);
 
 		Click("InfoPanels/GentelmanInfo/Rows/Tabs/Weak", 5);

@@ -77,6 +77,8 @@ public class FightTests
 		Run("pad 0 EndSentence", "frames 1");
 		Assert.Equal(1, game.GetCurrentPlayerIndex());
 		Assert.Empty(Said(0));
+		// the player's click does not join the computer's sentence
+		Click("Canvas/Cloud/fin_ha");
 
 		Host.Frames(61);
 		Assert.Equal("obj_farmer", Said(1).Single().ID);
@@ -100,6 +102,8 @@ public class FightTests
 		Assert.True(game.Paused);
 		Assert.True(Host.Find("Canvas/InGameMenu").activeSelf);
 		Assert.Equal(Host.Find("Canvas/InGameMenu/Resume"), EventSystem.current.currentSelectedGameObject);
+		Click("Canvas/Player0/obj_cow");
+		Assert.Empty(Said(0));
 		Host.Frames(2);
 		float x = train.localPosition.x;
 		Host.Frames(60);
@@ -192,11 +196,25 @@ public class FightTests
 		Assert.Equal("You Win!", Get<Text>("Canvas/LabelContainer/Label").text);
 		Assert.Equal(new[] { "Best Insult Score", "2", "Total Combos", "0", "Comebacks Used", "0" },
 			Host.Find("Canvas/SummaryPanel/Content").GetComponentsInChildren<Text>().Skip(4).Select(t => t.text));
-		Run("key Escape");
+		// the clicked close button is gone: Return accepts
+		Run("key Return");
 		Assert.Equal("singlemodeinfo", NextScene());
 		Host.Frames(240);
 		Assert.True(Get<Selectable>("Canvas/Stages/Stage2").interactable);
 		Assert.Equal("ParrotGold", Get<Image>("Canvas/Stages/Stage1/Content/Parrots/Slot0/Parrot").sprite.name);
+	}
+
+	[Fact]
+	public void TheButlerBeatsTheDuchessAndHisSecondParrotUnlocksAtOnce()
+	{
+		// the mediocre comeback (none of his) came with the first parrot; the strong one needs two
+		Story("""{"Gentelmans":{"butler":{"CampaignStageData":[{"FinishedConditions":{"List":[0]}}],"UnlockedComebackStrength":1}}}""", "Stages/Stage2");
+		Assert.Equal("nursing", Application.loadedLevelName);
+		Click("Canvas/Player0/fin_indeed");
+		Assert.Equal("singlemodefinished", NextScene());
+		Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 120");
+		Assert.True(Host.Find("Canvas/ComebackUnlockedHand").activeSelf);
+		Assert.Equal(2, GameState.Instance.Data.Gentelmans["butler"].UnlockedComebackStrength);
 	}
 
 	[Fact]
@@ -228,7 +246,7 @@ public class FightTests
 	[Fact]
 	public void J7_MainMenuAsksFirstAndKeysReachEachButton()
 	{
-		Fight();
+		GameBaseController game = Fight();
 		StandInEngine.PressKey(KeyCode.DownArrow);
 		Run("frames 2", "key Escape", "frames 1", "key DownArrow", "frames 2");
 		Assert.Equal(Host.Find("Canvas/InGameMenu/MainMenu"), EventSystem.current.currentSelectedGameObject);
@@ -238,9 +256,11 @@ public class FightTests
 		Assert.False(Host.Find("Canvas/ConfirmBox").activeSelf);
 		Host.Frames(30);
 		Assert.Equal("west", Application.loadedLevelName);
-
-		Click("Canvas/InGameMenu/MainMenu");
-		Click("Canvas/ConfirmBox/Yes");
+		// Escape closes the box, not the menu under it; Return presses the box's Yes
+		Run("click Canvas/InGameMenu/MainMenu", "key Escape", "frames 1");
+		Assert.False(Host.Find("Canvas/ConfirmBox").activeSelf);
+		Assert.True(Host.Find("Canvas/InGameMenu").activeSelf && game.Paused);
+		Run("click Canvas/InGameMenu/MainMenu", "key Return", "frames 1");
 		Assert.True(Saved());
 		Assert.Equal("menu", NextScene());
 	}

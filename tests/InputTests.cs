@@ -223,7 +223,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J15_WorkshopPadInfoOpensAndReturnGoesToTheEditor()
+	public void J15_WorkshopPadInfoOpensReturnGoesToTheEditorAndCancelBack()
 	{
 		Load("workshopselection");
 		Pads.SetJoysticks(0, 1);
@@ -233,6 +233,14 @@ public class InputTests
 		Key(KeyCode.Return, 2);
 		Assert.Equal("workshopeditor", Application.loadedLevelName);
 		Assert.Equal("butler", GameSettings.Instance.GetGentelmanOneId());
+
+		// back, but not while the submit panel is open
+		Host.Run("click Canvas/Editor/PublishButton");
+		Pad(0, "Cancel", 2);
+		Assert.Equal("workshopeditor", Application.loadedLevelName);
+		Host.Run("click Canvas/SubmitPanel/CloseButton");
+		Pad(0, "Cancel", 2);
+		Assert.Equal("workshopselection", Application.loadedLevelName);
 	}
 
 	[Fact]

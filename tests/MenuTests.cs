@@ -5,11 +5,10 @@ using Xunit;
 public class MenuTests
 {
 	static void Press(KeyCode key, int frames) { StandInEngine.PressKey(key); Host.Frames(frames); }
-	static void Click(string path, int frames) { Host.Run("click " + path); Host.Frames(frames); }
 	static bool Shown(string path) { return Host.Find(path).activeInHierarchy; }
 
 	[Fact]
-	public void J6_VersusLeadsToAFightWhoseMainMenuClosesTheLoadingScreen()
+	public void J6_VersusByKeysLeadsToAFightPastTheLoadingScreenAndBack()
 	{
 		World.Fresh();
 		Host.Load("menu");
@@ -21,12 +20,19 @@ public class MenuTests
 		Assert.Equal("newselection", Application.loadedLevelName);
 		Assert.False(Shown("MainMenuHands/Hands"));
 
-		for (int i = 0; i < 3; i++) Click("Canvas/ButtonRight", 40);
+		// the butler, the captain, the West
+		for (int i = 0; i < 3; i++) Press(KeyCode.Return, 40);
 		Assert.Equal("west", Application.loadedLevelName);
-		Click("LoadingScreen/Content/CloseButton", 90);
-		Click("Canvas/Pause", 2);
-		Click("Canvas/InGameMenu/MainMenu", 2);
-		Click("Canvas/ConfirmBox/Yes", 10);
+		Assert.True(Shown("LoadingScreen/Content"));
+		Press(KeyCode.Return, 90);
+		Assert.False(Shown("LoadingScreen/Content"));
+		Assert.True(GameBaseController.Instance.IsDuringRound());
+
+		// the pause menu's Main menu, and the box's Yes
+		Press(KeyCode.Escape, 2);
+		Press(KeyCode.DownArrow, 2);
+		Press(KeyCode.Return, 2);
+		Press(KeyCode.Return, 10);
 		Assert.True(Shown("LoadingScreen/Content"));
 		Host.Frames(30);
 		Assert.Equal("menu", Application.loadedLevelName);

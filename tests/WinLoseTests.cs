@@ -252,13 +252,30 @@ public class WinLoseTests
 		Assert.False(GameBaseController.Instance.Paused);
 	}
 
-	[Fact]
-	public void OpponentLeftInTheFightIsMyWin()
+	[Theory]
+	[InlineData("peer leave", "You Win!")]
+	[InlineData("net OnPlayerLeft true", "You Win!")]
+	[InlineData("peer lost", "Disconnected")]
+	public void J21e_AFightTheOpponentLeavesEndsOnTheLeaveState(string leave, string label)
 	{
 		Online(true);
-		Host.Run("net OnPlayerLeft true");
-		Fight(true, false);
-		Assert.Equal("You Win!", TextAt(Header + "Label"));
-		Assert.False(Interactable("RandomRematch"));
+		Host.Run(leave);
+		Results();
+		Assert.Equal(label, TextAt(Header + "Label"));
+		Assert.False(Interactable("Rematch") || Interactable("RandomRematch"));
+		Assert.True(Host.Find(Buttons + "LeaveState").activeSelf);
+	}
+
+	[Fact]
+	public void LeavingTheFightTellsTheOpponentAndEndsTheSession()
+	{
+		Online(false);
+		foreach (string path in new[] { "Canvas/Pause", "Canvas/InGameMenu/MainMenu", "Canvas/ConfirmBox/Yes" })
+			Click(path, 2);
+		Assert.Contains("sent: OnPlayerLeft True", Dump());
+		Assert.Null(Settings.GetNetController());
+		Assert.Null(PhotonNetwork.room);
+		Host.Frames(120);
+		Assert.Equal("menu", Level);
 	}
 }

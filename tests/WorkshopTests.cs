@@ -86,6 +86,22 @@ public class WorkshopTests
 	}
 
 	[Fact]
+	public void J2_AModsCloudAtomIsDealtOnlyWhenItsFighterFights()
+	{
+		MakeMod(mod => mod._CharacterData._Atoms[0].GiveToCloud = true);
+		Host.Load("menu");
+		Host.Frames(70);
+		foreach (string button in new[] { "Buttons/Versus", "ButtonRight", "ButtonRight", "ButtonRight" })
+		{
+			Host.Run("click Canvas/" + button);
+			Host.Frames(40);
+		}
+		Assert.Equal("west", Application.loadedLevelName);
+		Assert.NotNull(Host.Find("Canvas/Cloud/obj_farmer"));
+		Assert.Null(Host.Find("Canvas/Cloud/rosie_duster"));
+	}
+
+	[Fact]
 	public void J8_SubmitWithEmptyTitleFlashesTheTitleFieldAndAsksNothing()
 	{
 		MakeMod(m => { m._Title = ""; m._CharacterData._Name = ""; });

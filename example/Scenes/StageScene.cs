@@ -52,9 +52,10 @@ public static class StageScene
 
 		GameObject box = Build.Obj("ConfirmBox", t);
 		canvas.ConfirmBox = (RectTransform)box.transform;
+		ConfirmBox confirm = Build.Add<ConfirmBox>(box);
 		Place(Build.Text("Question", box.transform, "Back to main menu?"), 0, 100);
-		Wired(Place(Build.Button("Yes", box.transform), -120, -60), canvas.OnConfirm);
-		Wired(Place(Build.Button("No", box.transform), 120, -60), canvas.OnNonConfirm);
+		confirm.AcceptButton = Wired(Place(Build.Button("Yes", box.transform), -120, -60), canvas.OnConfirm);
+		confirm.DeclineButton = Wired(Place(Build.Button("No", box.transform), 120, -60), canvas.OnNonConfirm);
 		box.SetActive(false);
 
 		GameObject after = Build.Obj("MenuAfterFight", t);

@@ -56,6 +56,8 @@ public static class WorkshopEditorScene
 		Build.Add<Localize>(Build.Text("Text", panel.SubmitButton.transform, "").gameObject).Term = "SteamWorkshop/SUBMIT_PANEL_SUBMIT";
 
 		canvas.ElementFrameNotify = Build.Image("ElementFrameNotify", t);
+		// the canvas places the frame by its lower-left corner
+		canvas.ElementFrameNotify.rectTransform.pivot = Vector2.zero;
 		canvas.ElementFrameNotify.gameObject.SetActive(false);
 	}
 

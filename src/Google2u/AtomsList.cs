@@ -34,7 +34,7 @@ namespace Google2u
 			Add("fin_ha", new AtomsListRow { _Type = "FINISHER", _Text = "HA!", _TextPlural = "HA HA!", _FinisherValue = 1f, _GiveToCloud = true });
 			Add("fin_indeed", new AtomsListRow { _Type = "FINISHER", _Text = "indeed.", _FinisherValue = 1.5f });
 			Add("fail_erm", new AtomsListRow { _Type = "FAIL", _Text = "Erm..." });
-			Add("cb_duchess_weak", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "How terribly common.", _FinisherValue = 1.5f, _GentlemanRestricted = "duchess" });
+			Add("cb_duchess_weak", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "How terribly common.", _FinisherValue = 1f, _GentlemanRestricted = "duchess" });
 			Add("cb_butler_weak_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "Sir is too kind.", _FinisherValue = 1.5f, _GentlemanRestricted = "butler" });
 			Add("cb_butler_weak_2", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "I shall make a note of it.", _FinisherValue = 1.5f, _GentlemanRestricted = "butler" });
 			Add("cb_weak_1", new AtomsListRow { _Type = "COMEBACK", _ComebackStrength = "WEAK_COMEBACK", _Text = "How original.", _FinisherValue = 1f, _GentlemanRestricted = "captain" });
