@@ -72,9 +72,11 @@ public class LoadingScreen : MonoBehaviour
 		// The close button outlives the scenes: drop this scene's listeners (the camera's too), and
 		// the selection a click on it left.
 		if (CloseButton)
+		{
 			CloseButton.onClick = new Button.ButtonClickedEvent();
-		if (CloseButton && EventSystem.current && EventSystem.current.currentSelectedGameObject == CloseButton.gameObject)
-			EventSystem.current.SetSelectedGameObject(null);
+			if (EventSystem.current && EventSystem.current.currentSelectedGameObject == CloseButton.gameObject)
+				EventSystem.current.SetSelectedGameObject(null);
+		}
 	}
 
 	public void UpdateCanvasScale()
