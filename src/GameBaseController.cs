@@ -217,8 +217,9 @@ public class GameBaseController : GameController
 	}
 
 	/// <summary>
-	/// Player 0's statistics; a won story fight finishes the stage's first condition once, unlocks
-	/// the comebacks its parrots now reach, and shows the credits when that completes the campaign.
+	/// Player 0's statistics; a won story fight finishes once each condition of the stage whose rule
+	/// the statistics meet, unlocks the comebacks its parrots now reach, and shows the credits when
+	/// the stage's first finished condition completes the campaign.
 	/// </summary>
 	void Record()
 	{
@@ -234,13 +235,22 @@ public class GameBaseController : GameController
 		{
 			string id = settings.GetGentelmanOneId();
 			GameState.GameData.StageData stage = state.Data.GetOrGreateGentelman(id).CampaignStageData[settings.CurrentCampaignStageIndex];
-			if (!stage.FinishedConditions.List.Contains(0))
+			Google2u.SingleModeRow row = Google2u.SingleMode.Instance.Rows[settings.CurrentCampaignStageIndex];
+			System.Predicate<GameState.GameData.GameStatsData>[] rules = { row._Rule1, row._Rule2, row._Rule3 };
+			int finished = stage.FinishedConditions.List.Count;
+			for (int condition = 0; condition < rules.Length; condition++)
 			{
-				stage.FinishedConditions.List.Add(0);
-				stage.FreshFinishedConditions.List.Add(0);
-				settings.FreshFinishedConditionsInLastGame++;
+				if (!stage.FinishedConditions.List.Contains(condition) && rules[condition](state.LastGameStats))
+				{
+					stage.FinishedConditions.List.Add(condition);
+					stage.FreshFinishedConditions.List.Add(condition);
+					settings.FreshFinishedConditionsInLastGame++;
+				}
+			}
+			if (stage.FinishedConditions.List.Count > finished)
+			{
 				state.CheckCanCollectNewReward(settings.CurrentCampaignStageIndex);
-				if (state.IsCareerCompleted(id))
+				if (finished == 0 && state.IsCareerCompleted(id))
 					settings.IsShowingCreditsAfterLastUnlock = true;
 			}
 			stage.StageStats = state.LastGameStats;

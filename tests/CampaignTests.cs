@@ -80,7 +80,7 @@ public class CampaignTests
 		Host.Frames(60);
 		// Back from a fight the stage with fresh parrots is chosen; its fresh tick fills once.
 		Assert.Equal("The Wild West - Captain", Text("InfoPanels/StageInfo/Header"));
-		Assert.Equal("Land a combo", Text("InfoPanels/StageInfo/Condition3/Text"));
+		Assert.Equal("Win with a comeback", Text("InfoPanels/StageInfo/Condition3/Text"));
 		Assert.True(Tick(1).gameObject.activeSelf && Tick(3).gameObject.activeSelf && !Tick(2).gameObject.activeSelf);
 		Assert.True(Tick(3).fillAmount < 1f);
 		Assert.Empty(GameState.Instance.Data.Gentelmans["butler"].CampaignStageData[0].FreshFinishedConditions.List);

@@ -92,7 +92,7 @@ public class DataTests
 		Assert.Equal("Zombie", GameSettings.Instance.SceneId);
 		Assert.Equal(2, GameSettings.Instance.CurrentCampaignStageIndex);
 		Assert.Equal("professor", GameSettings.Instance.GetGentelmanTwoId(false));
-		Assert.Equal(new[] { "Win the duel", "Score a cliffhanger", "Win with a strong comeback" }, GameState.Instance.ConditionsTexts);
+		Assert.Equal(new[] { "Win the duel", "Win in under a minute", "Reach a best insult score of 3" }, GameState.Instance.ConditionsTexts);
 
 		GameState.Instance.LoadScene();
 		Host.Frames(1);

@@ -189,7 +189,7 @@ public class FightTests
 		Assert.Equal(1, PersonController.CurrentGameSentenceSpeakPlayerIndex);
 		Assert.Equal("singlemodefinished", NextScene());
 		GameState.GameData.StageData stage = GameState.Instance.Data.Gentelmans["butler"].CampaignStageData[0];
-		Assert.Equal(new[] { 0 }, stage.FreshFinishedConditions.List);
+		Assert.Equal(new[] { 0, 1 }, stage.FreshFinishedConditions.List);
 		Assert.Equal(2f, stage.StageStats.BestInsultScore);
 
 		Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 120");
@@ -230,17 +230,45 @@ public class FightTests
 	}
 
 	[Fact]
-	public void WinningAFinishedLastStageAgainCountsNothingAndShowsNoCredits()
+	public void WinningAFinishedLastStageAgainCountsOnlyItsNewConditionAndShowsNoCredits()
 	{
 		ThirdStage("""[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]},"OpponentGentelmanID":"professor"}]""");
 		Assert.Equal("zombie", Application.loadedLevelName);
 		Click("Canvas/Player0/fin_indeed");
 		Assert.Equal("singlemodefinished", NextScene());
 		GameState.GameData.StageData stage = GameState.Instance.Data.Gentelmans["butler"].CampaignStageData[2];
-		Assert.Equal(new[] { 0 }, stage.FinishedConditions.List);
-		Assert.Empty(stage.FreshFinishedConditions.List);
+		// under a minute, but 1.5 short of a best insult score of 3
+		Assert.Equal(new[] { 0, 1 }, stage.FinishedConditions.List);
+		Assert.Equal(new[] { 1 }, stage.FreshFinishedConditions.List);
 		Host.Frames(60);
 		Assert.False(Host.Find("Canvas/Credits").activeSelf);
+	}
+
+	[Fact]
+	public void J25_AStageFightTicksEachConditionItMeetsOnce()
+	{
+		// without a comeback: the win and the second condition
+		Story();
+		Click("Canvas/Player0/fin_sothere");
+		Assert.Equal("singlemodefinished", NextScene());
+		Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 120");
+		Assert.True(Host.Find("Canvas/ConditionCompletedHand").activeSelf);
+		Run("key Return");
+		Assert.Equal("singlemodeinfo", NextScene());
+		Host.Frames(240);
+		Assert.Equal("2x", Get<Text>("Canvas/Stages/MainStage/Content/Parrot/Count").text);
+
+		// again with the butler's comeback: the third alone, the win not twice
+		Run("click Canvas/Stages/Stage1", "frames 60", "click Canvas/Bottom/Right/Button", "frames 120");
+		Close();
+		Click("Canvas/Player0/Comeback");
+		Assert.Equal("singlemodefinished", NextScene());
+		Assert.Equal(1, GameSettings.Instance.FreshFinishedConditionsInLastGame);
+		Run("frames 30", "click LoadingScreen/Content/CloseButton", "frames 120", "key Return");
+		Assert.Equal("singlemodeinfo", NextScene());
+		Host.Frames(240);
+		Assert.Equal("3x", Get<Text>("Canvas/Stages/MainStage/Content/Parrot/Count").text);
+		Assert.All(new[] { 1, 2, 3 }, n => Assert.True(Host.Find("Canvas/InfoPanels/StageInfo/Condition" + n + "/Check").activeSelf));
 	}
 
 	[Fact]
