@@ -209,8 +209,9 @@ public abstract class AIStrategy
 				// A verb phrase switches back to subject only when it carries a predicate. A bare
 				// verb phrase leaves the state as it was.
 				if (atom.HasPredicate ()) {
-					// after a full verb we are a subject again
+					// after a full verb we are a subject again, and its objects are counted anew
 					isSubject = true;
+					countObjectsPerVerb = 0;
 				}
 				break;
 			case Atom.AtomType.AND_CONNECTOR:
@@ -224,6 +225,7 @@ public abstract class AIStrategy
 			case Atom.AtomType.PREDICATE:
 			{
 				isSubject = true;
+				countObjectsPerVerb = 0;
 			}
 				break;
 			case Atom.AtomType.FAIL:

@@ -182,10 +182,7 @@ public class CameraController : MonoBehaviour
 
 	void OnRenderImage(RenderTexture source, RenderTexture destination)
 	{
-		if (GameState.KillingApp)
-			PostprocessMaterial.SetFloat("_Progress", FadeInProgress);
-		else
-			PostprocessMaterial.SetFloat("_Progress", FadeThreshold);
+		PostprocessMaterial.SetFloat("_Progress", FadeInProgress);
 		Graphics.Blit(source, destination, PostprocessMaterial);
 		if (ShowTwitchLogo) {
 			ShowTwitchLogo = false;

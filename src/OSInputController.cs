@@ -176,13 +176,13 @@ public class OSInputController : MonoBehaviour
 
     /// <summary>
     /// A player index of -1 listens to both pads, 0 or 1 to one pad. With fewer than two gamepads
-    /// the index is forced to 0, so a single pad always answers as player 0.
+    /// the index is forced to -1, so a single pad always answers, whichever player holds it.
     /// </summary>
     public bool IsBack(int rewiredPlayerIndex = -1)
     {
         if (AreBothControllers() == false)
         {
-            rewiredPlayerIndex = 0;
+            rewiredPlayerIndex = -1;
         }
         if (IsCurrentSelectionAnActiveInputField() == true)
         {
@@ -236,7 +236,7 @@ public class OSInputController : MonoBehaviour
     {
         if (AreBothControllers() == false)
         {
-            rewiredPlayerIndex = 0;
+            rewiredPlayerIndex = -1;
         }
         if (canEscape && IsEscape() || (rewiredPlayerIndex == -1 || rewiredPlayerIndex == 0) && (RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown("Cancel")) ||
             (rewiredPlayerIndex == -1 || rewiredPlayerIndex == 1) && (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown("Cancel")))
@@ -251,7 +251,7 @@ public class OSInputController : MonoBehaviour
     {
         if (AreBothControllers() == false)
         {
-            rewiredPlayerIndex = 0;
+            rewiredPlayerIndex = -1;
         }
         string name = leftRatherRight == true ? "LeftHand" : "RightHand";
         if ((rewiredPlayerIndex == -1 || rewiredPlayerIndex == 0) && (RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown(name)) ||
@@ -267,7 +267,7 @@ public class OSInputController : MonoBehaviour
     {
         if (AreBothControllers() == false)
         {
-            rewiredPlayerIndex = 0;
+            rewiredPlayerIndex = -1;
         }
         if ((rewiredPlayerIndex == -1 || rewiredPlayerIndex == 0) && (RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown("EndSentence")) ||
             (rewiredPlayerIndex == -1 || rewiredPlayerIndex == 1) && (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown("EndSentence")))
@@ -282,7 +282,7 @@ public class OSInputController : MonoBehaviour
     {
         if (AreBothControllers() == false)
         {
-            rewiredPlayerIndex = 0;
+            rewiredPlayerIndex = -1;
         }
         if ((rewiredPlayerIndex == -1 || rewiredPlayerIndex == 0) && (RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown("DrinkTea")) ||
             (rewiredPlayerIndex == -1 || rewiredPlayerIndex == 1) && (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown("DrinkTea")))
@@ -297,7 +297,7 @@ public class OSInputController : MonoBehaviour
     {
         if (AreBothControllers() == false)
         {
-            rewiredPlayerIndex = 0;
+            rewiredPlayerIndex = -1;
         }
         if ((rewiredPlayerIndex == -1 || rewiredPlayerIndex == 0) && (RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown("Comeback")) ||
             (rewiredPlayerIndex == -1 || rewiredPlayerIndex == 1) && (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown("Comeback")))
@@ -312,7 +312,7 @@ public class OSInputController : MonoBehaviour
     {
         if (AreBothControllers() == false)
         {
-            rewiredPlayerIndex = 0;
+            rewiredPlayerIndex = -1;
         }
         if ((rewiredPlayerIndex == -1 || rewiredPlayerIndex == 0) && (RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown("ResetCareer")) ||
             (rewiredPlayerIndex == -1 || rewiredPlayerIndex == 1) && (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown("ResetCareer")))
@@ -327,7 +327,7 @@ public class OSInputController : MonoBehaviour
     {
         if (AreBothControllers() == false)
         {
-            rewiredPlayerIndex = 0;
+            rewiredPlayerIndex = -1;
         }
         if ((rewiredPlayerIndex == -1 || rewiredPlayerIndex == 0) && (RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown("YButton")) ||
             (rewiredPlayerIndex == -1 || rewiredPlayerIndex == 1) && (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown("YButton")))
@@ -1096,9 +1096,9 @@ public class OSInputController : MonoBehaviour
             MainMenuButton butm = selactive.GetComponent<MainMenuButton>();
             SelectionBottomButton butsel = selactive.GetComponent<SelectionBottomButton>();
             SimpleButton butsim = selactive.GetComponent<SimpleButton>();
-            // Proceeds to click when any of the three special button types either is absent or
+            // Proceeds to click when each of the three special button types either is absent or
             // allows a click.
-            if ((null == butm || butm.CanOnClick == true) || (null == butsel || butsel.CanOnClick == true) || (null == butsim || butsim.CanOnClick == true))
+            if ((null == butm || butm.CanOnClick == true) && (null == butsel || butsel.CanOnClick == true) && (null == butsim || butsim.CanOnClick == true))
             {
                 // Only one click handler runs per submit. The game-specific button types take
                 // precedence over a plain Button on the same object.
@@ -1183,9 +1183,7 @@ public class OSInputController : MonoBehaviour
             // 0..max. max is the last element before the first non-interactable one, so locked
             // stages are never reached.
             int cur = SingleModeInfoController.Instance.GetCurrentStageElementID();
-            int max = 0;
-            // If the very first stage button is not interactable, max stays 0 even though stage 0
-            // is locked. Right from -1 then still lands on element 0.
+            int max = -1;
             for (int i=0; i<SingleModeInfoController.Instance.StageElements.Count; i++)
             {
                 if (SingleModeInfoController.Instance.StageElements[i].MyStageButton.interactable == false)

@@ -71,7 +71,7 @@ public class OSZombieStageMoonAnimator : MonoBehaviour
 			PrevPause = GameSettings.Instance.IsGamePaused();
 		}
 		
-		if ( GameBaseController.Instance )
+		if ( GameBaseController.Instance && ObjectToToggle )
 		{
 			// -1 means no player is active, and the moon keeps its last facing.
 			int activeRoleIndex = -1;

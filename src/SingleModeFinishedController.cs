@@ -264,11 +264,10 @@ public class SingleModeFinishedController : GameController
 					
 					InsertNewSummaryRow("Cliffhangers", gameStats.TotalCliffhangers.ToString());
 
-					// Splits seconds into minutes and seconds. For example, 125.6 s gives 2 min
-					// and RoundToInt(5.6) = 6, shown as "02:06". A remainder of 59.5 or more
-					// rounds up to 60.
-					int totalMins = Mathf.FloorToInt(gameStats.TotalTimeInGame/60);
-					int totalSecs = Mathf.RoundToInt(gameStats.TotalTimeInGame - totalMins * 60);
+					// Splits the rounded seconds into minutes and seconds. For example, 125.6 s
+					// rounds to 126, shown as "02:06", and 119.6 s to 120, shown as "02:00".
+					int totalMins = Mathf.RoundToInt(gameStats.TotalTimeInGame) / 60;
+					int totalSecs = Mathf.RoundToInt(gameStats.TotalTimeInGame) % 60;
 					InsertNewSummaryRow("Time In Game", string.Format("{0:00}:{1:00}", totalMins, totalSecs));
 
 					InsertNewSummaryRow("Best Insult Score", gameStats.BestInsultScore.ToString());

@@ -746,6 +746,7 @@ public class WinLoseController : GameController
         // only accept this kind.
         if (RematchSent || RandomRematchSent)
         {
+            State = WinLoseState.START;
             HideAndFadeOut();
         }
         else
