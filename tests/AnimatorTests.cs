@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: the stage animators, each run from its stage scene.</summary>
+/// <summary>The stage animators, each run from its stage scene.</summary>
 public class AnimatorTests
 {
 	static void Stage(string scene)
@@ -38,7 +38,7 @@ public class AnimatorTests
 	}
 
 	[Fact]
-	public void J18a_ClockShowsWallTime()
+	public void ClockShowsWallTime()
 	{
 		while (DateTime.Now.Second > 57) System.Threading.Thread.Sleep(100);
 		Stage("west");
@@ -52,7 +52,7 @@ public class AnimatorTests
 	}
 
 	[Fact]
-	public void J18b_TrainCrossesAndStopsWithPause()
+	public void TrainCrossesAndStopsWithPause()
 	{
 		Stage("west");
 		Transform train = At("Stage/Train");
@@ -70,7 +70,7 @@ public class AnimatorTests
 	}
 
 	[Fact]
-	public void J18c_TumbleweedHopsRollsAndWaits()
+	public void TumbleweedHopsRollsAndWaits()
 	{
 		Stage("west");
 		Transform roll = At("Stage/Tumbleweed/Roll"), weed = At("Stage/Tumbleweed/Roll/Weed");
@@ -94,7 +94,7 @@ public class AnimatorTests
 	}
 
 	[Fact]
-	public void J18d_NursingPersonWalksBackAndDies()
+	public void NursingPersonWalksBackAndDies()
 	{
 		Stage("nursing");
 		var person = Host.Find("Stage/Person").GetComponent<OSNursingStagePersonAnimator>();
@@ -115,7 +115,7 @@ public class AnimatorTests
 	}
 
 	[Fact]
-	public void J18e_WindowTogglesAndKeepsOnEmptyRange()
+	public void WindowTogglesAndKeepsOnEmptyRange()
 	{
 		Stage("nursing");
 		var window = Host.Find("Stage/Window").GetComponent<OSNursingStageWindowAnimator1>();
@@ -132,7 +132,7 @@ public class AnimatorTests
 	}
 
 	[Fact]
-	public void J18f_MoonFacesTheActivePlayer()
+	public void MoonFacesTheActivePlayer()
 	{
 		Stage("zombie");
 		GameBaseController game = GameBaseController.Instance;
@@ -150,7 +150,7 @@ public class AnimatorTests
 	}
 
 	[Fact]
-	public void J18g_PresidentFiguresTakeTurns()
+	public void PresidentFiguresTakeTurns()
 	{
 		Stage("whitehouse");
 		SpriteRenderer[] figures = Host.Find("Stage/President").GetComponentsInChildren<SpriteRenderer>();
@@ -166,7 +166,7 @@ public class AnimatorTests
 	}
 
 	[Fact]
-	public void J18h_MonsterSmilesThenIdles()
+	public void MonsterSmilesThenIdles()
 	{
 		Stage("petstore");
 		SpriteRenderer monster = Host.Find("Stage/Monster").GetComponent<SpriteRenderer>();

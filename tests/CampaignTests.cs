@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The campaign screen (issue 9), each job from "singlemodeinfo" with a save made for it.</summary>
+/// <summary>The campaign screen, each test from "singlemodeinfo" with a save made for it.</summary>
 public class CampaignTests
 {
 	// The butler finished stage 1 with conditions 1 and 3, the third not yet shown.
@@ -48,7 +48,7 @@ public class CampaignTests
 	}
 
 	[Fact]
-	public void J19a_StagesAndParrotsFollowTheSave()
+	public void StagesAndParrotsFollowTheSave()
 	{
 		Open(Stage1Done);
 		Host.Frames(30);
@@ -74,7 +74,7 @@ public class CampaignTests
 	}
 
 	[Fact]
-	public void J19b_ChoosingAStageShowsItsSceneConditionsAndPlay()
+	public void ChoosingAStageShowsItsSceneConditionsAndPlay()
 	{
 		Open(Stage1Done);
 		Host.Frames(60);
@@ -106,7 +106,7 @@ public class CampaignTests
 	}
 
 	[Fact]
-	public void J19c_MainPortraitShowsSummaryAndComebackTabs()
+	public void MainPortraitShowsSummaryAndComebackTabs()
 	{
 		Open("""{"Gentelmans":{"butler":{"CampaignStageData":[{"FinishedConditions":{"List":[0,1]}}],"UnlockedComebackStrength":2,"FreshUnlockedComebacks":{"0":{"List":[2]}}}}}""");
 		Host.Frames(60);
@@ -132,7 +132,7 @@ public class CampaignTests
 	}
 
 	[Fact]
-	public void J19_StoryOpensTheNextStageAndWhatItShowedIsSavedOnQuit()
+	public void StoryOpensTheNextStageAndWhatItShowedIsSavedOnQuit()
 	{
 		string dir = World.Fresh();
 		File.WriteAllText(Path.Combine(dir, "gamestate.json"), Stage1Done);
@@ -148,7 +148,7 @@ public class CampaignTests
 	}
 
 	[Fact]
-	public void J19d_PlayLoadsTheStageScene()
+	public void PlayLoadsTheStageScene()
 	{
 		Open(null);
 		Host.Frames(60);
@@ -162,7 +162,7 @@ public class CampaignTests
 	}
 
 	[Fact]
-	public void J19e_BackLoadsTheSelection()
+	public void BackLoadsTheSelection()
 	{
 		World.AddMod(World.Fresh());
 		Host.Load("singlemodeinfo");
@@ -175,7 +175,7 @@ public class CampaignTests
 	}
 
 	[Fact]
-	public void J19f_ResetAsksThenClearsTheFighter()
+	public void ResetAsksThenClearsTheFighter()
 	{
 		Open(Stage1Done);
 		Host.Frames(60);

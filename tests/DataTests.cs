@@ -17,7 +17,7 @@ public class DataTests
 	static Atom A(string id) { return AtomManager.Instance.Atoms.Find(a => a.ID == id); }
 
 	[Fact]
-	public void J1_AtomsFollowTheirSheetRows()
+	public void AtomsFollowTheirSheetRows()
 	{
 		Persistent();
 		AtomManager.Instance.PrepareGame();
@@ -49,7 +49,7 @@ public class DataTests
 	}
 
 	[Fact]
-	public void J3_AtomDescKeepsIndexAndTypeThroughSerialization()
+	public void AtomDescKeepsIndexAndTypeThroughSerialization()
 	{
 		AtomDesc desc = new AtomDesc(7, Atom.AtomType.COMEBACK);
 		SerializationInfo info = new SerializationInfo(typeof(AtomDesc), new FormatterConverter());

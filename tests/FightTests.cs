@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issues 6 and 15: the fight scene played through its turns, its menus and camera, and what it records.</summary>
+/// <summary>The fight scene played through its turns, its menus and camera, and what it records.</summary>
 public class FightTests
 {
 	static string Dir;
@@ -69,7 +69,7 @@ public class FightTests
 	static void ThirdStage(string stages = TwoStagesWon) { Story("""{"Gentelmans":{"butler":{"CampaignStageData":""" + stages + "}}}", "Stages/Stage3"); }
 
 	[Fact]
-	public void J4_ComputerPlaysCloudThenHandAndEndsWithNoChoice()
+	public void ComputerPlaysCloudThenHandAndEndsWithNoChoice()
 	{
 		// the professor holds no comeback, so the computer builds a sentence
 		ThirdStage();
@@ -91,7 +91,7 @@ public class FightTests
 	}
 
 	[Fact]
-	public void J5_PauseStopsStageAndSelectsResumeUnderKeys()
+	public void PauseStopsStageAndSelectsResumeUnderKeys()
 	{
 		GameBaseController game = Fight();
 		Transform train = Host.Find("Stage/Train").transform;
@@ -118,7 +118,7 @@ public class FightTests
 	}
 
 	[Fact]
-	public void J6_VersusByKeysAndPadsEndsOnTheAfterFightMenu()
+	public void VersusByKeysAndPadsEndsOnTheAfterFightMenu()
 	{
 		Versus();
 		GameBaseController game = GameBaseController.Instance;
@@ -218,7 +218,7 @@ public class FightTests
 	}
 
 	[Fact]
-	public void J21a_LostStoryFightShowsTheSingleLose()
+	public void LostStoryFightShowsTheSingleLose()
 	{
 		Story();
 		// the cloud's finisher (1) ties the computer's comeback (1): the answer wins
@@ -245,7 +245,7 @@ public class FightTests
 	}
 
 	[Fact]
-	public void J25_AStageFightTicksEachConditionItMeetsOnce()
+	public void AStageFightTicksEachConditionItMeetsOnce()
 	{
 		// without a comeback: the win and the second condition
 		Story();
@@ -272,7 +272,7 @@ public class FightTests
 	}
 
 	[Fact]
-	public void J7_MainMenuAsksFirstAndKeysReachEachButton()
+	public void MainMenuAsksFirstAndKeysReachEachButton()
 	{
 		GameBaseController game = Fight();
 		StandInEngine.PressKey(KeyCode.DownArrow);
@@ -294,7 +294,7 @@ public class FightTests
 	}
 
 	[Fact]
-	public void J9_ResolutionMultiplier()
+	public void ResolutionMultiplier()
 	{
 		Fight();
 		CameraController cam = CameraController.Instance;
@@ -322,7 +322,7 @@ public class FightTests
 	}
 
 	[Fact]
-	public void J10_FadesWithMusicAndLoadingScreen()
+	public void FadesWithMusicAndLoadingScreen()
 	{
 		Menu("Versus", null, "ButtonRight", "ButtonRight");
 		Click("Canvas/ButtonRight");

@@ -6,7 +6,7 @@ using Xunit;
 using Pads = Rewired.StandInPads;
 using State = NewSelectionController.SelectionState;
 
-/// <summary>Input and the selection screens (jobs J11-J17), driven with keys and pads.</summary>
+/// <summary>Input and the selection screens, driven with keys and pads.</summary>
 public class InputTests
 {
 	static OSInputController In { get { return OSInputController.Instance; } }
@@ -52,7 +52,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J11_QueriesAnswerOncePerPressPerPlayerAndNotWhileLocked()
+	public void QueriesAnswerOncePerPressPerPlayerAndNotWhileLocked()
 	{
 		Menu();
 		StandInEngine.PressKey(KeyCode.Escape);
@@ -79,7 +79,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J12_HeldDirectionRepeatsAfterHalfASecondThenFaster()
+	public void HeldDirectionRepeatsAfterHalfASecondThenFaster()
 	{
 		Menu();
 		StandInEngine.HoldKey(KeyCode.DownArrow);
@@ -111,7 +111,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J13_ReturnClicksTheSelectedButtonOnceThenTheBoxsMainButton()
+	public void ReturnClicksTheSelectedButtonOnceThenTheBoxsMainButton()
 	{
 		Menu();
 		int clicks = 0;
@@ -127,9 +127,9 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J13_ResultsReturnAcceptsAndPadYRetries()
+	public void ResultsReturnAcceptsAndPadYRetries()
 	{
-		// not over the credits: J20e
+		// not over the credits (ResultsTests.CreditsCloseWithTheCentreButtonOnceItIsUp)
 		Load("singlemodefinished", 200);
 		Pads.SetJoysticks(0, 1);
 		Pad(0, "YButton", 120);
@@ -140,7 +140,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J13_NoSubmitWhileAVoiceLinePlaysInAFight()
+	public void NoSubmitWhileAVoiceLinePlaysInAFight()
 	{
 		Load("west");
 		int clicks = 0;
@@ -155,7 +155,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J16_CampaignPadResetLeftRightWalkAndTabs()
+	public void CampaignPadResetLeftRightWalkAndTabs()
 	{
 		Load("singlemodeinfo", 200);
 		SingleModeInfoController info = SingleModeInfoController.Instance;
@@ -178,7 +178,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J14_KeysAndPadsDriveTheSelectionWheel()
+	public void KeysAndPadsDriveTheSelectionWheel()
 	{
 		Menu();
 		Host.Run("click Canvas/Buttons/Versus");
@@ -223,7 +223,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J15_WorkshopPadInfoOpensReturnGoesToTheEditorAndCancelBack()
+	public void WorkshopPadInfoOpensReturnGoesToTheEditorAndCancelBack()
 	{
 		Load("workshopselection");
 		Pads.SetJoysticks(0, 1);
@@ -244,7 +244,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void J17_InputTypeAndDigitalNavigation()
+	public void InputTypeAndDigitalNavigation()
 	{
 		Menu();
 		Key(KeyCode.DownArrow);

@@ -1,14 +1,14 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The main menu's entries and what it hands on to and back from (issue 17).</summary>
+/// <summary>The main menu's entries and what it hands on to and back from.</summary>
 public class MenuTests
 {
 	static void Press(KeyCode key, int frames) { StandInEngine.PressKey(key); Host.Frames(frames); }
 	static bool Shown(string path) { return Host.Find(path).activeInHierarchy; }
 
 	[Fact]
-	public void J6_VersusByKeysLeadsToAFightPastTheLoadingScreenAndBack()
+	public void VersusByKeysLeadsToAFightPastTheLoadingScreenAndBack()
 	{
 		World.Fresh();
 		Host.Load("menu");

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Winner = WinLoseController.WinLoseFinalWinner;
 
-/// <summary>The results screen after a single-player fight (issue 10), reached by a story fight won from the menu.</summary>
+/// <summary>The results screen after a single-player fight, reached by a story fight won from the menu.</summary>
 public class ResultsTests
 {
 	/// <summary>The persistent objects set by hand as no fight can leave them, then the results.</summary>
@@ -55,7 +55,7 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void J20a_StoryWinShowsStatisticsAndAHandPerNews()
+	public void StoryWinShowsStatisticsAndAHandPerNews()
 	{
 		// 2 parrots: the campaign screen unlocks 3 comebacks; the strong one beats the duchess
 		Won("""{"Gentelmans":{"butler":{"CampaignStageData":[{"FinishedConditions":{"List":[0,1]}}]}}}""", 2, "Player0/Comeback");
@@ -75,7 +75,7 @@ public class ResultsTests
 	[Theory]
 	[InlineData(Winner.OPPONENT, "You Lose")]
 	[InlineData(Winner.NONE, "Match Abandoned")]
-	public void J20b_LoseAndAbandonedShowTheLoseFace(Winner winner, string label)
+	public void LoseAndAbandonedShowTheLoseFace(Winner winner, string label)
 	{
 		Results(s => { s.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER; s.FinalWinner = winner; });
 		Host.Frames(60);
@@ -85,7 +85,7 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void J20c_StoryLeftPlaysTheStageAgain()
+	public void StoryLeftPlaysTheStageAgain()
 	{
 		Won("{}", 1, "Player0/fin_sothere");
 		Host.Frames(120);
@@ -95,7 +95,7 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void J20d_OtherModesGoBackToTheMenuOrOnToSelection()
+	public void OtherModesGoBackToTheMenuOrOnToSelection()
 	{
 		Results(s => s.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER);
 		Host.Frames(60);
@@ -113,7 +113,7 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void J20e_CreditsCloseWithTheCentreButtonOnceItIsUp()
+	public void CreditsCloseWithTheCentreButtonOnceItIsUp()
 	{
 		Won("""{"Gentelmans":{"butler":{"CampaignStageData":[{"FinishedConditions":{"List":[0]}},{"FinishedConditions":{"List":[0]}}]}}}""", 3, "Player0/fin_indeed");
 		// neither Return nor pad Y acts over the credits
@@ -138,7 +138,7 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void J20f_InactivityLeadsToTheMenu()
+	public void InactivityLeadsToTheMenu()
 	{
 		// the fight's last 8 s without input count
 		Won("{}", 1, "Player0/fin_sothere", "10");

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The results screen (jobs J21a-J21e): online sessions started from the menu, the other machine played by `peer` and `net`.</summary>
+/// <summary>The results screen: online sessions started from the menu, the other machine played by `peer` and `net`.</summary>
 public class WinLoseTests
 {
 	const string Buttons = "Canvas/Buttons/";
@@ -99,7 +99,7 @@ public class WinLoseTests
 	}
 
 	[Fact]
-	public void J21b_OnlineFightEndsOnMyResultWithTheSessionsWins()
+	public void OnlineFightEndsOnMyResultWithTheSessionsWins()
 	{
 		Online(true);
 		Fight(true);
@@ -123,7 +123,7 @@ public class WinLoseTests
 	}
 
 	[Fact]
-	public void J21c_RematchWaitsForTheOpponentThenReloadsTheStage()
+	public void RematchWaitsForTheOpponentThenReloadsTheStage()
 	{
 		Online(true);
 		Fight(true, false);
@@ -149,7 +149,7 @@ public class WinLoseTests
 	}
 
 	[Fact]
-	public void J21d_MasterPicksARandomSceneBothMayPlay()
+	public void MasterPicksARandomSceneBothMayPlay()
 	{
 		Online(true);
 		Settings.CurrentMatchVer = "2.0";
@@ -185,7 +185,7 @@ public class WinLoseTests
 	}
 
 	[Fact]
-	public void J21e_OpponentLeavingOrALostConnectionEndsTheSession()
+	public void OpponentLeavingOrALostConnectionEndsTheSession()
 	{
 		Online(true);
 		Fight(true);
@@ -256,7 +256,7 @@ public class WinLoseTests
 	[InlineData("peer leave", "You Win!")]
 	[InlineData("net OnPlayerLeft true", "You Win!")]
 	[InlineData("peer lost", "Disconnected")]
-	public void J21e_AFightTheOpponentLeavesEndsOnTheLeaveState(string leave, string label)
+	public void AFightTheOpponentLeavesEndsOnTheLeaveState(string leave, string label)
 	{
 		Online(true);
 		Host.Run(leave);

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The workshop: mods, the editor and its submit panel (issue 12).</summary>
+/// <summary>The workshop: mods, the editor and its submit panel.</summary>
 public class WorkshopTests
 {
 	const string P = "Canvas/SubmitPanel/";
@@ -49,7 +49,7 @@ public class WorkshopTests
 	static string ModFile(string dir) { return File.ReadAllText(Path.Combine(dir, "mod.json")); }
 
 	[Fact]
-	public void J2_ModAtomsAreBuiltFromTheModFileRestrictedToItsCharacter()
+	public void ModAtomsAreBuiltFromTheModFileRestrictedToItsCharacter()
 	{
 		MakeMod();
 		Host.Load("workshopeditor");
@@ -64,7 +64,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J2_ModFightersShowOnAFirstVisitAndTheirAtomsAreDealt()
+	public void ModFightersShowOnAFirstVisitAndTheirAtomsAreDealt()
 	{
 		MakeMod();
 		Host.Load("menu");
@@ -86,7 +86,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J2_AModsCloudAtomIsDealtOnlyWhenItsFighterFights()
+	public void AModsCloudAtomIsDealtOnlyWhenItsFighterFights()
 	{
 		MakeMod(mod => mod._CharacterData._Atoms[0].GiveToCloud = true);
 		Host.Load("menu");
@@ -102,7 +102,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J8_SubmitWithEmptyTitleFlashesTheTitleFieldAndAsksNothing()
+	public void SubmitWithEmptyTitleFlashesTheTitleFieldAndAsksNothing()
 	{
 		MakeMod(m => { m._Title = ""; m._CharacterData._Name = ""; });
 		Open();
@@ -118,7 +118,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J22a_OpeningThePanelFillsItFromTheMod()
+	public void OpeningThePanelFillsItFromTheMod()
 	{
 		MakeMod(m =>
 		{
@@ -141,7 +141,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J22b_TypingMarksDirtySaveWritesTheModAndSubmitNeedsAllTexts()
+	public void TypingMarksDirtySaveWritesTheModAndSubmitNeedsAllTexts()
 	{
 		MakeMod();
 		Open();
@@ -167,7 +167,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J22c_BigPreviewLoadsWithAWarningDefaultIsGeneratedRemoveRestores()
+	public void BigPreviewLoadsWithAWarningDefaultIsGeneratedRemoveRestores()
 	{
 		MakeMod(m => m._InternalData.PreviewImagePath = Path.Combine(ModDir, "big.png"), (x, y) => (byte)(x < 64 ? 255 : 0));
 		File.WriteAllBytes(Path.Combine(ModDir, "big.png"), Png(801, 2, (x, y) => 255));
@@ -188,7 +188,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J22c_MissingPreviewWarnsAndAnEmptySkinGivesThePlainDefault()
+	public void MissingPreviewWarnsAndAnEmptySkinGivesThePlainDefault()
 	{
 		MakeMod(m => m._InternalData.PreviewImagePath = Path.Combine(ModDir, "gone.png"), (x, y) => 0);
 		var panel = Open();
@@ -199,7 +199,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J22d_SubmitCreatesTheItemAfterTheAgreementThenResubmitsAtOnce()
+	public void SubmitCreatesTheItemAfterTheAgreementThenResubmitsAtOnce()
 	{
 		MakeMod();
 		var panel = Open();
@@ -224,7 +224,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J22e_TheEditorStartsANewModForAFighterWithoutOne()
+	public void TheEditorStartsANewModForAFighterWithoutOne()
 	{
 		Data = World.Fresh();
 		Host.Load("workshopselection");
@@ -241,7 +241,7 @@ public class WorkshopTests
 	}
 
 	[Fact]
-	public void J22f_AFailedPublishLeavesTheModToSubmit()
+	public void AFailedPublishLeavesTheModToSubmit()
 	{
 		MakeMod(m => m._PublishedFileID = 77);
 		Open();
