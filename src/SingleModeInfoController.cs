@@ -244,7 +244,6 @@ public class SingleModeInfoController : GameController
 
 		for (int i = 0; i < this.ComebacksElements.Length; i++)
 		{
-			Atom.ComebackStrengthType cType = (Atom.ComebackStrengthType)i;
 			foreach (GameObject element in this.ComebacksElements[i])
 			{
 			element.SetActive(i == selectedIndex);
@@ -306,7 +305,7 @@ public class SingleModeInfoController : GameController
 		InfoPanelsContainer.anchoredPosition = new Vector2(0.0f, -300.0f);
 
 		SceneSelectionElement.DisableButton();
-		GameState.GameData.GentelmanData gdata = GameState.Instance.GetData().GetOrGreateGentelman(gentelmanId);
+		GameState.Instance.GetData().GetOrGreateGentelman(gentelmanId);
 
 		// The comeback managers are built only on this iteration value, and this must happen
 		// before Ini reads the player's comebacks.
@@ -339,7 +338,6 @@ public class SingleModeInfoController : GameController
 
 	private void Ini()
 	{
-		string gentelmanId_cpu = GameSettings.Instance.GetGentelmanOneId(false);
 		string gentelmanId_p1 = GameSettings.Instance.GetGentelmanOneId();
 
 		// Ini can rebuild the panel, so old rows are cleared and every sibling of the template is
@@ -371,7 +369,7 @@ public class SingleModeInfoController : GameController
 
 		// Summary
 		{
-			GameObject element = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent) as GameObject;
+			GameObject element = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent);
 			GentelmanInfoElementObjAsPrefab.SetActive(false);
 			Image image = element.transform.FindChild("IconImage").GetComponent<Image>();
 			image.gameObject.SetActive(false);
@@ -440,7 +438,7 @@ public class SingleModeInfoController : GameController
 				if (TotalUnlockedComebacks >= totalCharacterComebacks)
 				{
 					GentelmanInfoElementObjAsPrefab.SetActive(true);
-					GameObject extraElement = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent) as GameObject;
+					GameObject extraElement = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent);
 					GentelmanInfoElementObjAsPrefab.SetActive(false);
 					Image extraImage = extraElement.transform.FindChild("IconImage").GetComponent<Image>();
 					extraImage.gameObject.SetActive(false);
@@ -483,33 +481,33 @@ public class SingleModeInfoController : GameController
 						}
 					}
 
-					string text4 = I2.Loc.ScriptLocalization.Get("CampaignScreen/UNLOCKED_COMEBACKS").Replace("[CURRENT]", TotalUnlockedComebacks.ToString()).Replace("[TOTAL]", totalCharacterComebacks.ToString());
+					string lineText = I2.Loc.ScriptLocalization.Get("CampaignScreen/UNLOCKED_COMEBACKS").Replace("[CURRENT]", TotalUnlockedComebacks.ToString()).Replace("[TOTAL]", totalCharacterComebacks.ToString());
 					GentelmanInfoElementObjAsPrefab.SetActive(true);
-					GameObject element4 = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent) as GameObject;
+					GameObject unlockedComebacksElement = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent);
 					GentelmanInfoElementObjAsPrefab.SetActive(false);
-					Image image4 = element4.transform.FindChild("IconImage").GetComponent<Image>();
-					image4.gameObject.SetActive(false);
-					Text text5 = element4.GetComponentInChildren<Text>();
-					text5.text = text4;
-					SummaryElements.Add(element4);
+					Image unlockedComebacksIcon = unlockedComebacksElement.transform.FindChild("IconImage").GetComponent<Image>();
+					unlockedComebacksIcon.gameObject.SetActive(false);
+					Text unlockedComebacksText = unlockedComebacksElement.GetComponentInChildren<Text>();
+					unlockedComebacksText.text = lineText;
+					SummaryElements.Add(unlockedComebacksElement);
 
 					if (TotalUnlockedComebacks == totalCharacterComebacks - 1)
 					{
-						text4 = I2.Loc.ScriptLocalization.Get("CampaignScreen/REQUIRED_PARROTS_TO_UNLOCK_LAST_COMEBACK").Replace("[REQUIRED]", RequiredOscarForNextLevel.ToString());
+						lineText = I2.Loc.ScriptLocalization.Get("CampaignScreen/REQUIRED_PARROTS_TO_UNLOCK_LAST_COMEBACK").Replace("[REQUIRED]", RequiredOscarForNextLevel.ToString());
 					}
 					else
 					{
-						text4 = I2.Loc.ScriptLocalization.Get("CampaignScreen/REQUIRED_PARROTS_TO_UNLOCK_NEXT_COMEBACK").Replace("[REQUIRED]", RequiredOscarForNextLevel.ToString());
+						lineText = I2.Loc.ScriptLocalization.Get("CampaignScreen/REQUIRED_PARROTS_TO_UNLOCK_NEXT_COMEBACK").Replace("[REQUIRED]", RequiredOscarForNextLevel.ToString());
 					}
 
 					GentelmanInfoElementObjAsPrefab.SetActive(true);
-					GameObject element5 = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent) as GameObject;
+					GameObject requiredParrotsElement = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent);
 					GentelmanInfoElementObjAsPrefab.SetActive(false);
-					Image image5 = element5.transform.FindChild("IconImage").GetComponent<Image>();
-					image5.gameObject.SetActive(false);
-					Text text6 = element5.GetComponentInChildren<Text>();
-					text6.text = text4;
-					SummaryElements.Add(element5);
+					Image requiredParrotsIcon = requiredParrotsElement.transform.FindChild("IconImage").GetComponent<Image>();
+					requiredParrotsIcon.gameObject.SetActive(false);
+					Text requiredParrotsText = requiredParrotsElement.GetComponentInChildren<Text>();
+					requiredParrotsText.text = lineText;
+					SummaryElements.Add(requiredParrotsElement);
 				}
 			}
 
@@ -517,14 +515,13 @@ public class SingleModeInfoController : GameController
 			for (int i = 0; i < Atom.ComebackTypesCount; i++)
 			{
 				Atom.ComebackStrengthType id = (Atom.ComebackStrengthType)i;
-				int i2 = 1;
 				for (int j = 0; j < ComebackManager.Instance.RequiredOscars2StrangthValue.Count; j++)
 				{
 					GentelmanInfoElementObjAsPrefab.SetActive(true);
-					GameObject element1 = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent) as GameObject;
+					GameObject comebackElement = GameObject.Instantiate(GentelmanInfoElementObjAsPrefab, GentelmanInfoElementObjAsPrefab.transform.parent);
 					GentelmanInfoElementObjAsPrefab.SetActive(false);
-					Image image1 = element1.transform.FindChild("IconImage").GetComponent<Image>();
-					Text text3 = element1.GetComponentInChildren<Text>();
+					Image comebackIcon = comebackElement.transform.FindChild("IconImage").GetComponent<Image>();
+					Text comebackText = comebackElement.GetComponentInChildren<Text>();
 					// Row j of a strength shows the player's j-th comeback of that strength, or a
 					// faded hidden row when the player has fewer. There is one row for each entry
 					// of RequiredOscars2StrangthValue.
@@ -536,26 +533,25 @@ public class SingleModeInfoController : GameController
 						if (GameState.Instance.Data.Gentelmans[gentelmanId_p1].FreshUnlockedComebacks.ContainsKey(j.ToString())             // Key exists
 							&& GameState.Instance.Data.Gentelmans[gentelmanId_p1].FreshUnlockedComebacks[j.ToString()].List.Contains(i))   // You have this comeback unlocked as fresh
 						{
-							image1.sprite = this.NewComebackIconSprite;
+							comebackIcon.sprite = this.NewComebackIconSprite;
 							MainPortraitNewIconImage.gameObject.SetActive(true);
 						}
 						else
 						{
-							image1.sprite = this.OldComebackIconSprite;
+							comebackIcon.sprite = this.OldComebackIconSprite;
 						}
 
-						text3.text = AtomManager.Instance.CurrentPlayerComebacks[0][id].List[j].Text;
+						comebackText.text = AtomManager.Instance.CurrentPlayerComebacks[0][id].List[j].Text;
 					}
 					else
 					{
-						image1.sprite = this.HiddenComebackIconSprite;
-						text3.text = "???";
-						Color color = text3.color;
+						comebackIcon.sprite = this.HiddenComebackIconSprite;
+						comebackText.text = "???";
+						Color color = comebackText.color;
 						color.a = 0.5f;
-						text3.color = color;
+						comebackText.color = color;
 					}
-					this.ComebacksElements[(int)id].Add(element1);
-					++i2;
+					this.ComebacksElements[(int)id].Add(comebackElement);
 				}
 			}
 		}
@@ -575,7 +571,7 @@ public class SingleModeInfoController : GameController
 		// Hide locked stages
 		for (int i=LastUnlockedStageIndex + 1; i<StageElements.Count; i++)
 		{
-			StageButton button = StageElements[i].GetComponent<StageButton>() as StageButton;
+			StageButton button = StageElements[i].GetComponent<StageButton>();
 			button.interactable = false;
 		}
 
@@ -596,12 +592,11 @@ public class SingleModeInfoController : GameController
 		int unlockedStageThatDoesntLastsAllParrots = -1;
 		int freshUnlockedStageIndex = -1;
 		float totalDuration = 0.0f;
-		int unlockedStages = 0;
+		int stagesWithFreshParrots = 0;
 		foreach (StageElement stageEl in StageElements)
 		{
 			StageButton stageButton = stageEl.GetComponent<StageButton>();
 
-			bool atLeastOneParrotWasForced = false;
 			foreach (RectTransform pSlot in stageEl.ParrotsSlots) pSlot.gameObject.SetActive(true);
 			foreach (Image parrotImage in stageEl.ParrotsImages)
 			{
@@ -699,7 +694,7 @@ public class SingleModeInfoController : GameController
 							// first build adds 0.7 s so the stages can slide in first. Example:
 							// second fresh parrot, one earlier fresh stage, first build: 0.2 + 0.7
 							// + 0.45 + 0.235 = 1.585 s.
-							float delayDuration = 0.2f + ( !WasIni ? 0.7f : 0.0f ) + freshParrot * 0.45f + unlockedStages * 0.235f;
+							float delayDuration = 0.2f + ( !WasIni ? 0.7f : 0.0f ) + freshParrot * 0.45f + stagesWithFreshParrots * 0.235f;
 							LeanTween.value(parrotImage.gameObject, (float factor) =>
 							{
 								parrotImage.rectTransform.anchoredPosition = new Vector2(parrotImage.rectTransform.anchoredPosition.x, 300.0f * (1.0f - factor));
@@ -735,7 +730,6 @@ public class SingleModeInfoController : GameController
 						}
 					}
 					parrotIndex--;
-					atLeastOneParrotWasForced = true;
 					// parrotsCount is counted down per slot, so only the first
 					// FinishedConditions-count slots in the chosen order turn gold.
 					if (parrotsCount > 0) parrotsCount--;
@@ -743,7 +737,7 @@ public class SingleModeInfoController : GameController
 				}
 				if (freshParrots > 0)
 				{
-					unlockedStages++;
+					stagesWithFreshParrots++;
 				}
 			}
 			stageIndex++;
@@ -831,17 +825,17 @@ public class SingleModeInfoController : GameController
 					element2anim.FrameImage.sprite = prevSprite;
 					element2anim.PortraitContainer.rotation = Quaternion.identity;
 					element2anim.MyStageButton.SetSpriteSet(element2anim.MyStageButton.SpriteSetNormal);
-					GameObject obj2 = MenuLayout.SpawnGhostSplash(element2anim.FrameImage.gameObject, element2anim.FrameImage.transform, null, 1.0f, 0.5f, true);
+					GameObject splash = MenuLayout.SpawnGhostSplash(element2anim.FrameImage.gameObject, element2anim.FrameImage.transform, null, 1.0f, 0.5f, true);
 					SoundManager.Instance.PlayMenuSound("NewCharacterBlink");
 					SoundManager.Instance.PlayMenuSound("FallDownCharacter");
 					nColor.a = 1.0f;
 					element2anim.PortraitImage.color = nColor;
-					if (obj2)
+					if (splash)
 					{
-						Image image2 = obj2.GetComponent<Image>();
-						if (image2)
+						Image splashImage = splash.GetComponent<Image>();
+						if (splashImage)
 						{
-							image2.sprite = element2anim.ActiveFrameSprite;
+							splashImage.sprite = element2anim.ActiveFrameSprite;
 						}
 					}
 				});
@@ -891,26 +885,26 @@ public class SingleModeInfoController : GameController
 	{
 		string gentelmanId_p1 = GameSettings.Instance.GetGentelmanOneId();
 
-		int index5 = 0;
+		int stageIndex = 0;
 		int lastFinishedIndex = -1;
-		foreach (StageElement data2 in StageElements)
+		foreach (StageElement stageElement in StageElements)
 		{
-			if (index5 < Google2u.SingleMode.Instance.rowNames.Length && GameState.Instance.Data.Gentelmans.ContainsKey(gentelmanId_p1) && GameState.Instance.Data.Gentelmans[gentelmanId_p1].CampaignStageData.Count > 0
-			&& GameState.Instance.Data.Gentelmans[gentelmanId_p1].CampaignStageData.Count > index5)
+			if (stageIndex < Google2u.SingleMode.Instance.rowNames.Length && GameState.Instance.Data.Gentelmans.ContainsKey(gentelmanId_p1) && GameState.Instance.Data.Gentelmans[gentelmanId_p1].CampaignStageData.Count > 0
+			&& GameState.Instance.Data.Gentelmans[gentelmanId_p1].CampaignStageData.Count > stageIndex)
 			{
-				int parrotsCount = GameState.Instance.Data.Gentelmans[gentelmanId_p1].CampaignStageData[index5].FinishedConditions.List.Count;
+				int parrotsCount = GameState.Instance.Data.Gentelmans[gentelmanId_p1].CampaignStageData[stageIndex].FinishedConditions.List.Count;
 
 				if (parrotsCount > 0)
 				{
-					lastFinishedIndex = index5;
+					lastFinishedIndex = stageIndex;
 				}
 
-				if (lastFinishedIndex + 1 >= index5 || parrotsCount > 0)
+				if (lastFinishedIndex + 1 >= stageIndex || parrotsCount > 0)
 				{
-					SetPortraitAndName(StageElements[index5].PortraitImage, ProtagonistPortraitName, GameState.Instance.Data.Gentelmans[gentelmanId_p1].CampaignStageData[index5].OpponentGentelmanID);
+					SetPortraitAndName(StageElements[stageIndex].PortraitImage, ProtagonistPortraitName, GameState.Instance.Data.Gentelmans[gentelmanId_p1].CampaignStageData[stageIndex].OpponentGentelmanID);
 				}
 			}
-			index5 ++;
+			stageIndex ++;
 		}
 	}
 
@@ -938,16 +932,16 @@ public class SingleModeInfoController : GameController
 
 	private void SetGentelmanAnimator()
 	{
-		string gentelmanId_cpu = GameSettings.Instance.GetGentelmanOneId(false);
+		string gentelmanId = GameSettings.Instance.GetGentelmanOneId(false);
 
-		this.SetPortraitAndName(MainPortraitImage, MainPortraitName, gentelmanId_cpu);
+		this.SetPortraitAndName(MainPortraitImage, MainPortraitName, gentelmanId);
 
-		Google2u.GentelmenListRow gRow = GentelmenListManager.GetGentelmanDesc(gentelmanId_cpu);
-		if (gRow == null) { Debug.LogError("SetupGentelman " + gentelmanId_cpu + "Fail!"); return; }
-		string gRowName_p1 = GameSettings.Instance.GetGentelmanOneId();
-		if (gRowName_p1 != gentelmanId_cpu)
+		Google2u.GentelmenListRow gRow = GentelmenListManager.GetGentelmanDesc(gentelmanId);
+		if (gRow == null) { Debug.LogError("SetupGentelman " + gentelmanId + "Fail!"); return; }
+		string gentelmanId_p1 = GameSettings.Instance.GetGentelmanOneId();
+		if (gentelmanId_p1 != gentelmanId)
 		{
-			Google2u.GentelmenListRow genRow_p1 = GentelmenListManager.GetGentelmanDesc(gRowName_p1);
+			Google2u.GentelmenListRow genRow_p1 = GentelmenListManager.GetGentelmanDesc(gentelmanId_p1);
 			if (genRow_p1 != null)
 			{
 				MainPortraitName.text = gRow._Name + "\nas " + genRow_p1._Name;
@@ -955,7 +949,7 @@ public class SingleModeInfoController : GameController
 		}
 
 		GentelmanSpritesheet spritesheetInfo = new GentelmanSpritesheet(gRow._Spritesheet, gRow._SpritesheetOffsetX, gRow._SpritesheetOffsetY);
-		this.SceneSelectionElement.SetupGentelman(gentelmanId_cpu, gRow._Name, gRow._AnimationScheme, spritesheetInfo, gRow, false);
+		this.SceneSelectionElement.SetupGentelman(gentelmanId, gRow._Name, gRow._AnimationScheme, spritesheetInfo, gRow, false);
 		this.SceneSelectionElement.RefreshAnimator();
 		this.SceneSelectionElement.GentelmanAnimator.OnSelectAndApprove();
 	}
@@ -1121,8 +1115,8 @@ public class SingleModeInfoController : GameController
 
 		foreach (StageElement stageElement in StageElements)
 		{
-			StageButton mSB = stageElement.GetComponent<StageButton>();
-			mSB.RefreshState();
+			StageButton stageButton = stageElement.GetComponent<StageButton>();
+			stageButton.RefreshState();
 			stageElement.BottomArrowImage.gameObject.SetActive(stageElementIndex == stageIndex);
 			stageElementIndex ++;
 		}
@@ -1239,30 +1233,30 @@ public class SingleModeInfoController : GameController
 				GameState.Instance.CheckCanCollectNewReward(stageIndex);
 
 				bool hasFinishedConditions = stageData.FinishedConditions.List.Count > 0;
-				int index3 = 0;
-				int foundSecondIndex = 0;
-				foreach (string current in GameState.Instance.ConditionsTexts)
+				int conditionIndex = 0;
+				int freshTickCount = 0;
+				foreach (string conditionText in GameState.Instance.ConditionsTexts)
 				{
-					if (index3 < ConditionElemenets.Count)
+					if (conditionIndex < ConditionElemenets.Count)
 					{
-						ConditionElement contElement = ConditionElemenets[index3];
-						contElement._Text.text = current;
+						ConditionElement contElement = ConditionElemenets[conditionIndex];
+						contElement._Text.text = conditionText;
 						contElement._Text.CrossFadeAlpha(0.5f, 0.0f, true);
 						if (hasFinishedConditions)
 						{
 							foreach (int i in stageData.FinishedConditions.List)
 							{
-								if (i == index3)
+								if (i == conditionIndex)
 								{
 									contElement.CheckIcon.gameObject.SetActive(true);
 									// Fresh conditions fill their tick one after another, 0.45 s
 									// apart, with 1.5 s added on the first build. Each one is
 									// removed from the fresh list so it plays only once.
-									if (stageData.FreshFinishedConditions.Contains(index3))
+									if (stageData.FreshFinishedConditions.Contains(conditionIndex))
 									{
 										LeanTween.cancel(contElement.CheckIcon.gameObject);
 										contElement.CheckIcon.fillAmount = 0.0f;
-										float durCheckTick = 0.5f + (!WasIni ? 1.5f : 0.0f) + foundSecondIndex * 0.45f;
+										float durCheckTick = 0.5f + (!WasIni ? 1.5f : 0.0f) + freshTickCount * 0.45f;
 										LeanTween.value(contElement.CheckIcon.gameObject, (float factor) => {
 											if (contElement && contElement.CheckIcon)
 											{
@@ -1271,10 +1265,10 @@ public class SingleModeInfoController : GameController
 										},
 										0.0f, 1.0f, 0.4f).setDelay(durCheckTick);
 										LeanTween.delayedCall(durCheckTick, delegate { SoundManager.Instance.PlayMenuSound("ButtonCheckboxTick"); });
-										foundSecondIndex ++;
+										freshTickCount ++;
 										// Removing here is safe because the loop walks
 										// FinishedConditions, not FreshFinishedConditions.
-										stageData.FreshFinishedConditions.List.Remove(index3); // Remove parrot notification
+										stageData.FreshFinishedConditions.List.Remove(conditionIndex); // Remove parrot notification
 									}
 									else
 									{
@@ -1290,7 +1284,7 @@ public class SingleModeInfoController : GameController
 							Debug.Log("CollectedRewards is empty for stage: " + stageIndex);
 						}
 					}
-					index3++;
+					conditionIndex++;
 				}
 			}
 		}
