@@ -253,9 +253,9 @@ public class OSInputController : MonoBehaviour
         {
             rewiredPlayerIndex = -1;
         }
-        string name = leftRatherRight == true ? "LeftHand" : "RightHand";
-        if ((rewiredPlayerIndex == -1 || rewiredPlayerIndex == 0) && (RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown(name)) ||
-            (rewiredPlayerIndex == -1 || rewiredPlayerIndex == 1) && (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown(name)))
+        string actionName = leftRatherRight == true ? "LeftHand" : "RightHand";
+        if ((rewiredPlayerIndex == -1 || rewiredPlayerIndex == 0) && (RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown(actionName)) ||
+            (rewiredPlayerIndex == -1 || rewiredPlayerIndex == 1) && (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown(actionName)))
         {
             return true;
         }
@@ -784,7 +784,7 @@ public class OSInputController : MonoBehaviour
                             (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown("Next")))) ||
                             ((onlyCurrentPlayer == true) && (CurrentRewiredPlayer.GetButtonDown("Next"))))
                             {
-                                int sel1 = -1;
+                                int nextTab = -1;
                                 // Finds the selected tab and picks the next one, wrapping to 0
                                 // past the end. If no tab reports IsSelected, nothing is clicked.
                                 // Only tabs whose exact type is GenericButton are considered.
@@ -793,39 +793,39 @@ public class OSInputController : MonoBehaviour
                                     System.Type sttype = NewSelectionController.Instance.Info.TabButtons[i].GetType();
                                     if (sttype == typeof(GenericButton) && ((GenericButton)NewSelectionController.Instance.Info.TabButtons[i]).IsSelected == true)
                                     {
-                                        sel1 = i + 1;
-                                        if (sel1 >= NewSelectionController.Instance.Info.TabButtons.Count)
+                                        nextTab = i + 1;
+                                        if (nextTab >= NewSelectionController.Instance.Info.TabButtons.Count)
                                         {
-                                            sel1 = 0;
+                                            nextTab = 0;
                                         }
                                     }
                                 }
-                                if (sel1 != -1)
+                                if (nextTab != -1)
                                 {
-                                    NewSelectionController.Instance.Info.TabButtons[sel1].onClick.Invoke();
+                                    NewSelectionController.Instance.Info.TabButtons[nextTab].onClick.Invoke();
                                 }
                             }
                             else if (((onlyCurrentPlayer == false) && ((RewiredPlayer0 != null && RewiredPlayer0.GetButtonDown("Previous")) ||
                             (RewiredPlayer1 != null && RewiredPlayer1.GetButtonDown("Previous")))) ||
                             ((onlyCurrentPlayer == true) && (CurrentRewiredPlayer.GetButtonDown("Previous"))))
                             {
-                                int sel1 = -1;
+                                int previousTab = -1;
                                 // Same search in reverse, wrapping from the first tab to the last.
                                 for (int i = 0; i < NewSelectionController.Instance.Info.TabButtons.Count; i++)
                                 {
                                     System.Type sttype = NewSelectionController.Instance.Info.TabButtons[i].GetType();
                                     if (sttype == typeof(GenericButton) && ((GenericButton)NewSelectionController.Instance.Info.TabButtons[i]).IsSelected == true)
                                     {
-                                        sel1 = i - 1;
-                                        if (sel1 < 0)
+                                        previousTab = i - 1;
+                                        if (previousTab < 0)
                                         {
-                                            sel1 = NewSelectionController.Instance.Info.TabButtons.Count - 1;
+                                            previousTab = NewSelectionController.Instance.Info.TabButtons.Count - 1;
                                         }
                                     }
                                 }
-                                if (sel1 != -1)
+                                if (previousTab != -1)
                                 {
-                                    NewSelectionController.Instance.Info.TabButtons[sel1].onClick.Invoke();
+                                    NewSelectionController.Instance.Info.TabButtons[previousTab].onClick.Invoke();
                                 }
                             }
                             else if (VerticalScroll != 0.0f && NewSelectionController.Instance.Info.InfoScrollRect.isActiveAndEnabled == true)
@@ -1081,13 +1081,13 @@ public class OSInputController : MonoBehaviour
         {
             if (SelectionWheeler.Instance.GetSelected().SelectionButton.interactable == true && SelectionWheeler.Instance.IsDuringMovement()==false && SelectionWheeler.Instance.IsInfoSliding()==false)
             {
-                SelectionElement sel2 = SelectionWheeler.Instance.GetSelected();
-                OnSelect(sel2.SelectionButton);
-                selactive = sel2.SelectionButton;
+                SelectionElement selectedElement = SelectionWheeler.Instance.GetSelected();
+                OnSelect(selectedElement.SelectionButton);
+                selactive = selectedElement.SelectionButton;
                 DigitalNavigationActive = true;
                 wasDigitalMove = true;
                 LastSelectedObject = sel;
-                sel2.OnClick();
+                selectedElement.OnClick();
                 WasOnClickBySubmit = true;
             }
         }
@@ -1347,7 +1347,7 @@ public class OSInputController : MonoBehaviour
                         Selectable s = sel.GetComponent<Selectable>();
                         if (null != s)
                         {
-                            Selectable s2 = null;
+                            Selectable target = null;
                             Slider slider = sel.GetComponent<Slider>();
                             bool sliderFromMenu = false;
                             if (null == slider && null != s.transform.parent)
@@ -1381,7 +1381,7 @@ public class OSInputController : MonoBehaviour
                                     }
                                     else
                                     {
-                                        s2 = s.FindSelectableOnLeft();
+                                        target = s.FindSelectableOnLeft();
                                     }
                                 }
                                 else if (wasRight && wasLeft == false)
@@ -1396,13 +1396,13 @@ public class OSInputController : MonoBehaviour
                                     }
                                     else
                                     {
-                                        s2 = s.FindSelectableOnRight();
+                                        target = s.FindSelectableOnRight();
                                     }
                                 }
-                                // When the slider consumed the press (s2 still null), stop keeps
+                                // When the slider consumed the press (target still null), stop keeps
                                 // the current selection. Without it, sel would be cleared and the
                                 // fallback search would jump elsewhere.
-                                if (null == s2)
+                                if (null == target)
                                 {
                                     stop = true;
                                 }
@@ -1442,7 +1442,7 @@ public class OSInputController : MonoBehaviour
                                     }
                                     if (null != snew && CanObjectBeSelected(snew.gameObject))
                                     {
-                                        s2 = snew;
+                                        target = snew;
                                         break;
                                     }
                                     if (null != snew && sseek != snew)
@@ -1457,11 +1457,11 @@ public class OSInputController : MonoBehaviour
                             }
                             if (stop == false)
                             {
-                                if (null != s2)
+                                if (null != target)
                                 {
                                     OnDeselect(selactive);
-                                    sel = s2.gameObject;
-                                    OnSelect(s2);
+                                    sel = target.gameObject;
+                                    OnSelect(target);
                                     wasDigitalMove = true;
                                 }
                                 else
@@ -1719,13 +1719,11 @@ public class OSInputController : MonoBehaviour
         {
             if (KeyboardNavigationEnabled == true || GamePadsEnabled == true)
             {
-                Selectable slect = null;
                 if (WasOnClickBySubmit == true && null != EventSystem.current)
                 {
                     if (null != EventSystem.current.currentSelectedGameObject && EventSystem.current.currentSelectedGameObject.active == true)
                     {
                         Selectable selactive = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>();
-                        slect = selactive;
                         if (null != selactive && selactive.interactable == true)
                         {
                             return;
@@ -1745,12 +1743,10 @@ public class OSInputController : MonoBehaviour
     {
         if (null != sel)
         {
-            bool changed = false;
             MainMenuButton mm = sel.GetComponent<MainMenuButton>();
             if (null != mm && null != VerticalButtonPanel.Instance)
             {
                 VerticalButtonPanel.Instance.OnDeselect(mm.Index);
-                changed = true;
             }
         }
     }
