@@ -287,7 +287,6 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
         // closes itself.
         if (fromModData != null && fromModData._InternalData != null && fromModData._InternalData.ID.Length > 0)
         {
-            ModData = null;
             ModData = new WorkshopController.WorkshopMod();
             // The panel edits a copy, so the editor's mod changes only on save or submit.
             fromModData.CopyTo(ModData, false);
@@ -491,7 +490,6 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
     void OnItemVisibilityDropDownValueChange(int value)
     {
         UnityEngine.Debug.Log("OnItemVisibilityDropDownValueChange: " + value);
-        ModData._Visibility = WorkshopController.WorkshopMod.EVisibility.Public;
         if (value < 0 || value > 2)
         {
             ModData._Visibility = WorkshopController.WorkshopMod.EVisibility.Public;
@@ -526,8 +524,8 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
             WorkshopEditorController.Instance.PreviewImageConfirmBox.gameObject.SetActive(true);
             return;
         }
-        var fi2 = new FileInfo(path2loadFrom);
-        long fileSizeBytes = fi2.Length;
+        var fileInfo = new FileInfo(path2loadFrom);
+        long fileSizeBytes = fileInfo.Length;
         // Files over 512000 bytes and images over 800 pixels on a side only raise the confirm box;
         // loading continues.
         if (fileSizeBytes > 512000)
@@ -633,7 +631,6 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
             if (t2d)
             {
                 UnityEngine.Object.DestroyImmediate(t2d, true);
-                t2d = null;
             }
         }
     }
@@ -664,11 +661,11 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
             pixels = frame.texture.GetPixels((int)r.position.x, (int)r.position.y, (int)r.width, (int)r.height);
 
 
-            var nm = 4;
-            Color[] pixelsBigBlack = new Color[pixels.Length * nm * nm];
+            var scale = 4;
+            Color[] pixelsBigBlack = new Color[pixels.Length * scale * scale];
 
-            int bigBlackWidth = (int)r.width * nm;
-            int bigBlackHeight = (int)r.height * nm;
+            int bigBlackWidth = (int)r.width * scale;
+            int bigBlackHeight = (int)r.height * scale;
 
             Color secretKeyColor = Color.black;
             // Only keys longer than six characters tint the fallback colour; the first three
@@ -681,11 +678,11 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
                     var chr = WorkshopEditorController.Instance.ModData._SecretKey[j];
                     if (chr >= '0' && chr <= '9')
                     {
-                        secretColorChar[j] = (int)(chr - '0');
+                        secretColorChar[j] = chr - '0';
                     }
                     else if (chr >= 'a' && chr <= 'z')
                     {
-                        secretColorChar[j] = (int)(chr - 'a');
+                        secretColorChar[j] = chr - 'a';
                     }
 
                     // Digits give 0 to 9 and lowercase letters 0 to 25, each divided by 35, so '9'
@@ -701,11 +698,11 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
             float[] average = new float[3];
             int averageCount = 0;
             Color averageColor = Color.black;
-            Color[] pixelsBigBlack2 = new Color[pixels.Length * nm * nm];
-            Vector2 newTextOffset = new Vector2(nm * 3, nm * 1);
-            for (int i = 0; i < pixelsBigBlack2.Length; i++)
+            Color[] shadowPixels = new Color[pixels.Length * scale * scale];
+            Vector2 shadowOffset = new Vector2(scale * 3, scale * 1);
+            for (int i = 0; i < shadowPixels.Length; i++)
             {
-                pixelsBigBlack2[i] = new Color(0, 0, 0, 0);
+                shadowPixels[i] = new Color(0, 0, 0, 0);
             }
 
             Color textureShadowColor = new Color(0, 0, 0, 0.25f);
@@ -714,22 +711,22 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
             {
                 for (int y = 0; y < bigBlackHeight; y++)
                 {
-                    // Each source pixel is repeated into an nm by nm block, so with nm = 4 a 40 by
+                    // Each source pixel is repeated into a scale by scale block, so with scale = 4 a 40 by
                     // 60 crop becomes 160 by 240; integer division of x and y picks the source
                     // pixel.
-                    pixelsBigBlack[x + y * bigBlackWidth] = pixels[(int)(Mathf.FloorToInt(x / nm)) + (int)(Mathf.FloorToInt(y / nm)) * (int)r.width];
+                    pixelsBigBlack[x + y * bigBlackWidth] = pixels[Mathf.FloorToInt(x / scale) + Mathf.FloorToInt(y / scale) * (int)r.width];
 
                     if (pixelsBigBlack[x + y * bigBlackWidth].a > 0)
                     {
-                        // The shadow copy is shifted right by nm * 3 and up by nm * 1 pixels (12
-                        // and 4 with nm = 4), and indices outside the array are dropped.
-                        int newTextIndex = x + (int)newTextOffset.x + (y + (int)newTextOffset.y) * bigBlackWidth;
-                        if (newTextIndex >= 0 && newTextIndex < pixelsBigBlack2.Length)
+                        // The shadow copy is shifted right by scale * 3 and up by scale * 1 pixels (12
+                        // and 4 with scale = 4), and indices outside the array are dropped.
+                        int shadowIndex = x + (int)shadowOffset.x + (y + (int)shadowOffset.y) * bigBlackWidth;
+                        if (shadowIndex >= 0 && shadowIndex < shadowPixels.Length)
                         {
-                            pixelsBigBlack2[newTextIndex] = textureShadowColor;
+                            shadowPixels[shadowIndex] = textureShadowColor;
                             // Shadow alpha follows the source alpha, so a half-transparent pixel
                             // casts a shadow of 0.125 alpha.
-                            pixelsBigBlack2[newTextIndex].a *= pixelsBigBlack[x + y * bigBlackWidth].a;
+                            shadowPixels[shadowIndex].a *= pixelsBigBlack[x + y * bigBlackWidth].a;
                         }
 
 
@@ -768,15 +765,15 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 
                         // Opaque character pixels keep their colour; transparent ones take the
                         // shadow layer, blended by the character alpha.
-                        pixelsBigBlack[x + y * bigBlackWidth] = Color.Lerp(pixelsBigBlack2[x + y * bigBlackWidth], pixelsBigBlack[x + y * bigBlackWidth], pixelsBigBlack[x + y * bigBlackWidth].a);
+                        pixelsBigBlack[x + y * bigBlackWidth] = Color.Lerp(shadowPixels[x + y * bigBlackWidth], pixelsBigBlack[x + y * bigBlackWidth], pixelsBigBlack[x + y * bigBlackWidth].a);
 
                         if (pixelsBigBlack[x + y * bigBlackWidth].a < 1)
                         {
                             shadingFactor = 1.0f;
-                            // The pattern index repeats every nm blocks, so one column of every nm
+                            // The pattern index repeats every scale blocks, so one column of every scale
                             // along the diagonal gets 0.8 brightness instead of 1.0.
-                            float test = (float)(x / nm + y / nm) % nm;
-                            if (test <= 0.5f)
+                            float patternIndex = (float)(x / scale + y / scale) % scale;
+                            if (patternIndex <= 0.5f)
                             {
                                 shadingFactor = 0.8f;
                             }
@@ -798,7 +795,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
                 }
 
                 
-                var t2d = new Texture2D((int)bigBlackWidth, (int)bigBlackHeight, TextureFormat.RGBA32, false);
+                var t2d = new Texture2D(bigBlackWidth, bigBlackHeight, TextureFormat.RGBA32, false);
                 t2d.SetPixels(pixelsBigBlack);
                 t2d.filterMode = FilterMode.Bilinear;
                 t2d.Apply();
