@@ -13,10 +13,6 @@ public class GameState : MonoBehaviour
 	[Serializable]
 	public class GameData
 	{
-		public class DictionaryScene2GameStatsData : Dictionary<string, GameStatsData>
-		{
-		}
-
 		[Serializable]
 		public class GameStatsData
 		{

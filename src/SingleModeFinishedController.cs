@@ -243,23 +243,8 @@ public class SingleModeFinishedController : GameController
 			// nothing is shown here.
 			if( gentlemanOneId.Length > 0 && GameState.Instance.Data.Gentelmans.ContainsKey(gentlemanOneId) )
 			{
-				GameState.GameData.DictionaryScene2GameStatsData gentlemanDictionaryOfGameStats = null;
-			
-				if (GameState.Instance.Data.Gentelmans.ContainsKey(gentlemanOneId))
-				{
-					gentlemanDictionaryOfGameStats = new GameState.GameData.DictionaryScene2GameStatsData();
-					foreach (GameState.GameData.StageData sd in GameState.Instance.Data.Gentelmans[gentlemanOneId].CampaignStageData)
-					{
-						// Keys are sequential indices taken from the running count: "0", "1", "2",
-						// and so on.
-						gentlemanDictionaryOfGameStats.Add(gentlemanDictionaryOfGameStats.Count.ToString(), sd.StageStats);
-					}
-				}
-			
 				if( GameState.Instance.Data.Gentelmans.ContainsKey(gentlemanOneId) )
 				{			
-					string infoText = string.Empty;
-
 					GameState.GameData.GameStatsData gameStats = GameState.Instance.LastGameStats;
 					
 					InsertNewSummaryRow("Cliffhangers", gameStats.TotalCliffhangers.ToString());
@@ -274,10 +259,9 @@ public class SingleModeFinishedController : GameController
 					InsertNewSummaryRow("Total Combos", gameStats.TotalCombos.ToString());
 					InsertNewSummaryRow("Comebacks Used", gameStats.TotalComebacksUsed.ToString());
 
-					// infoText is always empty here, so the rows inserted above carry the
-					// statistics.
+					// The info text stays empty; the rows inserted above carry the statistics.
 					InfoText.lineSpacing = InfoColTwoText.lineSpacing;
-					InfoText.text = infoText;			
+					InfoText.text = string.Empty;			
 				}
 				else
 				{
@@ -468,12 +452,12 @@ public class SingleModeFinishedController : GameController
 		// hands the delays are 0.25, 0.7, 1.15 and 1.6 s.
 		float tweenStepTime = 0.45f;
 		float tweenTime = 0.25f;
-		float teenTweenStepTime = 0.3f;
+		float handTweenDuration = 0.3f;
 		
 		if(GameSettings.Instance.FreshFinishedConditionsInLastGame > 0) 
 		{
 			ConditionCompletedHand.gameObject.SetActive(true);
-			LeanTween.value(gameObject, OnStratchConditionCompletedHand, 0.0f, 1.0f, teenTweenStepTime).
+			LeanTween.value(gameObject, OnStratchConditionCompletedHand, 0.0f, 1.0f, handTweenDuration).
 				setDelay(tweenTime).setEase(RiseUpCurve).setOnComplete(PlayAudienceVO);
 			LeanTween.delayedCall(tweenTime, () => { SoundManager.Instance.PlayButtonFinish(); });
 			tweenTime += tweenStepTime;
@@ -482,7 +466,7 @@ public class SingleModeFinishedController : GameController
 		if(GameSettings.Instance.FreshUnlockedComebacksInLastGame > 0) 
 		{
 			ComebackUnlockedHand.gameObject.SetActive(true);
-			LeanTween.value(gameObject, OnStratchComebackUnlockedHand, 0.0f, 1.0f, teenTweenStepTime).
+			LeanTween.value(gameObject, OnStratchComebackUnlockedHand, 0.0f, 1.0f, handTweenDuration).
 				setDelay(tweenTime).setEase(RiseUpCurve).setOnComplete(PlayAudienceVO);
 			LeanTween.delayedCall(tweenTime, () => { SoundManager.Instance.PlayButtonFinish(); });
 			tweenTime += tweenStepTime;
@@ -493,7 +477,7 @@ public class SingleModeFinishedController : GameController
 		   GameState.Instance.IsCareerCompleted(GameSettings.Instance.GetGentelmanOneId(true)))
 		{
 			CampaignCompletedHand.gameObject.SetActive(true);
-			LeanTween.value(gameObject, OnStratchCampaignCompletedHand, 0.0f, 1.0f, teenTweenStepTime).
+			LeanTween.value(gameObject, OnStratchCampaignCompletedHand, 0.0f, 1.0f, handTweenDuration).
 				setDelay(tweenTime).setEase(RiseUpCurve).setOnComplete(PlayAudienceVO);
 			LeanTween.delayedCall(tweenTime, () => {
 				
@@ -512,7 +496,7 @@ public class SingleModeFinishedController : GameController
 		if(GameState.Instance.IsFreshNewContentUnlocked() == true)
 		{
 			NewUnlockHand.gameObject.SetActive(true);
-			LeanTween.value(gameObject, OnStratchNewUnlockHand, 0.0f, 1.0f, teenTweenStepTime).
+			LeanTween.value(gameObject, OnStratchNewUnlockHand, 0.0f, 1.0f, handTweenDuration).
 				setDelay(tweenTime).setEase(RiseUpCurve).setOnComplete(PlayAudienceVO);
 			LeanTween.delayedCall(tweenTime, () => { SoundManager.Instance.PlayButtonFinish(); });
 		}

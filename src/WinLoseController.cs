@@ -637,8 +637,8 @@ public class WinLoseController : GameController
         // same on every locale. The lower of the two is taken so that only scenes both clients can
         // run remain. For example, 2.0 against 1.5 gives 1.5, and the result is then clamped to at
         // least 1.
-        float myMatchVer = Mathf.Min(float.Parse(GameSettings.Instance.CurrentMatchVer, CultureInfo.InvariantCulture), float.Parse(GameSettings.Instance.NetOpponentMatchVer, CultureInfo.InvariantCulture));
-        myMatchVer = Mathf.Max(myMatchVer, 1f);
+        float commonMatchVer = Mathf.Min(float.Parse(GameSettings.Instance.CurrentMatchVer, CultureInfo.InvariantCulture), float.Parse(GameSettings.Instance.NetOpponentMatchVer, CultureInfo.InvariantCulture));
+        commonMatchVer = Mathf.Max(commonMatchVer, 1f);
 
         StringList availableScenesForCurrentMatchVer = new StringList();
 
@@ -647,7 +647,7 @@ public class WinLoseController : GameController
         // entries are skipped.
         foreach(GameSettings.MatchVerDesc desc in GameSettings.Instance.MatchVerDiffDesc)
         {
-            if(float.Parse(desc.ForMatchVer, CultureInfo.InvariantCulture) <= myMatchVer)
+            if(float.Parse(desc.ForMatchVer, CultureInfo.InvariantCulture) <= commonMatchVer)
             {
                 foreach(string sceneId in desc.NewScenes)
                 {
