@@ -169,10 +169,10 @@ public abstract class AIStrategy
 	protected bool CanUseComeback(int gentelmanIndex, out Atom.ComebackStrengthType availableStrengthType)
 	{
 		availableStrengthType = Atom.ComebackStrengthType.WEAK;
-		// is_error starts true so that a strength is reported only when GetMaxLoadedStrength
-		// explicitly clears it. On false the out value stays WEAK and must not be used.
+		// A strength is reported only when GetMaxLoadedStrength clears is_error. On false the
+		// out value stays WEAK and must not be used.
 		if (GameBaseController.Instance.Players [gentelmanIndex].MyComebackPanel.CanBeUsed ()) {
-			bool is_error = true;
+			bool is_error;
 			availableStrengthType = GameBaseController.Instance.Players [gentelmanIndex].MyComebackPanel.GetMaxLoadedStrength (out is_error);
 			if (is_error == false) {
                 return true;

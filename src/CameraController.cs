@@ -111,11 +111,11 @@ public class CameraController : MonoBehaviour
 			Multiplier = (float)Screen.height / (float)max_height;
 			if (Screen.width> (max_width*Multiplier))
 			{
-				float multiplerHeight = (float)Screen.width / (float)max_width;
+				float widthMultiplier = (float)Screen.width / (float)max_width;
 				// The width-based scale is used only if it still leaves more than 270 visible
 				// units of height. Otherwise the image is letterboxed at the height-based scale.
-				if (Screen.height / multiplerHeight > min_height) {
-					Multiplier = multiplerHeight;
+				if (Screen.height / widthMultiplier > min_height) {
+					Multiplier = widthMultiplier;
 				}
 				else {
 					BlackBar(max_width * Multiplier, max_height * Multiplier);

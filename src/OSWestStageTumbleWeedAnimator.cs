@@ -50,7 +50,7 @@ public class OSWestStageTumbleWeedAnimator : OSSceneAnimator, OSIAnimationContro
 				// Lerping from the current position smooths the roll, and the weed catches up
 				// faster while it is in the air.
 				TargetObject.transform.localPosition = Vector3.Lerp(
-					TargetObject.gameObject.transform.localPosition,
+					TargetObject.transform.localPosition,
 					pos,
 					Time.deltaTime * ( 4.0f + 6.0f * this.SpriteToAnimate.gameObject.transform.localPosition.y )
 				);
