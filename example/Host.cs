@@ -22,8 +22,7 @@ public static class Host
 			{
 				SceneBuilderAttribute a = m.GetCustomAttribute<SceneBuilderAttribute>();
 				if (a == null) continue;
-				MethodInfo builder = m;
-				foreach (string name in a.Names) StandInEngine.RegisterScene(name, () => builder.Invoke(null, null));
+				foreach (string name in a.Names) StandInEngine.RegisterScene(name, () => m.Invoke(null, null));
 			}
 	}
 

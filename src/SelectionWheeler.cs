@@ -22,7 +22,7 @@ public class SelectionWheeler : MonoBehaviour
 
 	private List<string> Ids = new List<string>();
 	private int Selected = 0;
-	private bool Scenes = false;
+	private bool ShowingScenes = false;
 	private bool Mirror = false;
 	private bool Moving = false;
 
@@ -84,7 +84,7 @@ public class SelectionWheeler : MonoBehaviour
 	private void Show(List<string> ids, bool scenes)
 	{
 		Ids = ids;
-		Scenes = scenes;
+		ShowingScenes = scenes;
 		Selected = 0;
 		for (int i = 0; i < Elements.Count; i++)
 		{
@@ -142,7 +142,7 @@ public class SelectionWheeler : MonoBehaviour
 				element.GentelmanAnimator.gameObject.SetActive(false);
 				element.PortraitImage.gameObject.SetActive(false);
 			}
-			else if (element.Id != id && Scenes)
+			else if (element.Id != id && ShowingScenes)
 			{
 				Google2u.SceneListRow row = Google2u.SceneList.Instance.GetRow(id);
 				element.SetupScene(id, row, GameSettings.Instance.GetScenePortrait(row._PortraitIndex));

@@ -15,8 +15,7 @@ public class SimpleAIStrategy : AIStrategy
 
 	public override AIController.AIChoice MakeChoice(int gentelmanIndex)
 	{
-		Atom.ComebackStrengthType strength;
-		if (CanUseComeback(gentelmanIndex, out strength))
+		if (CanUseComeback(gentelmanIndex, out _))
 			return new AIController.AIChoice(AIController.AIChoice.Choice.HAND, NOT_FOUND, true);
 
 		// atoms since the sentence's start or its last connector

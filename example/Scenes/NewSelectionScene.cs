@@ -14,9 +14,9 @@ public static class NewSelectionScene
 		SelectionWheeler wheeler = Wheel<SelectionWheeler, SelectionElement>(canvas);
 		SelectionFrame frame = Frame<SelectionFrame>(canvas, wheeler);
 
-		wheeler.GentelmanSourceButtons = new Button[2];
 		string[] sources = { "BuiltIn", "Mods" };
-		for (int i = 0; i < 2; i++)
+		wheeler.GentelmanSourceButtons = new Button[sources.Length];
+		for (int i = 0; i < sources.Length; i++)
 		{
 			bool onlyMods = i == 1;
 			Button source = Place(Build.Button(sources[i], canvas), -100 + 200 * i, 150);
